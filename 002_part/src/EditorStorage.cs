@@ -1,0 +1,6 @@
+/// <summary>
+/// Declares no members. As a plain class rather than a component, it holds no state.
+/// </summary>
+public class EditorStorage
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ShaderLODSettings : MonoBehaviour 
+{
+	public int[] m_ShaderQualityLOD;
+}

@@ -1,0 +1,44 @@
+using MoreMountains.Tools;
+using UnityEngine;
+
+namespace MoreMountains.CorgiEngine
+{
+	/// <summary>
+	/// This decision return true if an MMPath is attached to the character and its start path has been reached
+	/// </summary>
+	public class AIDecisionPathStartPointReached : AIDecision
+	{
+		protected MMPath _mmPath;
+
+		/// <summary>
+		/// On init, we grab our MMPath if we have one
+		/// </summary>
+		public override void Initialization()
+		{
+			// The component is looked up once; an MMPath added after initialization is not seen.
+			_mmPath=gameObject.GetComponent<MMPath>();
+		}
+        
+		public override bool Decide()
+		{
+			return CheckStartPointReached();
+		}
+
+		/// <summary>
+		/// Returns true if the start point has been reached
+		/// </summary>
+		/// <returns></returns>
+		protected bool CheckStartPointReached()
+		{
+			// With no MMPath on this object, this decision never becomes true.
+			if (_mmPath)
+			{
+				return _mmPath.IsStartPointReached();
+			}
+			else
+			{
+				return false;	
+			}
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+using DarkTonic.MasterAudio;
+using MoreMountains.CorgiEngine;
+using MoreMountains.Tools;
+using UnityEngine;
+using UnityEngine.Events;
+using Random = UnityEngine.Random;
+
+namespace MoreMountains.CorgiEngine
+{
+	/// <summary>
+	/// NotFreezable
+	/// </summary>
+	public class NotFreezable : MonoBehaviour
+	{
+	}
+}

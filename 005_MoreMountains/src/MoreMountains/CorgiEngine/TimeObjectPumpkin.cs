@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace MoreMountains.CorgiEngine
+{
+	public class TimeObjectPumpkin : TimeObject
+	{
+		public override void Change(bool IsFuture)
+		{
+			base.Change(IsFuture);
+
+			if (IsFuture)
+			{
+				transform.parent.GetComponent<Collider2D>().enabled = false;
+			}
+			else if (transform.parent.GetComponent<Pumpkin>().State == Lever.States.TurnedOff)
+			{
+				transform.parent.GetComponent<Collider2D>().enabled = true;
+			}
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using MoreMountains.Tools;
+
+namespace MoreMountains.MMInterface
+{
+    public class MMCheckbox : MMSpriteReplace
+    {
+    }
+}

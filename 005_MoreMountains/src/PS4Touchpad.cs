@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PS4Touchpad : MonoBehaviour
+{
+    private void Awake()
+    {
+       
+    }
+}
