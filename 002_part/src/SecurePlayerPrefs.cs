@@ -25,6 +25,7 @@ public class SecurePlayerPrefs : IPlayerPrefs
 			TripleDESCryptoServiceProvider tripleDesCryptoServiceProvider = new TripleDESCryptoServiceProvider();
 			tripleDesCryptoServiceProvider.Key = HashStringToByte( ENCRYPTION_KEY );
 			tripleDesCryptoServiceProvider.Mode = CipherMode.CBC;
+			tripleDesCryptoServiceProvider.IV = new byte[8]; // the same IV both ways; a generated one differs on every call
 
 			byte[] stringToEncryptAsBytes = Encoding.UTF8.GetBytes( stringToEncrypt );
 			return Convert.ToBase64String( tripleDesCryptoServiceProvider.CreateEncryptor().TransformFinalBlock( stringToEncryptAsBytes, 0, stringToEncryptAsBytes.Length ) ); //encode as base64 removing errr text later
@@ -43,6 +44,7 @@ public class SecurePlayerPrefs : IPlayerPrefs
 			TripleDESCryptoServiceProvider tripleDesCryptoServiceProvider = new TripleDESCryptoServiceProvider();
 			tripleDesCryptoServiceProvider.Key = HashStringToByte( ENCRYPTION_KEY );
 			tripleDesCryptoServiceProvider.Mode = CipherMode.CBC;
+			tripleDesCryptoServiceProvider.IV = new byte[8]; // the same IV both ways; a generated one differs on every call
 
 			byte[] stringToDecryptAsBytes = Convert.FromBase64String( stringToDecrypt );
 			return Encoding.UTF8.GetString( tripleDesCryptoServiceProvider.CreateDecryptor().TransformFinalBlock( stringToDecryptAsBytes, 0, stringToDecryptAsBytes.Length ) );

@@ -23,49 +23,49 @@ namespace JALVIBEX.Console {
         // LOG
         public static void Log(string a_message, float a_duration = 5f)
         {
-
+            LogWindow.Print(a_message, a_duration);
         }
 
         public static void LogFormat(string a_message, params object[] a_Args)
         {
-
+            LogWindow.Print(string.Format(a_message, a_Args), 5f);
         }
 
         public static void LogFormat(float a_duration, string a_message, params object[] a_Args)
         {
-
+            LogWindow.Print(string.Format(a_message, a_Args), a_duration);
         }
 
         // WARNING
         public static void LogWarning(string a_message, float a_duration = 5f)
         {
-
+            LogWindow.Print(a_message, a_duration, FontStyle.Italic);
         }
 
         public static void LogWarningFormat(string a_message, params object[] a_Args)
         {
-
+            LogWindow.Print(string.Format(a_message, a_Args), 5f, FontStyle.Italic);
         }
 
         public static void LogWarningFormat(float a_duration, string a_message, params object[] a_Args)
         {
-
+            LogWindow.Print(string.Format(a_message, a_Args), a_duration, FontStyle.Italic);
         }
 
         // ERROR
         public static void LogError(string a_message, float a_Duration = 10f)
         {
-
+            LogWindow.Print(a_message, a_Duration, FontStyle.Bold);
         }
 
         public static void LogErrorFormat(string a_message, params object[] a_Args)
         {
-
+            LogWindow.Print(string.Format(a_message, a_Args), 10f, FontStyle.Bold);
         }
 
         public static void LogErrorFormat(float a_duration, string a_message, params object[] a_Args)
         {
-
+            LogWindow.Print(string.Format(a_message, a_Args), a_duration, FontStyle.Bold);
         }
     }
 }

@@ -2,6 +2,7 @@ using UnityEngine;
 using Com.LuisPedroFonseca.ProCamera2D;
 using MoreMountains.CorgiEngine;
 using DG.Tweening;
+using UpdateType = DG.Tweening.UpdateType;
 using MoreMountains.Tools;
 using System.Collections;
 using UnityEngine.Playables;

@@ -2,9 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using MoreMountains.CorgiEngine;
-using MoreMountains.Feedbacks;
 using UnityEngine;
-using Zenrelix.Timer;
 using MoreMountains.Tools;
 
 /// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using MoreMountains.CorgiEngine;
 using UnityEngine;
-using MoreMountains.Feedbacks;
-using Zenrelix.Timer;
 using MoreMountains.Tools;
 
 /// <summary>

@@ -43,7 +43,7 @@ public class AIDecisionDesertDragonChaseSnap : MoreMountains.Tools.AIDecision
         BGCharacter _actualBGCharacter = collision.gameObject.GetComponent<BGCharacter>();
         if (_actualBGCharacter != null)
         {
-            if (_actualBGCharacter.CharacterType == BGCharacter.BGCharacterTypes.Player)
+            if (_actualBGCharacter.CharacterType == Character.CharacterTypes.Player)
             {
                 _snap = true;
             }

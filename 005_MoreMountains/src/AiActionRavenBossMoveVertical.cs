@@ -2,8 +2,6 @@ using Pixelplacement;
 using UnityEngine;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
-using Zenrelix.Timer;
-using Pathfinding;
 
 /// <summary>
 /// Keeps the flyer in a vertical band just over _minDistanceY from the target, pushing it upward

@@ -4,7 +4,6 @@ using DG.Tweening;
 using MoreMountains.CorgiEngine;
 using UnityEngine;
 using Pixelplacement;
-using Zenrelix.Timer;
 using MoreMountains.Tools;
 
 /// <summary>

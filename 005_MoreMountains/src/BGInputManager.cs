@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using MoreMountains.Tools;
 using UnityEngine;
 using MoreMountains.CorgiEngine;
-using MoreMountains.CorgiEngine_BG;
 using Rewired;
 using Assets.SimpleLocalization;
 using UnityEngine.Events;
-using Utility;
 
 /// <summary>
 /// Persistent singleton for player 0 input: rule-set control modes, cursor locking, vibration and

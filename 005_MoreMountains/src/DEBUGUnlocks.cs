@@ -1,5 +1,4 @@
 using Assets.SimpleLocalization;
-using DDebug;
 using Fungus;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;

@@ -1,9 +1,6 @@
-using Cinemachine;
 using DG.Tweening;
 using MoreMountains.CorgiEngine;
-using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
-using Scripts.Project;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;

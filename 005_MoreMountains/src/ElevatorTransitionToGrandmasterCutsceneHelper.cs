@@ -1,11 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using Cinemachine;
 using DG.Tweening;
 using MoreMountains.CorgiEngine;
-using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
-using Scripts.Project;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;

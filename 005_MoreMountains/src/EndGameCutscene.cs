@@ -1,9 +1,7 @@
 using DG.Tweening;
 using MoreMountains.CorgiEngine;
-using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
 using Rewired;
-using Scripts.Project;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -36,11 +34,11 @@ public class EndGameCutscene : CutsceneHelper
         // the audio track always matches the branch that plays.
         if (Singleton<CollectiblesController>.Instance.CheckArtifactsCollected())
         {
-            PlayCutsceneAudioTrack("ending_01", muteBackgroundMusic: _muteBackgroundMusic, delay:_audioStartDelay);
+            PlayCutsceneAudioTrack("ending_01", muteBackgroundMusic: _muteBackgroundMusic, startDelay: _audioStartDelay);
         }
         else
         {
-            PlayCutsceneAudioTrack("ending_02", muteBackgroundMusic: _muteBackgroundMusic, delay: _audioStartDelay);
+            PlayCutsceneAudioTrack("ending_02", muteBackgroundMusic: _muteBackgroundMusic, startDelay: _audioStartDelay);
         }
 
 

@@ -2,7 +2,6 @@ using Assets.SimpleLocalization;
 using JALVIBEX.ConsoleManagers.Achievements;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
-using Scripts.Project;
 using UnityEngine;
 using UnityEngine.Events;
 

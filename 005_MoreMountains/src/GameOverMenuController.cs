@@ -40,7 +40,7 @@ public class GameOverMenuController : MonoBehaviour
     {
         // The title is empty, and returning to the main menu happens only if the dialog is
         // confirmed.
-        PersistentSingleton<UIController>.Instance.OpenConfirmationDialogPanel("", LocalizationManager.Localize("MENUS.ModalWindow.ConfirmBackToMainMenu"), () => { PersistentSingleton<GameManager>.Instance.ReturnToMainMenu(); });
+        PersistentSingleton<UIController>.Instance.OpenConfirmationDialogPanel("", LocalizationManager.Localize("MENUS.ModalWindow.ConfirmBackToMainMenu"), () => { PersistentSingleton<GameManager>.Instance.ReturnToMainMenu(); }, null);
     }
 
     private IEnumerator HideGameOverWithDelay(float delay)

@@ -1,5 +1,6 @@
 using System.Collections;
 using MoreMountains.Tools;
+using MoreMountains.CorgiEngine;
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Grandmaster;
 using MoreMountains.Tools;
 using UnityEngine;
 using UnityEngine.Playables;

@@ -5,7 +5,6 @@ using Doozy.Engine.Settings;
 using Doozy.Engine.Settings.Modules;
 using Doozy.Engine.UI;
 using Doozy.Engine.UI.Settings;
-using GaltaVik;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
 using TMPro;

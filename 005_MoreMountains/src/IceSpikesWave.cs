@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using MoreMountains.CorgiEngine;
-using MoreMountains.Feedbacks;
 using UnityEngine;
 
 /// <summary>

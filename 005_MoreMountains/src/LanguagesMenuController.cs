@@ -4,6 +4,7 @@ using Doozy.Engine.UI;
 using MoreMountains.Tools;
 using System.Collections;
 using TMPro;
+using MoreMountains.CorgiEngine;
 using UnityEngine;
 
 /// <summary>

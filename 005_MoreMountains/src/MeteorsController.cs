@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Grandmaster;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
 using UnityEngine;

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using MoreMountains.Tools;
+using MoreMountains.CorgiEngine;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Grandmaster;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
 using UnityEngine;

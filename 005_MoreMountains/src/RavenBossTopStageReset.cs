@@ -1,5 +1,4 @@
 using MoreMountains.CorgiEngine;
-using MoreMountains.Feedbacks;
 using UnityEngine;
 
 public class RavenBossTopStageReset : MonoBehaviour {

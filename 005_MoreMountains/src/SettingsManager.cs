@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Assets.SimpleLocalization;
-using JALVIBEXUtilities;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
 using UnityEngine;

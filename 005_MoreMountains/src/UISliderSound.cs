@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using MoreMountains.Tools;
 using MoreMountains.CorgiEngine;
 using Rewired;
-using JALVIBEX.Extensions;
 using UnityEngine.EventSystems;
 
 public class UISliderSound : MonoBehaviour

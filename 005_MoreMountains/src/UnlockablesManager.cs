@@ -39,7 +39,7 @@ public struct UnlockablesEvent
 	/// <param name="type">The type of event occurring</param>
 	/// <param name="unlock">Whether to unlock the unlockable</param>
 	/// <param name="progress">The amount of progress to add (defaults to 1)</param>
-	public UnlockablesEvent(string unlockableID, UnlockableEventType type, bool unlock, int progress = 1)
+	public UnlockablesEvent(string unlockableID, UnlockableEventType type = UnlockableEventType.Simple, bool unlock = true, int progress = 1)
 	{
 		UnlockableID = unlockableID;
 		Type = type;

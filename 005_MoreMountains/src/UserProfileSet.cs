@@ -1,4 +1,3 @@
-using JALVIBEX.ConsoleManagers.Analytics;
 using JALVIBEX.ConsoleManagers.User;
 using MoreMountains.Tools;
 using UnityEngine;
@@ -99,7 +98,7 @@ public class UserProfileSet : MonoBehaviour
 
             // The icon arrives asynchronously. On failure the backup texture is used, and if
             // neither is available the image and name stay hidden.
-            PlayerLoginInfoManager.Instance.UserInfo.GetUserIconAsync(ConsoleUserManager.UserIconSize.eMedium, (a_success, a_texture) =>
+            PlayerLoginInfoManager.Instance.UserInfo.GetUserIconAsync(ConsoleUserManager.UserIconSize.Medium, (a_success, a_texture) =>
             {
                 if(a_success)
                 {

@@ -115,7 +115,7 @@ public class VillageCeremonyCutSceneHelper : CutsceneHelper
 
     public void MoveYuiToPosition()
     {
-       _npc_yui.SetBrainState(NPC_YuiYoung.BrainStatesYui.CelebratingEnd);
+       _npc_yui.SetBrainState("CelebratingEnd");
     }
     
     /// <summary>

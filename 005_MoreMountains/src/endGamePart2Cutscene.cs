@@ -1,7 +1,6 @@
 using DG.Tweening;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
-using Scripts.Project;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;

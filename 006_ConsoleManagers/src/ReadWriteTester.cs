@@ -86,7 +86,7 @@ public class ReadWriteTester : MonoBehaviour
     public void SignIn()
     {
         // Signs in directly, bypassing ConsoleStartup, so no startup events fire.
-        ConsoleUserManager.Instance.SignInPrimaryUser(SignInResult);
+        ConsoleUserManager.Instance.SignInPrimaryUser(SignInResult, 0);
     }
     private void SignInResult(bool a_Result, IConsoleUser a_User)
     {

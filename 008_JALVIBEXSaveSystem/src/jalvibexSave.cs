@@ -482,8 +482,8 @@ namespace JALVIBEX.SaveSystem
 		}
 
 		/// <summary>
-		/// On a first run only the folders are made and no save is selected; otherwise the first
-		/// known save, or a new default one, becomes current and is replaced by its disk copy if
+		/// On a first run the folders are made and a new default save becomes current; otherwise the
+		/// first known save, or a new default one, becomes current and is replaced by its disk copy if
 		/// one exists.
 		/// </summary>
 		static void InitialiseDefaultSystem()
@@ -514,6 +514,8 @@ namespace JALVIBEX.SaveSystem
 				Directory.CreateDirectory( JALVIBEXApplication.ConsoleSafePersistentDataPath + m_saveFolder );
 				Directory.CreateDirectory( JALVIBEXApplication.ConsoleSafePersistentDataPath + m_saveFolderSynced );
 				Directory.CreateDirectory( JALVIBEXApplication.ConsoleSafePersistentDataPath + m_saveFolderLocal );
+				if( m_currentSave == null )
+					CreateSave( jalvibexSaveFile.DefaultFileName );
 			}
 		}
 

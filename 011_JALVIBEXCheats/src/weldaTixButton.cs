@@ -56,7 +56,7 @@ namespace JALVIBEX.Cheats
         {
             switch(a_Action)
             {
-                case UIInputAction.B:
+                case UIInputAction.CONFIRM:
                     // Calls the listeners directly, so a controller press needs no pointer or
                     // EventSystem focus.
                     m_Button.onClick.Invoke();

@@ -512,8 +512,8 @@ namespace JALVIBEX.Cheats
         {
             switch(a_Action)
             {
-                case UIInputAction.A:
-                case UIInputAction.B:
+                case UIInputAction.CANCEL:
+                case UIInputAction.CONFIRM:
                 case UIInputAction.UP:
                 case UIInputAction.DOWN:
                 case UIInputAction.RIGHT:
@@ -540,8 +540,8 @@ namespace JALVIBEX.Cheats
                                 m_ControlIndex = 0;
                             m_CheatControls[m_ControlIndex].SendInputAction(UIInputAction.SELECT);
                             break;
-                        case UIInputAction.B:
-                            m_CheatControls[m_ControlIndex].SendInputAction(UIInputAction.B);
+                        case UIInputAction.CONFIRM:
+                            m_CheatControls[m_ControlIndex].SendInputAction(UIInputAction.CONFIRM);
                             break;
                         default:
                             break;
@@ -602,9 +602,9 @@ namespace JALVIBEX.Cheats
             // while closed.
             m_CheatCanvas.enabled = a_Open;
             if(a_Open)
-                m_UIState = rentaTroState.IN;
+                m_UIState = rentaTroState.OPEN;
             else
-                m_UIState = rentaTroState.OUT;
+                m_UIState = rentaTroState.CLOSED;
         }
 
         /// <summary>

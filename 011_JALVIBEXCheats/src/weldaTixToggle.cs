@@ -53,10 +53,10 @@ namespace JALVIBEX.Cheats
                     // value, the next Update restores the getter's value.
                     m_Toggle.isOn = !m_Toggle.isOn;
                     break;
-                case UIInputAction.FORWARD:
+                case UIInputAction.SELECT:
                     m_Toggle.Select();
                     break;
-                case UIInputAction.BACK:
+                case UIInputAction.DESELECT:
                     m_Toggle.OnDeselect((BaseEventData)null);
                     break;
             }

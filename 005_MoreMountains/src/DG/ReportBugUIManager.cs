@@ -16,7 +16,7 @@ namespace DG
     /// Bug report window. The IsOpen checks make open and close run strictly in turn, so each pause
     /// toggle has a matching one.
     /// </summary>
-    public class ReportBugUIManager : Singleton<ReportBugUIManager>
+    public class ReportBugUIManager : DG.Util.Singleton<ReportBugUIManager>
     {
         //UI object
         [Header("UI objects")]

@@ -1,5 +1,6 @@
 using System;
 using Pixelplacement;
+using MoreMountains.Tools;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

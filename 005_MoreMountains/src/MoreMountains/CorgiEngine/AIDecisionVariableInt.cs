@@ -1,4 +1,5 @@
 using Pixelplacement;
+using MoreMountains.Tools;
 using UnityEngine;
 
 namespace MoreMountains.CorgiEngine

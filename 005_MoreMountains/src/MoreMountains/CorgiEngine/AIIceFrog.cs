@@ -1,6 +1,5 @@
 using UnityEngine;
 using MoreMountains.Tools;
-using MoreMountains.Feedbacks;
 
 namespace MoreMountains.CorgiEngine
 {

@@ -1,7 +1,6 @@
 using System;
 using MoreMountains.Tools;
 using Pixelplacement;
-using RotaryHeart.Lib.SerializableDictionary;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

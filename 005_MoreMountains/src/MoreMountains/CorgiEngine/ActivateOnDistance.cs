@@ -170,13 +170,13 @@ namespace MoreMountains.CorgiEngine
             if (justTriggeredOnEnter)
             {
                 if (GetComponent<StateComponent>()
-                    && GetComponent<StateComponent>().State == StateComponent.States.Deactivated)
+                    && GetComponent<StateComponent>().State == StateComponent.States.Inactivated)
                 {
                     GetComponent<StateComponent>().InitState();
                 }
 
                 if (_spawnObject != null && _spawnObject.GetComponent<StateComponent>()
-                    && _spawnObject.GetComponent<StateComponent>().State == StateComponent.States.Deactivated)
+                    && _spawnObject.GetComponent<StateComponent>().State == StateComponent.States.Inactivated)
                 {
                     _spawnObject.GetComponent<StateComponent>().InitState();
                 }
@@ -204,7 +204,7 @@ namespace MoreMountains.CorgiEngine
 
             // A Deactivated StateComponent on this object blocks hiding entirely.
             if (GetComponent<StateComponent>()
-                && GetComponent<StateComponent>().State == StateComponent.States.Deactivated)
+                && GetComponent<StateComponent>().State == StateComponent.States.Inactivated)
             {
                 return;
             }
@@ -266,7 +266,7 @@ namespace MoreMountains.CorgiEngine
 		{
 			if(IgnoreActivator && !force) return;
 
-            if (GetComponent<StateComponent>() && GetComponent<StateComponent>().State == StateComponent.States.Deactivated)
+            if (GetComponent<StateComponent>() && GetComponent<StateComponent>().State == StateComponent.States.Inactivated)
             {
                 return;
             }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using MoreMountains.CorgiEngine;
-using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
 using UnityEngine.Events;
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-using MoreMountains.Feedbacks;
-using MoreMountains.FeedbacksForThirdParty;
 using MoreMountains.Tools;
 using MoreMountains.CorgiEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using MoreMountains.Tools;
-using MK.BGLevelManager;
 
 namespace MoreMountains.CorgiEngine
 {	

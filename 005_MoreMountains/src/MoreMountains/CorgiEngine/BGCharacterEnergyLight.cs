@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using MK.BGLevelManager;
 using MoreMountains.Tools;
 
 namespace MoreMountains.CorgiEngine

@@ -1,7 +1,6 @@
 using UnityEngine;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
-using MoreMountains.Feedbacks;
 
 namespace MoreMountains.CorgiEngine
 {

@@ -225,7 +225,7 @@ namespace MoreMountains.CorgiEngine
             if (doKickback)
             {
                 //Do Kickback
-                BGKickback.DoKickback(_controller, KickbackStyles.StompKickback, disableInput: false, null, "yui_stun_enemy", new Vector2());
+                BGKickback.DoKickback(_controller, KickbackStyles.StompKickback, checkMovementState: false, null, "yui_stun_enemy", new Vector2());
             }
 
             // at the end of the Megastomp, if we were megastomping, we make it stop	

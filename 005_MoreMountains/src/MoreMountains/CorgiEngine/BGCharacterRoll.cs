@@ -276,7 +276,7 @@ namespace MoreMountains.CorgiEngine
 
 			if (_doKickback) {
 				//Do Kickback
-				BGKickback.DoKickback (_controller, KickbackStyles.PlatformHitKickback, disableInput: false, null, "yui_stun_enemy", new Vector2 ());
+				BGKickback.DoKickback (_controller, KickbackStyles.PlatformHitKickback, checkMovementState: false, null, "yui_stun_enemy", new Vector2 ());
 			}
 
 			// at the end of the roll, if we were rolling, we make it stop

@@ -109,7 +109,7 @@ namespace MoreMountains.CorgiEngine
 				_character.ChangeState(CharacterStates.MovementStates.SwimmingIdle);	
 				if (WaterEntryEffect != null)
 				{
-					Instantiate(WaterEntryEffect, transform.position,System.Quaternion.identity);
+					Instantiate(WaterEntryEffect, transform.position,Quaternion.identity);
 				}
 			}	
 		}
@@ -121,7 +121,7 @@ namespace MoreMountains.CorgiEngine
 		{	
 			if (WaterExitEffect != null)
 			{
-				Instantiate (WaterExitEffect, transform.position, System.Quaternion.identity);
+				Instantiate (WaterExitEffect, transform.position, Quaternion.identity);
 			}
 		}
 	}

@@ -1,6 +1,3 @@
-using JALVIBEXUtilities.BattleGame.Level;
-using JALVIBEXUtilities.BattleGame.Utilities;
-using DayNight;
 using Game2DWaterKit;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;

@@ -1,6 +1,5 @@
 using MoreMountains.Tools;
 using UnityEngine;
-using Michsky.UI.Shift;
 
 namespace MoreMountains.CorgiEngine
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JALVIBEXUtilities;
 using MoreMountains.Tools;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using MoreMountains.Tools;
-using MoreMountains.Feedbacks;
 using UnityEngine;
 
 namespace MoreMountains.CorgiEngine

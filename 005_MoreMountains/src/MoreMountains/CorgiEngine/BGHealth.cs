@@ -1,6 +1,5 @@
 using UnityEngine;
 using MoreMountains.Tools;
-using MoreMountains.Feedbacks;
 using System;
 using System.Collections;
 using JALVIBEX.ConsoleManagers.Achievements;

@@ -78,7 +78,7 @@ namespace MoreMountains.CorgiEngine
         public bool IsLevelStarted;
 
         [ReadOnly]
-        public ProCamera2D.UpdateType CameraUpdateType;
+        public UpdateType CameraUpdateType;
 
         [SerializeField]
         protected ProCamera2D _instanceCamera2d;
@@ -210,7 +210,7 @@ namespace MoreMountains.CorgiEngine
                     // Camera updates are stopped while the player is dead. The Respawn case
                     // restores the type saved in CameraUpdateType, which is captured near the end
                     // of LevelStart, so a death before that point restores the default value.
-                    Camera2d.UpdateType = ProCamera2D.UpdateType.ManualUpdate;
+                    Camera2d.UpdateType = UpdateType.ManualUpdate;
                     SoundManager.Instance.StopAllAmbients();
 
                     // The coroutine is started by name, so renaming PlayerDeathDelay stops it from

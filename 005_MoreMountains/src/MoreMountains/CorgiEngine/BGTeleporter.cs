@@ -5,7 +5,6 @@ using MoreMountains.Tools;
 using UnityEngine.Events;
 using System;
 using UnityEngine.SceneManagement;
-using JALVIBEXUtilities;
 
 namespace MoreMountains.CorgiEngine
 {	

@@ -50,7 +50,7 @@ namespace MoreMountains.CorgiEngine
             // The player is detached from any moving platform first, so the kickback starts from a
             // free controller.
             _controller.DetachFromMovingPlatform();
-            BGKickback.DoKickback(_controller, KickbackStyles.ButtonMegastompKickback);       
+            BGKickback.DoKickback(_controller, KickbackStyles.ButtonMegastompKickback, false);       
         }
 
         protected void OnEffects()

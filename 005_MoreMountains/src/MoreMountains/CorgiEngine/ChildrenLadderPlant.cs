@@ -220,7 +220,7 @@ namespace MoreMountains.CorgiEngine
 			{
 				_health.Revive();
 			}
-			_stateComponent.SetState((int)StateComponent.States.Deactivated);
+			_stateComponent.SetState((int)StateComponent.States.Inactivated);
 
 			Helpers.ResetParameters(_animator);
 			_animator.SetTrigger("UnGrow");
@@ -259,7 +259,7 @@ namespace MoreMountains.CorgiEngine
 				{
 					_health.Revive();
 				}
-				_stateComponent.SetState((int)StateComponent.States.Deactivated);
+				_stateComponent.SetState((int)StateComponent.States.Inactivated);
 
 				_isLadderBranchesGrown = false;
 				EnableCollider();

@@ -80,7 +80,7 @@ namespace MoreMountains.CorgiEngine
                 Helpers.ResetParameters(_animator);
                 _animator.SetTrigger("Off");
                 PropellerState.ChangeState(PropellerStates.Off);
-                _stateComponent.SetState((int)StateComponent.States.Deactivated);
+                _stateComponent.SetState((int)StateComponent.States.Inactivated);
                 PlayHideSfx();
                 _wasChanged = true;
                 EventOnInactivate.Invoke();

@@ -8,7 +8,7 @@ namespace MoreMountains.CorgiEngine
 		public GameMethods GameMethod;
 		public int Count; // number of crystals to trigger events for
 
-		public CorgiEngineGameEvent(GameMethods gameMethod, int count)
+		public CorgiEngineGameEvent(GameMethods gameMethod, int count = 0)
 		{
 			GameMethod = gameMethod;
 			Count = count;

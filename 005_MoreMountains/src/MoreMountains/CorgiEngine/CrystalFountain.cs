@@ -169,7 +169,7 @@ namespace MoreMountains.CorgiEngine
                 Invoke("PlayCrystalSpawnSfx", CrystalSpawnSFXDelay);
 
                 // BonusOnHit releases the bonuses.
-                _bonusOnHit.OnHit();
+                _bonusOnHit.OnHit(false);
                 Activated.SetActive(false);
 
                 if (FountainCoreStopSFX != ""
@@ -186,7 +186,7 @@ namespace MoreMountains.CorgiEngine
                 // Coroutines stop when this object is deactivated. It must stay active for
                 // DelayBeforeUnfreeze seconds for the unfreeze and EventOnEnd to happen.
                 StartCoroutine(EnablePlayerInput(DelayBeforeUnfreeze));
-                _stateComponent.SetState(StateComponent.States.Inactivated);
+                _stateComponent.SetState((int)StateComponent.States.Inactivated);
             }
         }
 

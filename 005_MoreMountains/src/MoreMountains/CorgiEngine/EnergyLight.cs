@@ -1,5 +1,4 @@
 using UnityEngine;
-using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
 using MoreMountains.CorgiEngine;
 

@@ -6,8 +6,6 @@ using MoreMountains.Tools;
 using System.Linq;
 using JALVIBEX.ConsoleManagers.Achievements;
 using JALVIBEX.Console;
-using Encore.Examples.SaveLoad;
-using MoreMountains.Feedbacks;
 
 namespace MoreMountains.CorgiEngine
 {

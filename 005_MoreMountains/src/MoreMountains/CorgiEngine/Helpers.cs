@@ -22,7 +22,7 @@ namespace MoreMountains.CorgiEngine
         /// alpha 0.4 fades from 1 to 0.4. A null parent yields nothing. With immediately set, the
         /// target alpha is applied at once and nothing is waited on.
         /// </summary>
-        public static IEnumerator FadeMultipleSprites(GameObject parentObject, float duration, float alpha, bool immediately)
+        public static IEnumerator FadeMultipleSprites(GameObject parentObject, float duration, float alpha, bool immediately = false)
         {
             if (parentObject == null)
             {
@@ -76,7 +76,7 @@ namespace MoreMountains.CorgiEngine
         /// Takes an instance from the CFX pool and places it on the parent. Returns null if no
         /// prefab is given or the pool gives nothing. parentObject must not be null.
         /// </summary>
-        public static ParticleSystem PlayParticle(GameObject particleGameObject, GameObject parentObject, bool setParent = false, bool flipX = false, Vector3 offset = default(Vector3))
+        public static ParticleSystem PlayParticle(this GameObject particleGameObject, GameObject parentObject, bool setParent = false, bool flipX = false, Vector3 offset = default(Vector3))
         {
 
             if (particleGameObject)

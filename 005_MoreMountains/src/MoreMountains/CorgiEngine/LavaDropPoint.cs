@@ -1,6 +1,5 @@
 using UnityEngine;
 using MoreMountains.Tools;
-using MoreMountains.Feedbacks;
 using MoreMountains.CorgiEngine;
 
 namespace MoreMountains.CorgiEngine

@@ -1,7 +1,5 @@
 using System;
-using HutongGames.PlayMaker;
 using MoreMountains.CorgiEngine;
-using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
 using UnityEngine;
 using UnityEngine.Events;

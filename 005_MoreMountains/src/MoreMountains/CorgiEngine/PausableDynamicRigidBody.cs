@@ -1,5 +1,4 @@
 using System;
-using DarkTonic.MasterAudio;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
 using UnityEngine;

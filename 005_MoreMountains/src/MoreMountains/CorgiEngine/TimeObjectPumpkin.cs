@@ -12,7 +12,7 @@ namespace MoreMountains.CorgiEngine
 			{
 				transform.parent.GetComponent<Collider2D>().enabled = false;
 			}
-			else if (transform.parent.GetComponent<Pumpkin>().State == Lever.States.TurnedOff)
+			else if (transform.parent.GetComponent<Pumpkin>().State == Chest.States.Closed)
 			{
 				transform.parent.GetComponent<Collider2D>().enabled = true;
 			}

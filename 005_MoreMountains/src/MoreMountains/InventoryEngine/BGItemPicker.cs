@@ -3,7 +3,6 @@ using System.Collections;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
 using System.Collections.Generic;
-using MoreMountains.Feedbacks;
 
 namespace MoreMountains.InventoryEngine
 {

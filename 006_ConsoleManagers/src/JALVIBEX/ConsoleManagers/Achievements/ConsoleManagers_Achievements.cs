@@ -43,7 +43,7 @@ namespace JALVIBEX.ConsoleManagers.Achievements
         }
 
         //Uses primary user by default
-        public void UpdateAchievementProgress(AchievementData a_Achievement, int a_ValueToAdd)
+        public void UpdateAchievementProgress(AchievementData a_Achievement, int a_ValueToAdd = 1)
         {
             // Uses whatever ConsoleUserManager reports as primary at call time, even if that is
             // null.

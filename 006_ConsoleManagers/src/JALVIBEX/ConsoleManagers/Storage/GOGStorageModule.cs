@@ -5,6 +5,7 @@ using System.IO;
 using UnityEngine;
 
 namespace JALVIBEX.ConsoleManagers.Storage {
+	using Galaxy = global::Galaxy;
 	/// <summary>
 	/// Signed in to Galaxy, files go to Galaxy cloud storage as "&lt;GalaxyID&gt;/&lt;saveID&gt;".
 	/// Signed out, they go to a local file at &lt;persistent path&gt;/Save/&lt;saveID&gt;.

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 
 namespace JALVIBEX.ConsoleManagers.User {
+	using Galaxy = global::Galaxy;
 	/// <summary>
 	/// Basic GOG User.
 	/// </summary>

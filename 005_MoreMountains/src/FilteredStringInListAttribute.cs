@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Inspector hint: the string field takes one of the values listed by a member of a helper type.
+/// </summary>
+public class FilteredStringInListAttribute : PropertyAttribute
+{
+    public Type HelperType { get; private set; }
+    public string MemberName { get; private set; }
+
+    public FilteredStringInListAttribute(Type helperType, string memberName)
+    {
+        HelperType = helperType;
+        MemberName = memberName;
+    }
+}

@@ -1,0 +1,10 @@
+namespace MoreMountains.CorgiEngine
+{
+    /// <summary>
+    /// Game actions carried by CorgiEngineGameEvent.
+    /// </summary>
+    public enum GameMethods
+    {
+        RefillHealth, IncreaseMaximumHealth, TakeOrUseInventoryItem, MalfunctioningTimeFreeze, AddHeartPiece, ConsumeCrystal
+    }
+}

@@ -1,0 +1,10 @@
+namespace MoreMountains.CorgiEngine
+{
+    /// <summary>
+    /// Which controller motors vibrate.
+    /// </summary>
+    public enum VibrationMode
+    {
+        AllMotors, LeftMotor, RightMotor
+    }
+}

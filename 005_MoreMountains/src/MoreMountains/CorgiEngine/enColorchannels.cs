@@ -1,0 +1,10 @@
+namespace MoreMountains.CorgiEngine
+{
+    /// <summary>
+    /// Colour channels LightColorAnimation animates.
+    /// </summary>
+    public enum enColorchannels
+    {
+        all, red, green, blue
+    }
+}

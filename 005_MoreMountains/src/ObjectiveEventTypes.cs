@@ -1,0 +1,7 @@
+/// <summary>
+/// What an ObjectiveEvent does.
+/// </summary>
+public enum ObjectiveEventTypes
+{
+    SetNewObjective, ObjectiveCompleted, UpdateObjectiveText, ClearAllObjetives, SetIngameObjectiveText
+}

@@ -1,0 +1,21 @@
+// Stand-in for the rest of Doozy UI the project names: the back button switch, and the namespaces it only imports.
+namespace Doozy.Engine.UI.Input
+{
+	/// <summary>The back button: Disable/Enable nest (each Disable needs an Enable).</summary>
+	public static class BackButton
+	{
+		static int s_DisableLevel;
+
+		public static bool IsEnabled { get { return s_DisableLevel == 0; } }
+
+		public static void Disable() { s_DisableLevel++; }
+		public static void Enable() { if (s_DisableLevel > 0) s_DisableLevel--; }
+	}
+}
+
+// The project imports these namespaces without naming a type from them; each holds one empty class so that the namespace exists.
+namespace Doozy.Engine.UI.Settings { public class UIPopupSettings { } }
+namespace Doozy.Engine.Settings { public class DoozySettings { } }
+namespace Doozy.Engine.Settings.Modules { public class ModuleSettings { } }
+namespace Doozy.Engine.Extensions { public static class UnityExtensions { } }
+namespace Doozy.Engine.Utils.ColorModels { public struct HSL { } }

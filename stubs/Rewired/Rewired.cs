@@ -1,0 +1,397 @@
+// Stand-in for Rewired (Rewired): one player (id 0) with the keyboard and mouse, no joystick connected (until the host connects one) and no action data, so no button is pressed and no axis moves.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Rewired.Data;
+using UnityEngine;
+
+namespace Rewired
+{
+	public enum ControllerType { Keyboard, Mouse, Joystick, Custom }
+	public enum InputActionType { Axis, Button }
+	public enum AxisRange { Full, Positive, Negative }
+	public enum Pole { Positive, Negative }
+
+	/// <summary>
+	/// Rewired's entry point. The action and map data (made in Rewired's editor) isn't here: the action
+	/// categories are empty and the player has no controller maps. Controller events fire only when the host
+	/// connects or disconnects a joystick (StandInConnectJoystick / StandInDisconnectJoystick).
+	/// </summary>
+	public static class ReInput
+	{
+		// The controllers come first: making the player assigns the keyboard and mouse to it.
+		static readonly ControllerHelper s_Controllers = new ControllerHelper();
+		static readonly PlayerHelper s_Players = new PlayerHelper();
+		static readonly MappingHelper s_Mapping = new MappingHelper();
+		static readonly UnityTouch s_Touch = new UnityTouch();
+		static readonly UserDataStore s_UserDataStore = new UserDataStore_PlayerPrefs();
+
+		public static bool isReady { get { return true; } }
+		public static PlayerHelper players { get { return s_Players; } }
+		public static ControllerHelper controllers { get { return s_Controllers; } }
+		public static MappingHelper mapping { get { return s_Mapping; } }
+		public static UnityTouch touch { get { return s_Touch; } }
+		public static UserDataStore userDataStore { get { return s_UserDataStore; } }
+
+		public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
+		public static event Action<ControllerStatusChangedEventArgs> ControllerPreDisconnectEvent;
+		public static event Action<ControllerStatusChangedEventArgs> ControllerDisconnectedEvent;
+
+		/// <summary>Stand-in only (the host's part): a joystick is plugged in. It joins the controllers, is assigned to
+		/// player 0 (Rewired's auto-assign), then ControllerConnectedEvent fires.</summary>
+		public static void StandInConnectJoystick(Joystick joystick)
+		{
+			if (joystick == null || s_Controllers.Joysticks.Contains(joystick)) return;
+			s_Controllers.Joysticks.Add(joystick);
+			s_Players.GetPlayer(0).controllers.AddController(joystick, true);
+			if (ControllerConnectedEvent != null) ControllerConnectedEvent(new ControllerStatusChangedEventArgs(joystick.name, joystick.id, joystick.type, joystick));
+		}
+
+		/// <summary>Stand-in only: a joystick is unplugged. ControllerPreDisconnectEvent fires, it leaves the controllers and
+		/// the player, then ControllerDisconnectedEvent fires.</summary>
+		public static void StandInDisconnectJoystick(Joystick joystick)
+		{
+			if (joystick == null || !s_Controllers.Joysticks.Contains(joystick)) return;
+			var args = new ControllerStatusChangedEventArgs(joystick.name, joystick.id, joystick.type, joystick);
+			if (ControllerPreDisconnectEvent != null) ControllerPreDisconnectEvent(args);
+			s_Controllers.Joysticks.Remove(joystick);
+			s_Players.GetPlayer(0).controllers.RemoveController(joystick);
+			if (ControllerDisconnectedEvent != null) ControllerDisconnectedEvent(args);
+		}
+
+		public class PlayerHelper
+		{
+			readonly Player m_Player = new Player(0, "Player0");
+
+			public Player GetPlayer(int playerId)
+			{
+				if (playerId == m_Player.id) return m_Player;
+				Debug.LogError("Rewired: no player with id " + playerId + ".");
+				return null;
+			}
+		}
+
+		public class ControllerHelper
+		{
+			readonly List<Joystick> m_Joysticks = new List<Joystick>();
+
+			public Keyboard Keyboard { get; private set; }
+			public Mouse Mouse { get; private set; }
+			public IList<Joystick> Joysticks { get { return m_Joysticks; } }
+
+			public ControllerHelper()
+			{
+				Keyboard = new Keyboard();
+				Mouse = new Mouse();
+			}
+		}
+
+		public class MappingHelper
+		{
+			/// <summary>The actions of a category: none here, as the action data isn't available.</summary>
+			public IEnumerable<InputAction> ActionsInCategory(string categoryName) { return Enumerable.Empty<InputAction>(); }
+
+			/// <summary>A new instance of the rule set with this id (its rules live in the missing data, so it carries only the id).</summary>
+			public ControllerMapEnabler.RuleSet GetControllerMapEnablerRuleSetInstance(int ruleSetId)
+			{
+				return new ControllerMapEnabler.RuleSet { id = ruleSetId };
+			}
+		}
+
+		/// <summary>Touches, as Unity's Input reports them.</summary>
+		public class UnityTouch
+		{
+			public int touchCount { get { return Input.touchCount; } }
+			public Touch[] touches { get { return Input.touches; } }
+			public Touch GetTouch(int index) { return Input.GetTouch(index); }
+		}
+	}
+
+	public class Player
+	{
+		readonly ControllerHelper m_Controllers;
+
+		public int id { get; private set; }
+		public string name { get; private set; }
+		public ControllerHelper controllers { get { return m_Controllers; } }
+
+		public Player(int id, string name)
+		{
+			this.id = id;
+			this.name = name;
+			m_Controllers = new ControllerHelper(this);
+			m_Controllers.AddController(ReInput.controllers.Keyboard, false);
+			m_Controllers.AddController(ReInput.controllers.Mouse, false);
+		}
+
+		// No action data or maps, so no action is ever active.
+		public bool GetButton(string actionName) { return false; }
+		public bool GetButton(int actionId) { return false; }
+		public bool GetButtonDown(string actionName) { return false; }
+		public bool GetButtonDown(int actionId) { return false; }
+		public bool GetButtonUp(string actionName) { return false; }
+		public bool GetButtonUp(int actionId) { return false; }
+		public float GetAxis(string actionName) { return 0f; }
+		public float GetAxisRaw(string actionName) { return 0f; }
+		public Vector2 GetAxis2D(string xAxisActionName, string yAxisActionName) { return Vector2.zero; }
+		public Vector2 GetAxis2DPrev(string xAxisActionName, string yAxisActionName) { return Vector2.zero; }
+
+		/// <summary>Sets the motor on every joystick the player has (none here).</summary>
+		public void SetVibration(int motorIndex, float motorLevel) { SetVibration(motorIndex, motorLevel, 0f); }
+		public void SetVibration(int motorIndex, float motorLevel, float duration)
+		{
+			foreach (var j in m_Controllers.Joysticks) j.SetVibration(motorIndex, motorLevel, duration);
+		}
+
+		public void StopVibration()
+		{
+			foreach (var j in m_Controllers.Joysticks) j.StopVibration();
+		}
+
+		public class ControllerHelper
+		{
+			readonly Player m_Player;
+			readonly List<Controller> m_Controllers = new List<Controller>();
+			readonly MapHelper m_Maps;
+
+			public ControllerHelper(Player player)
+			{
+				m_Player = player;
+				m_Maps = new MapHelper(player);
+			}
+
+			public MapHelper maps { get { return m_Maps; } }
+			public IList<Joystick> Joysticks { get { return m_Controllers.OfType<Joystick>().ToList(); } }
+			public int joystickCount { get { return m_Controllers.Count(c => c is Joystick); } }
+			public Mouse Mouse { get { return m_Controllers.OfType<Mouse>().FirstOrDefault(); } }
+
+			public Controller GetController(ControllerType controllerType, int controllerId)
+			{
+				return m_Controllers.FirstOrDefault(c => c.type == controllerType && c.id == controllerId);
+			}
+
+			public void AddController(Controller controller, bool removeFromOtherPlayers)
+			{
+				if (controller != null && !m_Controllers.Contains(controller)) m_Controllers.Add(controller);
+			}
+
+			public void RemoveController(Controller controller) { m_Controllers.Remove(controller); }
+
+			public void ClearControllersOfType(ControllerType controllerType)
+			{
+				m_Controllers.RemoveAll(c => c.type == controllerType);
+			}
+		}
+
+		/// <summary>The player's controller maps (none are loaded here: their data isn't available) and its map enabler.</summary>
+		public class MapHelper
+		{
+			readonly Player m_Player;
+			readonly List<ControllerMap> m_Maps = new List<ControllerMap>();
+
+			public MapHelper(Player player)
+			{
+				m_Player = player;
+				mapEnabler = new ControllerMapEnabler();
+			}
+
+			public ControllerMapEnabler mapEnabler { get; private set; }
+			public IList<ControllerMap> AllMaps { get { return m_Maps; } }
+
+			public ControllerMap GetMap(ControllerType controllerType, int controllerId, string categoryName, string layoutName)
+			{
+				return m_Maps.FirstOrDefault(m => m.controllerType == controllerType && m.controllerId == controllerId
+					&& m.categoryName == categoryName && m.layoutName == layoutName);
+			}
+
+			/// <summary>Replaces the maps of this controller type by the defaults from the data (none here).</summary>
+			public void LoadDefaultMaps(ControllerType controllerType)
+			{
+				m_Maps.RemoveAll(m => m.controllerType == controllerType);
+			}
+
+			public void SetMapsEnabled(bool state, string categoryName)
+			{
+				foreach (var m in m_Maps) if (m.categoryName == categoryName) m.enabled = state;
+			}
+		}
+	}
+
+	public abstract class Controller
+	{
+		public int id { get; protected set; }
+		public string name { get; protected set; }
+		public ControllerType type { get; protected set; }
+	}
+
+	public class Keyboard : Controller
+	{
+		public Keyboard() { id = 0; name = "Keyboard"; type = ControllerType.Keyboard; }
+	}
+
+	/// <summary>The mouse, as Unity's Input reports it.</summary>
+	public class Mouse : Controller
+	{
+		public Mouse() { id = 0; name = "Mouse"; type = ControllerType.Mouse; }
+
+		public Vector2 screenPosition { get { return Input.mousePosition; } }
+		// The stand-in's mouse position changes only when set, so the previous frame's is the same.
+		public Vector2 screenPositionPrev { get { return Input.mousePosition; } }
+
+		public bool GetAnyButton() { return Input.GetMouseButton(0) || Input.GetMouseButton(1) || Input.GetMouseButton(2); }
+	}
+
+	public class Joystick : Controller
+	{
+		readonly float[] m_Motors;
+
+		public Joystick(int id, string name, int vibrationMotorCount)
+		{
+			this.id = id;
+			this.name = name;
+			type = ControllerType.Joystick;
+			m_Motors = new float[vibrationMotorCount];
+		}
+
+		public int vibrationMotorCount { get { return m_Motors.Length; } }
+
+		public void SetVibration(int motorIndex, float motorLevel, float duration)
+		{
+			if (motorIndex >= 0 && motorIndex < m_Motors.Length) m_Motors[motorIndex] = Mathf.Clamp01(motorLevel);
+		}
+
+		public void StopVibration() { for (int i = 0; i < m_Motors.Length; i++) m_Motors[i] = 0f; }
+	}
+
+	public class ControllerStatusChangedEventArgs : EventArgs
+	{
+		public ControllerStatusChangedEventArgs(string name, int controllerId, ControllerType controllerType, Controller controller)
+		{
+			this.name = name;
+			this.controllerId = controllerId;
+			this.controllerType = controllerType;
+			this.controller = controller;
+		}
+
+		public string name { get; private set; }
+		public int controllerId { get; private set; }
+		public ControllerType controllerType { get; private set; }
+		public Controller controller { get; private set; }
+	}
+
+	public class InputAction
+	{
+		public int id;
+		public string name;
+		public InputActionType type;
+		public string positiveDescriptiveName;
+		public string negativeDescriptiveName;
+	}
+
+	/// <summary>One binding in a map: an element of the controller bound to an action.</summary>
+	public class ActionElementMap
+	{
+		public int id;
+		public int actionId;
+		public int elementIdentifierId;
+		public string elementIdentifierName;
+		public AxisRange axisRange = AxisRange.Positive;
+		public Pole axisContribution = Pole.Positive;
+
+		/// <summary>Whether a field for this axis range shows this binding (full axes in Full, one-sided ones by their pole).</summary>
+		public bool ShowInField(AxisRange fieldAxisRange)
+		{
+			if (fieldAxisRange == AxisRange.Full) return axisRange == AxisRange.Full;
+			if (axisRange == AxisRange.Full) return false;
+			return fieldAxisRange == AxisRange.Positive ? axisContribution == Pole.Positive : axisContribution == Pole.Negative;
+		}
+	}
+
+	public class ControllerMap
+	{
+		public ControllerType controllerType;
+		public int controllerId;
+		public string categoryName;
+		public string layoutName;
+		public bool enabled = true;
+		public readonly List<ActionElementMap> AllMaps = new List<ActionElementMap>();
+
+		public IEnumerable<ActionElementMap> ElementMapsWithAction(int actionId) { return AllMaps.Where(m => m.actionId == actionId); }
+	}
+
+	/// <summary>Enables maps by rule sets; keeps the rule sets and whether it is enabled.</summary>
+	public class ControllerMapEnabler
+	{
+		public bool enabled;
+		public List<RuleSet> ruleSets = new List<RuleSet>();
+
+		/// <summary>Applies the rule sets to the player's maps (their rules live in the missing data).</summary>
+		public void Apply() { }
+
+		public class RuleSet
+		{
+			public int id;
+			public string tag;
+			public bool enabled = true;
+		}
+	}
+
+	public struct ControllerPollingInfo
+	{
+		public ControllerPollingInfo(Controller controller, int elementIdentifierId)
+		{
+			this.controller = controller;
+			this.elementIdentifierId = elementIdentifierId;
+		}
+
+		public Controller controller { get; private set; }
+		public int elementIdentifierId { get; private set; }
+	}
+
+	/// <summary>Rewired's Input Manager component (the scene object that owns the data).</summary>
+	public class InputManager : MonoBehaviour
+	{
+	}
+}
+
+namespace Rewired.Data
+{
+	public abstract class UserDataStore
+	{
+		public abstract void Save();
+	}
+
+	/// <summary>Saves each player's controller maps to PlayerPrefs (one key per map: its bindings as text).</summary>
+	public class UserDataStore_PlayerPrefs : UserDataStore
+	{
+		public string playerPrefsKeyPrefix = "RewiredSaveData";
+
+		public override void Save()
+		{
+			var player = ReInput.players.GetPlayer(0);
+			foreach (var map in player.controllers.maps.AllMaps)
+			{
+				string key = playerPrefsKeyPrefix + "|playerId=" + player.id + "|controllerType=" + map.controllerType + "|controllerId=" + map.controllerId
+					+ "|category=" + map.categoryName + "|layout=" + map.layoutName;
+				PlayerPrefs.SetString(key, string.Join(";", map.AllMaps.Select(a => a.actionId + ":" + a.elementIdentifierId + ":" + a.axisRange + ":" + a.axisContribution)));
+			}
+			PlayerPrefs.Save();
+		}
+	}
+}
+
+namespace Rewired.Data.Mapping
+{
+	// Imported by the project without naming a type; the class makes the namespace exist.
+	public class HardwareJoystickMap
+	{
+	}
+}
+
+namespace Rewired.Integration.UnityUI
+{
+	/// <summary>Rewired's UI input module; the stand-in's input comes through Unity's.</summary>
+	public class RewiredStandaloneInputModule : UnityEngine.EventSystems.StandaloneInputModule
+	{
+	}
+}
