@@ -32,7 +32,7 @@ namespace MoreMountains.CorgiEngine
 		public Vector2 PromptRelativePosition = Vector2.zero;
 		public Sprite PromptIcon;
 		/// whether the zone shows its text (game addition; set by the game's Fungus and tutorial code)
-		public bool ShowText = true;
+		public bool ShowText = false;
 		public UnityEvent OnActivation;
 
 		protected Collider2D _collider;

@@ -87,12 +87,6 @@ namespace MoreMountains.CorgiEngine
 			UpdateInputManagersInAbilities();
 		}
 
-		public virtual void SetInputManager(InputManager inputManager)
-		{
-			LinkedInputManager = inputManager;
-			UpdateInputManagersInAbilities();
-		}
-
 		protected virtual void UpdateInputManagersInAbilities()
 		{
 			if (_characterAbilities == null) { return; }
@@ -272,14 +266,6 @@ namespace MoreMountains.CorgiEngine
 			{
 				if (ability.enabled) { ability.Reset(); }
 			}
-		}
-
-		public virtual void Disable()
-		{
-			enabled = false;
-			if (_controller != null) { _controller.enabled = false; }
-			Collider2D collider = GetComponent<Collider2D>();
-			if (collider != null) { collider.enabled = false; }
 		}
 
 		protected virtual void OnEnable()

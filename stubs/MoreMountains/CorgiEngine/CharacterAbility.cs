@@ -123,12 +123,6 @@ namespace MoreMountains.CorgiEngine
 				|| button.State.CurrentState == MMInput.ButtonStates.ButtonPressed);
 		}
 
-		public virtual void ResetInput()
-		{
-			_horizontalInput = 0f;
-			_verticalInput = 0f;
-		}
-
 		public virtual void EarlyProcessAbility()
 		{
 			InternalHandleInput();

@@ -19,7 +19,7 @@ namespace MoreMountains.CorgiEngine
 		/// which additive scene part holds this checkpoint (game addition)
 		public int AdditiveScenePart = 0;
 		/// the lighting context the checkpoint sits in (game additions)
-		public bool IsInOutdoor = true;
+		public bool IsInOutdoor = false;
 		public bool IsInHouse = false;
 		public bool IsInTemple = false;
 		public bool IsInCave = false;

@@ -139,16 +139,6 @@ namespace MoreMountains.CorgiEngine
 			if (newIgnoredGameObject != null && !_ignoredGameObjects.Contains(newIgnoredGameObject)) { _ignoredGameObjects.Add(newIgnoredGameObject); }
 		}
 
-		public virtual void StopIgnoringObject(GameObject ignoredGameObject)
-		{
-			_ignoredGameObjects.Remove(ignoredGameObject);
-		}
-
-		public virtual void ClearIgnoreList()
-		{
-			_ignoredGameObjects.Clear();
-		}
-
 		protected virtual void OnTriggerStay2D(Collider2D collider)
 		{
 			Colliding(collider);

@@ -197,11 +197,6 @@ namespace MoreMountains.CorgiEngine
 			if (RotationMode == RotationModes.Strict8Directions) { _possibleAngleValues = new float[] { -180f, -135f, -90f, -45f, 0f, 45f, 90f, 135f, 180f }; }
 		}
 
-		public virtual void SetCurrentAim(Vector3 newAim)
-		{
-			_currentAim = newAim;
-		}
-
 		protected virtual void Update()
 		{
 			if (_weapon == null || _weapon.Owner == null) { return; }

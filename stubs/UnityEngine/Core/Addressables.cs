@@ -11,7 +11,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 	public enum AsyncOperationStatus { None = 0, Succeeded = 1, Failed = 2 }
 
 	/// <summary>Stand-in only: the shared state behind the handle structs.</summary>
-	public sealed class StandInOperation
+	public sealed partial class StandInOperation
 	{
 		public object Result;
 		public AsyncOperationStatus Status;

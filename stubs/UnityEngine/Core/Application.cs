@@ -97,6 +97,12 @@ namespace UnityEngine
 		}
 		public static void StandInRaiseQuitting() { var h = quitting; if (h != null) h(); }
 		public static void StandInRaiseFocus(bool focus) { isFocused = focus; var h = focusChanged; if (h != null) h(focus); }
+		/// <summary>UnityHost.Reset: events cleared, runtime values back to their defaults (version/productName/companyName are kept).</summary>
+		public static void StandInReset()
+		{
+			StandInClearEvents();
+			targetFrameRate = -1; runInBackground = false; isFocused = true; backgroundLoadingPriority = ThreadPriority.BelowNormal;
+		}
 		public static void StandInClearEvents() { logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null; wantsToQuit = null; focusChanged = null; }
 	}
 }

@@ -75,7 +75,7 @@ namespace UnityEngine
 namespace UnityEngine.StandIn
 {
 	/// <summary>The coroutine scheduler (stand-in only).</summary>
-	public static class Coroutines
+	public static partial class Coroutines
 	{
 		public enum Wait { NextFrame, Seconds, Custom, EndOfFrame, FixedUpdate, Coroutine, AsyncOperation }
 
@@ -199,9 +199,9 @@ namespace UnityEngine.StandIn
 	}
 
 	/// <summary>Invoke / InvokeRepeating timers on scaled time (stand-in only).</summary>
-	public static class Invokes
+	public static partial class Invokes
 	{
-		sealed class Entry { public MonoBehaviour Owner; public string Name; public float Time; public float Rate; public bool Cancelled; }
+		sealed partial class Entry { public MonoBehaviour Owner; public string Name; public float Time; public float Rate; public bool Cancelled; }
 		static readonly List<Entry> s_All = new List<Entry>();
 
 		public static void Add(MonoBehaviour owner, string name, float time, float rate)

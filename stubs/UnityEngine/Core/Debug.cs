@@ -28,7 +28,10 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context)
 		{
 			lock (UnityHost.Exceptions) UnityHost.Exceptions.Add(exception);
-			UnityHost.StandInLog(LogType.Exception, exception.GetType().FullName + ": " + exception.Message, exception.StackTrace ?? "");
+			var trace = exception.StackTrace ?? "";
+			int cut = trace.IndexOf("   at System.Reflection.", StringComparison.Ordinal); // the stand-in's reflection call of the message
+			if (cut > 0) trace = trace.Substring(0, cut).TrimEnd();
+			UnityHost.StandInLog(LogType.Exception, exception.GetType().FullName + ": " + exception.Message, trace);
 		}
 		public static void LogAssertion(object message) { Write(LogType.Assert, message); }
 

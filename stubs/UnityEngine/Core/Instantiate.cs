@@ -183,7 +183,7 @@ namespace UnityEngine.StandIn
 				result = copy;
 				return true;
 			}
-			if (!typeof(Delegate).IsAssignableFrom(t) && !(v is IDictionary) && (t.IsDefined(typeof(SerializableAttribute), false) || (engine && IsEngineType(t))))
+			if (!typeof(Delegate).IsAssignableFrom(t) && !(v is IDictionary) && (JsonUtility.IsSerializableType(t) || (engine && IsEngineType(t))))
 			{
 				object copy;
 				var ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);

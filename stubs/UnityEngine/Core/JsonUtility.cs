@@ -60,7 +60,8 @@ namespace UnityEngine
 			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && IsSerializableType(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) { var e = t.GetGenericArguments()[0]; return !(e.IsGenericType && e.GetGenericTypeDefinition() == typeof(List<>)) && IsSerializableType(e); }
 			if (t.IsGenericTypeDefinition || t.IsAbstract || t.IsInterface || t == typeof(object) || typeof(Delegate).IsAssignableFrom(t)) return false;
-			if (t.IsValueType && t.Namespace != null && t.Namespace.StartsWith("UnityEngine")) return true;
+			if (t.Namespace != null && t.Namespace.StartsWith("UnityEngine") && (t.IsValueType || (!typeof(YieldInstruction).IsAssignableFrom(t) && !typeof(IEnumerator).IsAssignableFrom(t))))
+				return true; // engine values (Vector3, Color, AnimationCurve, Gradient, UnityEvent, ...)
 			return t.IsDefined(typeof(SerializableAttribute), false) && !(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>));
 		}
 

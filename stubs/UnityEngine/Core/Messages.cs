@@ -7,7 +7,7 @@ using System.Reflection;
 namespace UnityEngine.StandIn
 {
 	/// <summary>The life-cycle messages a type answers (stand-in only).</summary>
-	public sealed class TypeInfo
+	public sealed partial class TypeInfo
 	{
 		static readonly Dictionary<Type, TypeInfo> s_Cache = new Dictionary<Type, TypeInfo>();
 		public MethodInfo Awake, OnEnable, OnDisable, OnDestroy, Start, Update, FixedUpdate, LateUpdate, OnGUI,
@@ -35,7 +35,7 @@ namespace UnityEngine.StandIn
 	}
 
 	/// <summary>Finds and calls message methods (stand-in only).</summary>
-	public static class Messages
+	public static partial class Messages
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Dictionary<(Type, string, int), MethodInfo> s_Cache = new Dictionary<(Type, string, int), MethodInfo>();

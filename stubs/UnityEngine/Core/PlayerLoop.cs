@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine.StandIn
 {
 	/// <summary>One frame of the stand-in (driven by UnityHost.Step). Other stand-ins hook in through the events.</summary>
-	public static class PlayerLoop
+	public static partial class PlayerLoop
 	{
 		/// <summary>After each FixedUpdate step (physics would run here).</summary>
 		public static event Action FixedStep;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: text assets found in the project's Resources/ folders; other assets don't exist here (null).
+// Stand-in for UnityEngine.Resources: assets the host registers (UnityHost.Resources) and text assets in the project's Resources/ folders; nothing else exists here (null).
 using System;
 using System.Collections.Generic;
 using System.IO;

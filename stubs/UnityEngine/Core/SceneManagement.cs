@@ -77,7 +77,7 @@ namespace UnityEngine.SceneManagement
 		public bool isDirty { get { return false; } }
 		public bool isSubScene { get { return false; } }
 		public int rootCount { get { var d = Data; return d == null ? 0 : d.Roots.Count; } }
-		public bool IsValid() { return Data != null; }
+		public bool IsValid() { var d = Data; return d != null && d.IsLoaded; }
 
 		public GameObject[] GetRootGameObjects()
 		{
@@ -111,6 +111,7 @@ namespace UnityEngine.SceneManagement
 		/// <summary>Stand-in only: the holder of prefab assets made by UnityHost.CreatePrefab.</summary>
 		public static SceneData StandInPrefabs { get { return s_Prefabs; } }
 		static int s_NextHandle;
+		static readonly Dictionary<int, SceneData> s_AllScenes = new Dictionary<int, SceneData>();
 		static readonly List<KeyValuePair<string, LoadSceneMode>> s_PendingLoads = new List<KeyValuePair<string, LoadSceneMode>>();
 		static readonly List<AsyncOperation> s_PendingOps = new List<AsyncOperation>();
 
@@ -178,19 +179,18 @@ namespace UnityEngine.SceneManagement
 		{
 			var d = StandInData(scene.handle);
 			var t = go.transform;
-			if (d == null || (object)t.StandInParent != null) return;
+			if (d == null || !d.IsLoaded || (object)t.StandInParent != null) return;
 			if (go.StandInScene != null) go.StandInScene.Roots.Remove(t);
 			go.StandInScene = d;
 			d.Roots.Add(t);
 		}
 
 		// ---------------- stand-in only ----------------
+		/// <summary>A scene's data by handle, loaded or not (an unloaded scene keeps its name, as in the sceneUnloaded callback).</summary>
 		public static SceneData StandInData(int handle)
 		{
-			if (handle == 0) return null;
-			foreach (var s in s_Loaded) if (s.Handle == handle) return s;
-			if (s_DontDestroy != null && s_DontDestroy.Handle == handle) return s_DontDestroy;
-			return null;
+			SceneData d;
+			return s_AllScenes.TryGetValue(handle, out d) ? d : null;
 		}
 
 		/// <summary>The active scene; when none exists and create is true, the boot scene is made (build scene 0, or "Boot").</summary>
@@ -320,7 +320,7 @@ namespace UnityEngine.SceneManagement
 		{
 			foreach (var s in StandInAllSceneData()) foreach (var r in s.Roots.ToArray()) Engine.DestroyNow(r.gameObject);
 			foreach (var r in s_Prefabs.Roots.ToArray()) Engine.DestroyNow(r.gameObject);
-			s_Loaded.Clear(); s_Active = null; s_DontDestroy = null;
+			s_Loaded.Clear(); s_AllScenes.Clear(); s_Active = null; s_DontDestroy = null;
 			s_PendingLoads.Clear(); s_PendingOps.Clear(); s_Populating = null;
 			sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
 		}
@@ -339,7 +339,9 @@ namespace UnityEngine.SceneManagement
 			if (shortName.EndsWith(".unity")) shortName = shortName.Substring(0, shortName.Length - 6);
 			int index = UnityHost.BuildScenes.IndexOf(shortName);
 			if (index < 0) index = UnityHost.BuildScenes.IndexOf(n);
-			return new SceneData { Handle = ++s_NextHandle, Name = shortName, BuildIndex = index, Path = "Assets/Scenes/" + shortName + ".unity" };
+			var d = new SceneData { Handle = ++s_NextHandle, Name = shortName, BuildIndex = index, Path = "Assets/Scenes/" + shortName + ".unity" };
+			s_AllScenes[d.Handle] = d;
+			return d;
 		}
 
 		static string NameOf(int buildIndex)
@@ -354,7 +356,7 @@ namespace UnityEngine.SceneManagement
 namespace UnityEngine.StandIn
 {
 	/// <summary>A scene's state behind the Scene handle (stand-in only).</summary>
-	public sealed class SceneData
+	public sealed partial class SceneData
 	{
 		public int Handle;
 		public string Name, Path;

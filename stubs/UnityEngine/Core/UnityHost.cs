@@ -9,9 +9,9 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public static class UnityHost
+	public static partial class UnityHost
 	{
-		public sealed class LogEntry
+		public sealed partial class LogEntry
 		{
 			public LogType Type;
 			public string Message, StackTrace;
@@ -184,7 +184,7 @@ namespace UnityEngine
 			Engine.ResetObjects();
 			Coroutines.Reset();
 			Invokes.Reset();
-			Application.StandInClearEvents();
+			Application.StandInReset();
 			PlayerLoop.StandInReset();
 			Time.StandInReset();
 			PlayerPrefs.StandInReload();

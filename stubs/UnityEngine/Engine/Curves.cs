@@ -30,7 +30,6 @@ namespace UnityEngine
 			m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
 		}
 
-
 		/// <summary>Adds a key and returns its index, or -1 when a key already sits at that time.</summary>
 		public int AddKey(Keyframe key)
 		{

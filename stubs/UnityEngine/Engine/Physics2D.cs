@@ -2,6 +2,7 @@
 // Shapes are simple: a CircleCollider2D is a circle, every other collider is its axis-aligned bounds. No simulation runs.
 using System;
 using System.Collections.Generic;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -35,6 +36,8 @@ namespace UnityEngine
 
 		public static bool queriesStartInColliders { get; set; } = true;
 		public static bool queriesHitTriggers { get; set; } = true;
+
+		static Physics2D() { PlayerLoop.Resetting += () => { queriesStartInColliders = true; queriesHitTriggers = true; }; }
 
 		// ---- rays and lines ----
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)

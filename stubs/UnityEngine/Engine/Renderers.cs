@@ -1,6 +1,7 @@
 // Stand-in for Unity's renderers, materials, shaders, meshes and sorting layers: they keep what is set; nothing is drawn.
 using System;
 using System.Collections.Generic;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -25,6 +26,8 @@ namespace UnityEngine
 		static readonly Dictionary<string, int> s_PropertyIds = new Dictionary<string, int>();
 
 		public static int globalMaximumLOD { get; set; } = int.MaxValue;
+
+		static Shader() { PlayerLoop.Resetting += () => globalMaximumLOD = int.MaxValue; }
 
 		/// <summary>A shader by name: no shader assets exist here, so a named shader object is made.</summary>
 		public static Shader Find(string name) { return new Shader { name = name }; }

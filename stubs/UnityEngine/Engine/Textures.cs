@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -157,6 +158,8 @@ namespace UnityEngine
 
 		/// <summary>The render texture ReadPixels reads from (null: the screen).</summary>
 		public static RenderTexture active { get; set; }
+
+		static RenderTexture() { PlayerLoop.Resetting += () => active = null; }
 	}
 
 	public partial class Sprite : Object
@@ -188,12 +191,17 @@ namespace UnityEngine
 	public static partial class Graphics
 	{
 		public static Rendering.GraphicsTier activeTier { get; set; } = Rendering.GraphicsTier.Tier3;
+
+		static Graphics() { PlayerLoop.Resetting += () => activeTier = Rendering.GraphicsTier.Tier3; }
 	}
 
 	/// <summary>No screen is drawn: requested file captures are recorded, not written.</summary>
 	public static partial class ScreenCapture
 	{
+		/// <summary>Stand-in only: the file names captures were requested for.</summary>
 		public static readonly List<string> StandInRequestedCaptures = new List<string>();
+
+		static ScreenCapture() { PlayerLoop.Resetting += () => StandInRequestedCaptures.Clear(); }
 
 		public static void CaptureScreenshot(string filename) { StandInRequestedCaptures.Add(filename); }
 		public static void CaptureScreenshot(string filename, int superSize) { StandInRequestedCaptures.Add(filename); }
