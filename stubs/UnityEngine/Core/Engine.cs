@@ -41,7 +41,7 @@ namespace UnityEngine.StandIn
 		{
 			var prev = s_ConstructingFor;
 			s_ConstructingFor = go;
-			try { var c = (Component)Activator.CreateInstance(type, true); c.StandInGameObject = go; return c; }
+			try { var c = (Component)Activator.CreateInstance(type, true); c.StandInGameObject = go; FillSerializedDefaults(c, type, 0); return c; }
 			catch (TargetInvocationException e) when (e.InnerException != null) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
 			finally { s_ConstructingFor = prev; }
 		}

@@ -112,6 +112,36 @@ namespace UnityEngine.StandIn
 		static readonly FieldInfo s_EnabledField = typeof(Behaviour).GetField("m_Enabled", BindingFlags.Instance | BindingFlags.NonPublic);
 		static void SetEnabledSilently(Behaviour b, bool value) { s_EnabledField.SetValue(b, value); }
 
+		/// <summary>
+		/// As Unity's serializer does for a new component or asset: a serialized field of the
+		/// project's types left null becomes an empty string, array or list, or a new instance of
+		/// its [Serializable] class. References to Unity objects stay null.
+		/// </summary>
+		public static void FillSerializedDefaults(object obj, Type type, int depth)
+		{
+			if (depth > 7) return;
+			for (var t = type; t != null && t != typeof(object) && !IsEngineType(t); t = t.BaseType)
+			{
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsNotSerialized || f.IsLiteral || f.IsInitOnly || f.GetValue(obj) != null) continue;
+					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+					Type ft = f.FieldType;
+					if (ft.IsValueType || typeof(Object).IsAssignableFrom(ft) || !JsonUtility.IsSerializableType(ft)) continue;
+					object value;
+					if (ft == typeof(string)) value = "";
+					else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
+					else if (ft.GetConstructor(Type.EmptyTypes) == null) continue;
+					else
+					{
+						value = Activator.CreateInstance(ft);
+						if (!ft.IsGenericType) FillSerializedDefaults(value, ft, depth + 1);
+					}
+					f.SetValue(obj, value);
+				}
+			}
+		}
+
 		static bool IsEngineType(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine"); }
 
 		static bool IsCoreType(Type t)

@@ -33,6 +33,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Engine.FillSerializedDefaults(so, type, 0);
 			var info = TypeInfo.Get(type);
 			Messages.Call(so, info.Awake);
 			Messages.Call(so, info.OnEnable);
