@@ -14,14 +14,6 @@ using Xunit;
 
 public class PartsTests : PlatformTestBase
 {
-	/// <summary>
-	/// Sets a serialized field as a scene or prefab would.
-	/// </summary>
-	private static void SetField(object a_Target, string a_Field, object a_Value)
-	{
-		a_Target.GetType().GetField(a_Field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(a_Target, a_Value);
-	}
-
 	private static RectTransform CreateRect(string a_Name, Transform a_Parent = null)
 	{
 		GameObject go = new GameObject(a_Name, typeof(RectTransform));

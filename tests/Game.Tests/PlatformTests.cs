@@ -19,31 +19,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A fresh stand-in world per test: objects gone, persistent data in a new temp folder, empty prefs.
+/// The platform tests: the game's test world plus the boot scene's root manager.
 /// </summary>
-public abstract class PlatformTestBase : IDisposable
+public abstract class PlatformTestBase : GameTestBase
 {
-	protected readonly string m_DataPath;
-
-	protected PlatformTestBase()
-	{
-		UnityHost.Reset();
-		m_DataPath = Path.Combine(Path.GetTempPath(), "platform_tests_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(m_DataPath);
-		UnityHost.PersistentDataPath = m_DataPath;
-		UnityHost.Platform = RuntimePlatform.LinuxPlayer;
-		UnityHost.IsEditor = false;
-		ConsolePlayerPrefs.EnableAutoSave();
-		ConsolePlayerPrefs.DeleteAll();
-	}
-
-	public virtual void Dispose()
-	{
-		UnityHost.Reset();
-		ConsolePlayerPrefs.DeleteAll();
-		try { Directory.Delete(m_DataPath, true); } catch (IOException) { }
-	}
-
 	/// <summary>
 	/// What the boot scene holds: the root with its config asset (empty Unity-prefs platform list,
 	/// no scene auto-load).
@@ -54,11 +33,6 @@ public abstract class PlatformTestBase : IDisposable
 		root.ConsoleManagerConfig.m_PlatformsToUseUnityPlayerPrefsOn = new List<RuntimePlatform>();
 		root.ConsoleManagerConfig.m_AutoLoadOnStartup = false;
 		return root;
-	}
-
-	protected static T Create<T>() where T : MonoBehaviour
-	{
-		return new GameObject(typeof(T).Name).AddComponent<T>();
 	}
 }
 
@@ -287,7 +261,7 @@ public class PlatformTests : PlatformTestBase
 	}
 
 	[Fact]
-	public void Dlc_WithoutModule_OwnershipIsNeverReported()
+	public void Dlc_WithoutModule_NothingIsOwned()
 	{
 		CreateRoot();
 		Create<ConsoleUserManager>();
@@ -296,9 +270,8 @@ public class PlatformTests : PlatformTestBase
 
 		bool[] owned = null;
 		dlc.DoesOwnDLC(null, new[] { new DLCItem("xbox", "ps4", 1u, "switch") }, (o, items) => owned = o);
-		UnityHost.RunFrames(5);
 
-		Assert.Null(owned);
+		Assert.Equal(new[] { false }, owned);
 	}
 
 	[Fact]

@@ -38,11 +38,14 @@ namespace JALVIBEX.ConsoleManagers.DLC
 
         public void DoesOwnDLC(IConsoleUser a_ConsoleUser, DLCItem[] a_DLCItems, Action<bool[], DLCItem[]> a_Callback)
         {
-            // With no module registered the callback is never invoked, so callers must not block
-            // waiting on it.
+            // With no module for this platform nothing is owned.
             if (m_ModulesList.Count > 0)
             {
                 m_ModulesList[0].DoesOwnDLC(a_ConsoleUser, a_DLCItems, a_Callback);
+            }
+            else
+            {
+                a_Callback(new bool[a_DLCItems.Length], a_DLCItems);
             }
         }
     }
