@@ -1,38 +1,17 @@
 using UnityEngine;
 
 /// <summary>
-/// One instance per type that survives scene loads (its GameObject is kept with DontDestroyOnLoad).
-/// Instance is the first one that woke, or the one found in the scene before that; it is null when
-/// none exists. A later duplicate removes itself.
+/// A MonoBehaviourSingleton that survives scene loads: the instance's GameObject is kept with
+/// DontDestroyOnLoad.
 /// </summary>
-public abstract class MonoBehaviourSingletonPersistent<T> : MonoBehaviour where T : MonoBehaviour
+public abstract class MonoBehaviourSingletonPersistent<T> : MonoBehaviourSingleton<T> where T : MonoBehaviour
 {
-	private static T s_Instance;
-
-	public static T Instance
+	protected override void Awake()
 	{
-		get
+		base.Awake();
+		if( Instance == this )
 		{
-			if( s_Instance == null )
-			{
-				s_Instance = FindObjectOfType<T>();
-			}
-			return s_Instance;
+			DontDestroyOnLoad( gameObject );
 		}
-	}
-
-	protected virtual void Awake()
-	{
-		if( s_Instance == null )
-		{
-			s_Instance = this as T;
-		}
-		if( s_Instance != this )
-		{
-			Debug.LogWarning( "[" + typeof( T ).Name + "] A second instance was found on " + name + "; it is destroyed." );
-			Destroy( this );
-			return;
-		}
-		DontDestroyOnLoad( gameObject );
 	}
 }
