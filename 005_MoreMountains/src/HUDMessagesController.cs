@@ -288,6 +288,7 @@ public class HUDMessagesController : MonoBehaviour, MMEventListener<CorgiEngineE
 
         _systemMessagePopup.Hide(true);
         _placeMessagePopup.Hide(true);
+        _timeZoneMessagePopup.Hide(true);
         _objectiveMessagePopup.Hide(true);
         _abilitiesNotificationPopup.Hide(true);
         _bossNameMessagePopup.Hide(true);

@@ -239,6 +239,7 @@ public static class SettingsManager
 		}
 
 		Settings.Language = language;
+		Lean.Localization.LeanLocalization.CurrentLanguage = language;
 		LocalizationManager.Language = language;
 
 		// The Fungus localisation is refreshed only when GameManager has one. Its cache is cleared

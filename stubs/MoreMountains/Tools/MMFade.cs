@@ -59,11 +59,11 @@ namespace MoreMountains.Tools
 		public static IEnumerator FadeCanvasGroup(CanvasGroup target, float duration, float targetAlpha, bool unscaled = true)
 		{
 			if (target == null) yield break;
-			yield return FadeCanvasGroup(target, duration, target.alpha, targetAlpha, unscaled, null);
+			yield return FadeCanvasGroup(target, duration, targetAlpha, target.alpha, unscaled, null);
 		}
 
 		/// <summary>Fades the group's alpha from fromAlpha to toAlpha, then calls onComplete.</summary>
-		public static IEnumerator FadeCanvasGroup(CanvasGroup target, float duration, float fromAlpha, float toAlpha, bool unscaled, Action onComplete)
+		public static IEnumerator FadeCanvasGroup(CanvasGroup target, float duration, float toAlpha, float fromAlpha, bool unscaled, Action onComplete)
 		{
 			if (target == null) yield break;
 			target.alpha = fromAlpha;

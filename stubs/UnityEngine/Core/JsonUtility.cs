@@ -26,14 +26,21 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(json)) return null;
 			if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
 			var obj = New(type);
-			using (var doc = JsonDocument.Parse(json)) obj = ReadInto(doc.RootElement, obj, type, 0);
+			using (var doc = Parse(json)) obj = ReadInto(doc.RootElement, obj, type, 0);
 			return obj;
 		}
 
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{
 			if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-			using (var doc = JsonDocument.Parse(json)) ReadInto(doc.RootElement, objectToOverwrite, objectToOverwrite.GetType(), 0);
+			using (var doc = Parse(json)) ReadInto(doc.RootElement, objectToOverwrite, objectToOverwrite.GetType(), 0);
+		}
+
+		/// <summary>Unity reports text that isn't JSON as an ArgumentException.</summary>
+		static JsonDocument Parse(string json)
+		{
+			try { return JsonDocument.Parse(json); }
+			catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
 		}
 
 		// ---- fields ----
