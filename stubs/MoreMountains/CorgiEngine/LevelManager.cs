@@ -48,11 +48,12 @@ namespace MoreMountains.CorgiEngine
 			}
 		}
 
-		/// spawns the player at the debug spawn or the current checkpoint, then raises LevelStart
+		/// the leftmost checkpoint is the current one; spawns the player at the debug spawn or there, then raises LevelStart
 		protected virtual void Start()
 		{
 			Checkpoints = new List<CheckPoint>(FindObjectsOfType<CheckPoint>());
 			CheckpointAssignment();
+			CurrentCheckPoint = Checkpoints.Count > 0 ? Checkpoints[0] : null;
 			if (Players.Count > 0)
 			{
 				if (DebugSpawn != null) { DebugSpawn.SpawnPlayer(Players[0]); }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners (no inspector-made persistent calls exist here).
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners and the persistent calls a scene holds (added by whoever builds the scene).
 using System;
 using System.Collections.Generic;
 
@@ -16,18 +16,29 @@ namespace UnityEngine.Events
 	public abstract partial class UnityEventBase
 	{
 		[NonSerialized] readonly List<Delegate> m_Calls = new List<Delegate>();
+		[NonSerialized] readonly List<Delegate> m_Persistent = new List<Delegate>();
+		[NonSerialized] readonly List<Object> m_PersistentTargets = new List<Object>();
+		[NonSerialized] readonly List<UnityEventCallState> m_PersistentStates = new List<UnityEventCallState>();
 
 		protected void AddCall(Delegate d) { if (d != null) m_Calls.Add(d); }
 		protected void RemoveCall(Delegate d) { int i = m_Calls.LastIndexOf(d); if (i >= 0) m_Calls.RemoveAt(i); }
-		/// <summary>The runtime listeners, as a snapshot (stand-in).</summary>
-		protected Delegate[] Calls() { return m_Calls.ToArray(); }
+		/// <summary>Stand-in only: a call the scene file holds (made in the inspector) on its target; it runs before the runtime listeners.</summary>
+		protected void AddPersistentCall(Object target, Delegate d) { m_PersistentTargets.Add(target); m_Persistent.Add(d); m_PersistentStates.Add(UnityEventCallState.RuntimeOnly); }
+		/// <summary>The persistent calls that are on, then the runtime listeners, as a snapshot (stand-in).</summary>
+		protected Delegate[] Calls()
+		{
+			var calls = new List<Delegate>();
+			for (int i = 0; i < m_Persistent.Count; i++) if (m_PersistentStates[i] != UnityEventCallState.Off) calls.Add(m_Persistent[i]);
+			calls.AddRange(m_Calls);
+			return calls.ToArray();
+		}
 
 		public void RemoveAllListeners() { m_Calls.Clear(); }
-		/// <summary>Persistent calls are made in the inspector; none exist here.</summary>
-		public int GetPersistentEventCount() { return 0; }
-		public string GetPersistentMethodName(int index) { throw new ArgumentOutOfRangeException("index"); }
-		public Object GetPersistentTarget(int index) { throw new ArgumentOutOfRangeException("index"); }
-		public void SetPersistentListenerState(int index, UnityEventCallState state) { throw new ArgumentOutOfRangeException("index"); }
+		/// <summary>Persistent calls are made in the inspector; here the scene's builder adds them (StandInAddPersistentListener).</summary>
+		public int GetPersistentEventCount() { return m_Persistent.Count; }
+		public string GetPersistentMethodName(int index) { return m_Persistent[index].Method.Name; }
+		public Object GetPersistentTarget(int index) { return m_PersistentTargets[index]; }
+		public void SetPersistentListenerState(int index, UnityEventCallState state) { m_PersistentStates[index] = state; }
 		/// <summary>Stand-in only: the number of runtime listeners.</summary>
 		public int StandInListenerCount { get { return m_Calls.Count; } }
 		public override string ToString() { return base.ToString() + " " + GetType().FullName; }
@@ -39,6 +50,8 @@ namespace UnityEngine.Events
 		public UnityEvent() { }
 		public void AddListener(UnityAction call) { AddCall(call); }
 		public void RemoveListener(UnityAction call) { RemoveCall(call); }
+		/// <summary>Stand-in only: what the scene file would hold, a call on target set in the inspector.</summary>
+		public void StandInAddPersistentListener(Object target, UnityAction call) { AddPersistentCall(target, call); }
 		public void Invoke() { foreach (UnityAction c in Calls()) c(); }
 	}
 

@@ -126,6 +126,7 @@ namespace MoreMountains.CorgiEngine
 			_asyncOperation = Addressables.LoadSceneAsync(_sceneToLoad, LoadSceneMode.Additive);
 			while (!_asyncOperation.IsDone)
 			{
+				_fillTarget = _asyncOperation.PercentComplete;
 				yield return null;
 			}
 			// Runs only once the destination load is done, so the scene exists to be made active.
