@@ -1,0 +1,245 @@
+using System.Collections.Generic;
+using Com.LuisPedroFonseca.ProCamera2D;
+using Fungus;
+using MoreMountains.CorgiEngine;
+using MoreMountains.Tools;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// A level made as its scene would hold it, for the tests that play in one.
+/// </summary>
+public abstract class PlayerLevelTestBase : GameTestBase
+{
+	protected InputManager m_Input;
+	protected BGCharacter m_Player;
+	protected BGCorgiController m_Controller;
+	protected BGHealth m_Health;
+	protected GameObject m_DashIcon;
+	protected Animator[] m_LifeIcons;
+
+	/// What a level holds around the player: the persistent systems with the HUD parts used here, the level
+	/// managers, the input manager that Rewired feeds, a floor, and the player with its controller, health and abilities.
+	protected void CreateLevel()
+	{
+		UnityHost.Build(() =>
+		{
+			GameObject systems = new GameObject("Systems");
+			systems.AddComponent<GameEvents>();
+			systems.AddComponent<GameManager>();
+			systems.AddComponent<BGInputManager>();
+			systems.AddComponent<SoundManager>();
+			systems.AddComponent<SystemsInitializer>();
+			new GameObject("Flowchart").AddComponent<Flowchart>();
+			HUDController hud = systems.AddComponent<HUDController>();
+			GameObject lives = new GameObject("Lives");
+			m_LifeIcons = new Animator[3];
+			for (int i = 0; i < m_LifeIcons.Length; i++)
+			{
+				GameObject icon = new GameObject("Life" + i);
+				icon.transform.SetParent(lives.transform);
+				icon.AddComponent<Image>();
+				m_LifeIcons[i] = icon.AddComponent<Animator>();
+			}
+			SetField(hud, "_livesInfoContainer", lives);
+			m_DashIcon = new GameObject("DashCoolDown");
+			SetField(hud, "_dashCoolDown", m_DashIcon);
+			foreach (string part in new[] { "_crystalsAndShardsContainer", "_crystalsInfoContainer", "_shardsInfoContainer", "_bombCoolDown", "_timeFreezeHUD" })
+			{
+				SetField(hud, part, new GameObject(part));
+			}
+			hud.FadeOverlayImage = new GameObject("Fade").AddComponent<Image>();
+			hud.FadeOverlayImage.gameObject.AddComponent<CanvasGroup>();
+			GameObject camera = new GameObject("LevelMainCamera");
+			camera.AddComponent<ProCamera2D>();
+			camera.AddComponent<ProCamera2DNumericBoundaries>();
+			// the day/night cycle is not under test: its component stays off (the level still finds it)
+			new GameObject("DayNightManager").AddComponent<DayNight>().enabled = false;
+			m_Input = Create<InputManager>();
+
+			GameObject floor = new GameObject("Floor");
+			floor.layer = LayerMask.NameToLayer("Platforms");
+			floor.transform.position = new Vector3(0f, -1f, 0f);
+			floor.AddComponent<BoxCollider2D>().size = new Vector2(100f, 1f);
+
+			GameObject player = new GameObject("Player");
+			player.tag = "Player";
+			player.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 1f);
+			m_Controller = player.AddComponent<BGCorgiController>();
+			m_Controller.PlatformMask = 1 << floor.layer;
+			m_Health = player.AddComponent<BGHealth>();
+			m_Health.InitialHealth = m_Health.MaximumHealth = 3;
+			m_Health.InvincibilityDurationDamage = 1f;
+			m_Health.RespawnEffect = new GameObject("RespawnEffect");
+			player.AddComponent<AncientInterfaceCrystalCollector>();
+			player.AddComponent<BGCharacterHorizontalMovement>();
+			player.AddComponent<BGCharacterDash>();
+			player.AddComponent<BGCharacterTimeFreeze>().FoliageMaterial = new Material((Shader)null);
+			player.AddComponent<BGCharacterRope>();
+			m_Player = player.AddComponent<BGCharacter>();
+			m_Player.CharacterType = Character.CharacterTypes.Player;
+			m_Player.PlayerID = m_Input.PlayerID;
+
+			BGLevelManager bgLevel = Create<BGLevelManager>();
+			SetField(Create<ObjectiveManager>(), "objectivesDatabase", ScriptableObject.CreateInstance<ObjectivesDatabase>());
+			// the level's start sequence (HUD, save, tilemaps) is not under test: the manager holds the player but
+			// stays off, so it raises no LevelStart
+			LevelManager level = Create<LevelManager>();
+			level.SceneCharacters.Add(m_Player);
+			level.enabled = false;
+			// the respawn after death (level graphics, music, player look per timeline) is not under test
+			level.RespawnDelay = 1000f;
+			BGCheckPoint checkPoint = new GameObject("CheckPoint").AddComponent<BGCheckPoint>();
+			checkPoint.transform.position = new Vector3(-3f, -1f, 0f);
+			checkPoint.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+			checkPoint.gameObject.AddComponent<UniqueId>().uniqueId = "checkpoint-1";
+			level.SetCurrentCheckpoint(checkPoint);
+			bgLevel.CheckpointDefault = checkPoint;
+		});
+		UnityHost.RunFrames(30);
+	}
+}
+
+/// <summary>
+/// Jobs 9/10 (the player's abilities driven by the input manager) and 8 (health, damage, death).
+/// </summary>
+public class CharacterTests : PlayerLevelTestBase
+{
+	[Fact]
+	public void DashButton_DashesOnceUnlocked_ThenCoolsDownOnTheGround()
+	{
+		CreateLevel();
+		Assert.True(m_Controller.State.IsGrounded);
+		Vector3 start = m_Player.transform.position;
+
+		// a new game has the dash locked: the button does nothing
+		GameManager.Instance.GameEvents.LockDashAbility();
+		m_Input.DashButton.State.ChangeState(MMInput.ButtonStates.ButtonDown);
+		UnityHost.Step();
+		Assert.Equal(CharacterStates.MovementStates.Idle, m_Player.MovementState.CurrentState);
+
+		GameManager.Instance.GameEvents.UnlockDashAbility();
+		Assert.True(GameManager.Instance.Flowchart.GetBooleanVariable("hasDash"));
+		m_Input.DashButton.State.ChangeState(MMInput.ButtonStates.ButtonDown);
+		UnityHost.Step();
+		Assert.Equal(CharacterStates.MovementStates.Dashing, m_Player.MovementState.CurrentState);
+		Assert.True(GameManager.Instance.DashUsed);
+
+		Assert.True(UnityHost.RunUntil(() => m_Player.MovementState.CurrentState != CharacterStates.MovementStates.Dashing, 30));
+		Assert.Equal(CharacterStates.MovementStates.Idle, m_Player.MovementState.CurrentState);
+		Assert.InRange(m_Player.transform.position.x - start.x, 0.6f, 0.8f);
+		Assert.Equal(start.y, m_Player.transform.position.y, 3);
+		Assert.False(m_DashIcon.activeSelf);
+
+		// a press during the cooldown is ignored; the HUD icon comes back once DashCooldown (0.5 s) has passed
+		m_Input.DashButton.State.ChangeState(MMInput.ButtonStates.ButtonDown);
+		UnityHost.Step();
+		Assert.Equal(CharacterStates.MovementStates.Idle, m_Player.MovementState.CurrentState);
+		float end = Time.time;
+		Assert.True(UnityHost.RunUntil(() => m_DashIcon.activeSelf, 60));
+		Assert.InRange(Time.time - end, 0.4f, 0.55f);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void MoveAxis_WalksThePlayer_AndTurnsIt()
+	{
+		CreateLevel();
+		Vector3 start = m_Player.transform.position;
+
+		m_Input.SetHorizontalMovement(1f);
+		UnityHost.RunFrames(30);
+		Assert.Equal(CharacterStates.MovementStates.Walking, m_Player.MovementState.CurrentState);
+		Assert.True(m_Player.transform.position.x > start.x + 1f);
+		Assert.Equal(m_Player.GetComponent<BGCharacterHorizontalMovement>().WalkSpeed, m_Controller.Speed.x, 1);
+
+		m_Input.SetHorizontalMovement(-1f);
+		UnityHost.RunFrames(30);
+		Assert.False(m_Player.IsFacingRight);
+		Assert.True(m_Controller.Speed.x < 0f);
+
+		m_Input.SetHorizontalMovement(0f);
+		UnityHost.RunFrames(30);
+		Assert.Equal(CharacterStates.MovementStates.Idle, m_Player.MovementState.CurrentState);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	private class Recorder : MMEventListener<CorgiEngineEvent>, MMEventListener<BGGUIEvent>, MMEventListener<KilledCreatureEvent>
+	{
+		public readonly List<CorgiEngineEventTypes> Engine = new List<CorgiEngineEventTypes>();
+		public readonly List<BGGUIEventTypes> GUI = new List<BGGUIEventTypes>();
+		public readonly List<string> Killed = new List<string>();
+		public Recorder()
+		{
+			this.MMEventStartListening<CorgiEngineEvent>();
+			this.MMEventStartListening<BGGUIEvent>();
+			this.MMEventStartListening<KilledCreatureEvent>();
+		}
+		public void OnMMEvent(CorgiEngineEvent e) { Engine.Add(e.EventType); }
+		public void OnMMEvent(BGGUIEvent e) { GUI.Add(e.EventType); }
+		public void OnMMEvent(KilledCreatureEvent e) { Killed.Add(e.CreatureID); }
+	}
+
+	[Fact]
+	public void Hits_CostLivesWithInvulnerability_LastOneKillsThePlayer()
+	{
+		CreateLevel();
+		Recorder events = new Recorder();
+		int hits = 0, deaths = 0;
+		m_Health.OnHit += () => hits++;
+		m_Health.OnDeath += () => deaths++;
+		GameObject spikes = new GameObject("Spikes");
+
+		m_Health.Damage(1, spikes);
+		Assert.Equal(2, m_Health.CurrentHealth);
+		Assert.True(m_Health.Invulnerable);
+		Assert.True(m_LifeIcons[2].GetBool("LostLife"));
+		// while invulnerable, a hit below 50 is ignored
+		m_Health.Damage(1, spikes);
+		Assert.Equal(2, m_Health.CurrentHealth);
+
+		Assert.True(UnityHost.RunUntil(() => !m_Health.Invulnerable, 120));
+		m_Health.Damage(5, spikes);
+		Assert.Equal(0, m_Health.CurrentHealth);
+		Assert.Equal(2, hits);
+		Assert.Equal(1, deaths);
+		Assert.Equal(CharacterStates.CharacterConditions.Dead, m_Player.ConditionState.CurrentState);
+		Assert.Equal(new[] { BGGUIEventTypes.LifeLost, BGGUIEventTypes.LifeLost }, events.GUI);
+		Assert.Contains(CorgiEngineEventTypes.PlayerDeath, events.Engine);
+		// the level saves at once and, after its 0.45 s fade-out, freezes the player for the respawn
+		Assert.True(SaveLoadManager.HasKey("MainSave"));
+		UnityHost.RunFrames(60);
+		Assert.Equal(CharacterStates.CharacterConditions.Frozen, m_Player.ConditionState.CurrentState);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void EnemyKilled_RaisesKilledCreature_AndIsSwitchedOff()
+	{
+		BGHealth enemy = null;
+		UnityHost.Build(() =>
+		{
+			GameObject frog = new GameObject("Frog");
+			enemy = frog.AddComponent<BGHealth>();
+			enemy.InitialHealth = enemy.MaximumHealth = 2;
+			frog.AddComponent<BGCharacter>().CharacterTypeID = "Frog1";
+		});
+		UnityHost.Step();
+		Recorder events = new Recorder();
+		int killedCallbacks = 0;
+		enemy.EventOnKilled = new[] { new UnityEvent() };
+		enemy.EventOnKilled[0].AddListener(() => killedCallbacks++);
+
+		enemy.Damage(1, null);
+		Assert.True(enemy.gameObject.activeSelf);
+		Assert.Empty(events.Killed);
+		enemy.Damage(1, null);
+
+		Assert.Equal(new[] { "Frog1" }, events.Killed);
+		Assert.Equal(1, killedCallbacks);
+		Assert.False(enemy.gameObject.activeSelf);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+}
