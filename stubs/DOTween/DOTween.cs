@@ -28,21 +28,9 @@ namespace DG.Tweening
 			return Register(new Tweener(duration, () => start = getter(), t => setter(start + (endValue - start) * t)));
 		}
 
-		public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-		{
-			Vector2 start = default(Vector2);
-			return Register(new Tweener(duration, () => start = getter(), t => setter(start + (endValue - start) * t)));
-		}
-
 		public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
 		{
 			Vector3 start = default(Vector3);
-			return Register(new Tweener(duration, () => start = getter(), t => setter(start + (endValue - start) * t)));
-		}
-
-		public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-		{
-			Color start = default(Color);
 			return Register(new Tweener(duration, () => start = getter(), t => setter(start + (endValue - start) * t)));
 		}
 

@@ -18,11 +18,6 @@ namespace DG.Tweening
 			return t;
 		}
 
-		public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-		{
-			return SetUpdate(t, DOTween.defaultUpdateType, isIndependentUpdate);
-		}
-
 		public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween
 		{
 			if (t != null && t.active) { t.updateType = updateType; t.isIndependentUpdate = isIndependentUpdate; }
@@ -38,18 +33,6 @@ namespace DG.Tweening
 		public static Sequence Append(this Sequence s, Tween t)
 		{
 			if (s != null && s.active) s.Add(t, s.duration);
-			return s;
-		}
-
-		public static Sequence Join(this Sequence s, Tween t)
-		{
-			if (s != null && s.active) s.Add(t, s.lastTweenInsertTime);
-			return s;
-		}
-
-		public static Sequence Insert(this Sequence s, float atPosition, Tween t)
-		{
-			if (s != null && s.active) s.Add(t, atPosition);
 			return s;
 		}
 	}

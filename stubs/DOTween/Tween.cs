@@ -25,7 +25,7 @@ namespace DG.Tweening
 		public object id;
 		public object target;
 		public float timeScale = 1f;
-		public TweenCallback onPlay, onPause, onRewind, onUpdate, onStepComplete, onComplete, onKill, onStart;
+		public TweenCallback onPlay, onPause, onUpdate, onStepComplete, onComplete, onKill, onStart;
 
 		public UpdateType updateType = DOTween.defaultUpdateType;
 		public bool isIndependentUpdate = DOTween.defaultTimeScaleIndependent;
@@ -36,8 +36,6 @@ namespace DG.Tweening
 		public int loops = 1;
 		public LoopType loopType = DOTween.defaultLoopType;
 		public bool autoKill = DOTween.defaultAutoKill;
-		public bool isRelative;
-		public bool isSpeedBased;
 
 		public bool active = true;
 		public bool isPlaying;
@@ -176,11 +174,10 @@ namespace DG.Tweening
 		}
 	}
 
-	/// <summary>Runs its nested tweens in time order: Append after the previous, Join with it, Insert at a time.</summary>
+	/// <summary>Runs its nested tweens in time order, each appended one after the previous.</summary>
 	public sealed class Sequence : Tween
 	{
 		public readonly List<Tween> sequencedTweens = new List<Tween>();
-		public float lastTweenInsertTime;
 		int m_LastLoop;
 
 		public Sequence() { easeType = Ease.Linear; }
@@ -191,7 +188,6 @@ namespace DG.Tweening
 			t.sequenceParent = this;
 			t.isPlaying = false;
 			t.sequencedPosition = atPosition;
-			lastTweenInsertTime = atPosition;
 			sequencedTweens.Add(t);
 			float end = atPosition + t.delay + (t.loops < 0 ? t.duration : t.FullDuration);
 			if (end > duration) duration = end;

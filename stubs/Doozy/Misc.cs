@@ -1,15 +1,11 @@
 // Stand-in for the rest of Doozy UI the project names: the back button switch, and the namespaces it only imports.
 namespace Doozy.Engine.UI.Input
 {
-	/// <summary>The back button: Disable/Enable nest (each Disable needs an Enable).</summary>
+	/// <summary>The back button: there is no back button input here, so Disable/Enable do nothing.</summary>
 	public static class BackButton
 	{
-		static int s_DisableLevel;
-
-		public static bool IsEnabled { get { return s_DisableLevel == 0; } }
-
-		public static void Disable() { s_DisableLevel++; }
-		public static void Enable() { if (s_DisableLevel > 0) s_DisableLevel--; }
+		public static void Disable() { }
+		public static void Enable() { }
 	}
 }
 

@@ -22,7 +22,6 @@ namespace Doozy.Engine.UI
 	{
 		public List<GameObject> Labels = new List<GameObject>();
 		public List<UIButton> Buttons = new List<UIButton>();
-		public List<Image> Images = new List<Image>();
 
 		public bool HasButtons { get { return Buttons != null && Buttons.Count > 0; } }
 
@@ -75,8 +74,6 @@ namespace Doozy.Engine.UI
 
 		public bool IsVisible { get { return Visibility == VisibilityState.Visible; } }
 		public bool IsHidden { get { return Visibility == VisibilityState.NotVisible; } }
-		public bool IsShowing { get { return Visibility == VisibilityState.Showing; } }
-		public bool IsHiding { get { return Visibility == VisibilityState.Hiding; } }
 
 		public static UIPopup GetPopup(string popupName) { return UIPopupManager.GetPopup(popupName); }
 

@@ -80,9 +80,7 @@ namespace Doozy.Engine.UI
 		public bool AutoSelectButtonAfterShow;
 		public VisibilityState Visibility = VisibilityState.Visible;
 
-		public bool IsVisible { get { return Visibility == VisibilityState.Visible; } }
 		public bool IsHidden { get { return Visibility == VisibilityState.NotVisible; } }
-		public bool IsShowing { get { return Visibility == VisibilityState.Showing; } }
 		public bool IsHiding { get { return Visibility == VisibilityState.Hiding; } }
 
 		public void Show(bool instantAction = false)
@@ -103,7 +101,7 @@ namespace Doozy.Engine.UI
 		}
 	}
 
-	/// <summary>Wraps the Unity Button on its object. A submit or ExecuteClick fires OnClick when interactable; selection fires OnSelected/OnDeselected.</summary>
+	/// <summary>Wraps the Unity Button on its object. ExecuteClick fires OnClick when interactable; selection fires OnSelected/OnDeselected.</summary>
 	public class UIButton : UIComponentBase<UIButton>, ISelectHandler, IDeselectHandler, ISubmitHandler
 	{
 		public UIButtonBehavior OnClick = new UIButtonBehavior();
@@ -143,7 +141,6 @@ namespace Doozy.Engine.UI
 
 		public void OnSelect(BaseEventData eventData) { OnSelected.Invoke(gameObject); }
 		public void OnDeselect(BaseEventData eventData) { OnDeselected.Invoke(gameObject); }
-		public void OnSubmit(BaseEventData eventData) { ExecuteClick(); }
 	}
 
 	/// <summary>Wraps the Unity Toggle on its object: its value changes are passed on to OnValueChanged.</summary>

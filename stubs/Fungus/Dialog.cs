@@ -26,7 +26,6 @@ namespace Fungus
 		public float writingSpeed = 60f;
 		public float punctuationPause = 0.25f;
 		public bool writeWholeWords;
-		public bool forceCutsceneWriting;
 
 		public virtual bool IsWriting { get; protected set; }
 		public virtual bool IsWaitingForInput { get; protected set; }
@@ -34,7 +33,7 @@ namespace Fungus
 		public virtual void SetWritingSpeed(float speed) { writingSpeed = speed; }
 		public virtual void SetPuntuationPause(float pause) { punctuationPause = pause; }
 		public virtual void SetWriteWholeWords(bool value) { writeWholeWords = value; }
-		public virtual void SetForceCutsceneWriting(bool value) { forceCutsceneWriting = value; }
+		public virtual void SetForceCutsceneWriting(bool value) { }
 
 		/// <summary>The game's hook for hiding a cutscene bubble: the writer stops waiting.</summary>
 		public virtual void OnCutsceneHideBubble()
@@ -105,23 +104,16 @@ namespace Fungus
 
 	public class DialogInput : MonoBehaviour
 	{
-		public bool IsCutScene { get; protected set; }
-
-		public virtual void SetIsCutScene(bool isCutScene) { IsCutScene = isCutScene; }
+		public virtual void SetIsCutScene(bool isCutScene) { }
 	}
 
-	/// <summary>Fungus's string table: keeps the active language.</summary>
+	/// <summary>Fungus's string table: it has no strings here, so changing the language does nothing.</summary>
 	public class Localization : MonoBehaviour
 	{
-		public string activeLanguage = "";
-
-		public virtual string ActiveLanguage { get { return activeLanguage; } }
-
 		public virtual void ClearLocalizeableCache() { }
 
 		public virtual void SetActiveLanguage(string languageName, bool forceUpdate = false)
 		{
-			activeLanguage = languageName;
 		}
 	}
 }

@@ -73,18 +73,6 @@ namespace Fungus
 			}
 		}
 
-		public virtual bool HasExecutingBlocks()
-		{
-			foreach (Block block in GetComponents<Block>())
-			{
-				if (block.IsExecuting())
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		public virtual bool GetBooleanVariable(string key) { return GetVariable<bool>(key); }
 		public virtual void SetBooleanVariable(string key, bool value) { SetVariable(key, value); }
 		public virtual int GetIntegerVariable(string key) { return GetVariable<int>(key); }
@@ -130,7 +118,6 @@ namespace Fungus
 		protected ExecutionState executionState = ExecutionState.Idle;
 		protected bool stopRequested;
 
-		public virtual ExecutionState State { get { return executionState; } }
 		public virtual Command ActiveCommand { get; protected set; }
 
 		public virtual Flowchart GetFlowchart() { return GetComponent<Flowchart>(); }
@@ -169,8 +156,6 @@ namespace Fungus
 					continue;
 				}
 				ActiveCommand = command;
-				command.ParentBlock = this;
-				command.CommandIndex = i;
 				command.IsExecuting = true;
 				command.OnEnter();
 				while (command.IsExecuting && !stopRequested)
@@ -212,15 +197,10 @@ namespace Fungus
 	/// <summary>One step of a block. The default OnEnter continues at once.</summary>
 	public abstract class Command : MonoBehaviour
 	{
-		public virtual Block ParentBlock { get; set; }
-		public virtual int CommandIndex { get; set; }
 		public virtual bool IsExecuting { get; set; }
-
-		public virtual Flowchart GetFlowchart() { return ParentBlock != null ? ParentBlock.GetFlowchart() : GetComponent<Flowchart>(); }
 
 		public virtual void OnEnter() { Continue(); }
 		public virtual void Continue() { IsExecuting = false; }
 		public virtual void OnStopExecuting() { }
-		public virtual string GetSummary() { return ""; }
 	}
 }

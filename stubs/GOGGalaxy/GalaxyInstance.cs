@@ -6,13 +6,8 @@ namespace Galaxy.Api
 {
 	public class InitParams
 	{
-		public string clientID;
-		public string clientSecret;
-
 		public InitParams(string clientID, string clientSecret)
 		{
-			this.clientID = clientID;
-			this.clientSecret = clientSecret;
 		}
 	}
 

@@ -89,8 +89,6 @@ namespace Game2DWaterKit.Animation
 
 		public Game2DWater Water { get { return _water; } }
 
-		public bool IsAnimating { get; private set; }
-
 		public WaterAnimationModule(Game2DWater water) { _water = water; }
 
 		/// <summary>
@@ -105,7 +103,6 @@ namespace Game2DWaterKit.Animation
 				_water.MainModule.WaterSize = targetSize;
 				return;
 			}
-			IsAnimating = true;
 			_routine = _water.StartCoroutine(Animate(_water.MainModule.WaterSize, targetSize, duration, wrapMode));
 		}
 
@@ -116,7 +113,6 @@ namespace Game2DWaterKit.Animation
 				_water.StopCoroutine(_routine);
 				_routine = null;
 			}
-			IsAnimating = false;
 		}
 
 		IEnumerator Animate(Vector2 from, Vector2 to, float duration, WaterAnimationWrapMode wrapMode)
@@ -143,7 +139,6 @@ namespace Game2DWaterKit.Animation
 				yield return null;
 			}
 			_routine = null;
-			IsAnimating = false;
 		}
 	}
 }

@@ -33,7 +33,6 @@ namespace Pixelplacement
 		public float MovementProgress;
 		public Vector3 PrevPosition;
 		public Vector3 NewPosition;
-		public float Speed;
 		/// <summary>Index of the anchor the follower last passed (start of its current segment).</summary>
 		public int CurrentAnchor;
 
@@ -46,11 +45,9 @@ namespace Pixelplacement
 			_previousPercentage = value;
 		}
 
-		/// <summary>Speed in units per second from the last step (PrevPosition → NewPosition).</summary>
+		/// <summary>Would measure the speed from the last step (PrevPosition → NewPosition); nothing reads it here.</summary>
 		public void UpdateSpeed()
 		{
-			float dt = Time.deltaTime;
-			Speed = dt > 0f ? (NewPosition - PrevPosition).magnitude / dt : 0f;
 		}
 	}
 
@@ -62,21 +59,6 @@ namespace Pixelplacement
 		public SplineFollower[] followers = new SplineFollower[0];
 		/// <summary>MovementProgress from which a follower counts as at the end.</summary>
 		public float EndReachedPercentage = 0.99f;
-
-		/// <summary>Length of the path through the anchors.</summary>
-		public float Length
-		{
-			get
-			{
-				List<Vector3> points = GetPoints();
-				float length = 0f;
-				for (int i = 1; i < points.Count; i++)
-				{
-					length += Vector3.Distance(points[i - 1], points[i]);
-				}
-				return length;
-			}
-		}
 
 		protected virtual void Update()
 		{
@@ -132,7 +114,6 @@ namespace Pixelplacement
 			SplineFollower follower = followers[index];
 			follower.MovementProgress = 0f;
 			follower.percentage = 0f;
-			follower.Speed = 0f;
 			follower.CurrentAnchor = 0;
 			follower.SetPreviousPercentage(-1f);
 			if (deactivate)
@@ -197,15 +178,6 @@ namespace Pixelplacement
 				distance -= segment;
 			}
 			return points[last];
-		}
-
-		/// <summary>Unit direction of travel at percentage.</summary>
-		public virtual Vector3 GetDirection(float percentage)
-		{
-			float step = 0.01f;
-			Vector3 a = GetPosition(Mathf.Clamp01(percentage - step));
-			Vector3 b = GetPosition(Mathf.Clamp01(percentage + step));
-			return (b - a).normalized;
 		}
 
 		protected virtual void UpdateFollowers(bool force)

@@ -18,7 +18,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 
 	public class ConstantShakePreset : ScriptableObject
 	{
-		public float Intensity = 0.3f;
 	}
 
 	/// <summary>A shake lasts its duration (scaled time unless IgnoreTimeScale), then OnShakeCompleted runs.</summary>
@@ -38,12 +37,9 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 			}
 		}
 
-		public static bool Exists { get { return _instance != null; } }
-
 		public List<ShakePreset> ShakePresets = new List<ShakePreset>();
 		public Action OnShakeCompleted;
 
-		public bool IsShaking { get; protected set; }
 
 		Coroutine _shakeRoutine;
 
@@ -103,7 +99,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 			{
 				StopCoroutine(_shakeRoutine);
 			}
-			IsShaking = true;
 			_shakeRoutine = StartCoroutine(ShakeRoutine(duration, ignoreTimeScale));
 		}
 
@@ -118,7 +113,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 				yield return new WaitForSeconds(duration);
 			}
 			_shakeRoutine = null;
-			IsShaking = false;
 			if (OnShakeCompleted != null)
 			{
 				OnShakeCompleted();
@@ -132,7 +126,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 				StopCoroutine(_shakeRoutine);
 				_shakeRoutine = null;
 			}
-			IsShaking = false;
 		}
 	}
 
@@ -143,7 +136,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 		public float EaseInDuration = 1f;
 		/// <summary>A negative hold waits for GoToNextTarget.</summary>
 		public float HoldDuration = 1f;
-		public float Zoom = 1f;
 	}
 
 	/// <summary>
@@ -261,7 +253,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 	public class ProCamera2DLetterbox : MonoBehaviour
 	{
 		public float Amount;
-		public Color Color = Color.black;
 
 		Coroutine _tween;
 
@@ -296,8 +287,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 	}
 
 	/// <summary>
-	/// Screen transitions: after Delay + Duration the matching Ended action runs. Step goes 0 to 1 on enter
-	/// (scene visible) and 1 to 0 on exit.
+	/// Screen transitions: after Delay + Duration the matching Ended action runs.
 	/// </summary>
 	public class ProCamera2DTransitionsFX : BasePC2D
 	{
@@ -310,8 +300,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 		public Action OnTransitionEnterEnded;
 		public Action OnTransitionExitStarted;
 		public Action OnTransitionExitEnded;
-
-		public float Step { get; protected set; }
 
 		Coroutine _transition;
 
@@ -352,11 +340,8 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 			while (t < duration)
 			{
 				t += Time.deltaTime;
-				float p = Mathf.Clamp01(t / duration);
-				Step = enter ? p : 1f - p;
 				yield return null;
 			}
-			Step = enter ? 1f : 0f;
 			_transition = null;
 			Action ended = enter ? OnTransitionEnterEnded : OnTransitionExitEnded;
 			if (ended != null)

@@ -272,8 +272,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 		public bool UseRightBoundary = true;
 		public float RightBoundary = 10f;
 
-		public bool IsCurrentTrigger { get; protected set; }
-
 		public virtual void ForceTriggerBoundaries()
 		{
 			ProCamera2D cam = ProCamera2D != null ? ProCamera2D : ProCamera2D.Instance;
@@ -296,7 +294,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 			bounds.UseRightBoundary = UseRightBoundary;
 			bounds.RightBoundary = origin.x + RightBoundary;
 			bounds.CurrentBoundariesTrigger = this;
-			IsCurrentTrigger = true;
 		}
 
 		/// <summary>Checks whether the camera targets are inside the zone; no zone shapes exist here, so nothing is found.</summary>
@@ -304,7 +301,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 
 		public virtual void ResetTrigger()
 		{
-			IsCurrentTrigger = false;
 		}
 	}
 }

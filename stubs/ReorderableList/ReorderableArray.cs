@@ -18,8 +18,6 @@ public class ReorderableArray<T> : IEnumerable<T>
 	public int Count { get { return array.Count; } }
 	public int Length { get { return array.Count; } }
 
-	public void Add(T item) { array.Add(item); }
-
 	public IEnumerator<T> GetEnumerator() { return array.GetEnumerator(); }
 	IEnumerator IEnumerable.GetEnumerator() { return array.GetEnumerator(); }
 }
@@ -27,12 +25,7 @@ public class ReorderableArray<T> : IEnumerable<T>
 [AttributeUsage(AttributeTargets.Field)]
 public class ReorderableAttribute : PropertyAttribute
 {
-	public string elementNameProperty;
-	public string elementNameOverride;
-
 	public ReorderableAttribute(string elementNameProperty = null, string elementNameOverride = null)
 	{
-		this.elementNameProperty = elementNameProperty;
-		this.elementNameOverride = elementNameOverride;
 	}
 }

@@ -28,18 +28,14 @@ namespace Rewired
 
 		public class InputMappedEventData
 		{
-			public InputMapper inputMapper;
-			public ActionElementMap actionElementMap;
 		}
 
 		public class StoppedEventData
 		{
-			public InputMapper inputMapper;
 		}
 
 		public class ConflictFoundEventData
 		{
-			public InputMapper inputMapper;
 			public bool isProtected;
 			public Action<ConflictResponse> responseCallback;
 		}
@@ -49,7 +45,6 @@ namespace Rewired
 
 		public Options options { get { return m_Options; } }
 		public bool isListening { get; private set; }
-		public Context context { get; private set; }
 
 		public event Action<InputMappedEventData> InputMappedEvent;
 		public event Action<StoppedEventData> StoppedEvent;
@@ -59,7 +54,6 @@ namespace Rewired
 		public bool Start(Context mappingContext)
 		{
 			if (mappingContext == null || mappingContext.controllerMap == null) return false;
-			context = mappingContext;
 			isListening = true;
 			m_ListenTime = 0f;
 			InputMapperRunner.Add(this);
@@ -71,9 +65,8 @@ namespace Rewired
 		{
 			if (!isListening) return;
 			isListening = false;
-			context = null;
 			InputMapperRunner.Remove(this);
-			if (StoppedEvent != null) StoppedEvent(new StoppedEventData { inputMapper = this });
+			if (StoppedEvent != null) StoppedEvent(new StoppedEventData());
 		}
 
 		/// <summary>One frame of listening (real time): no input can arrive, so only the timeout runs.</summary>

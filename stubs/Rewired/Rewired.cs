@@ -1,4 +1,4 @@
-// Stand-in for Rewired (Rewired): one player (id 0) with the keyboard and mouse, no joystick connected (until the host connects one) and no action data, so no button is pressed and no axis moves.
+// Stand-in for Rewired (Rewired): one player (id 0) with the keyboard and mouse, no joystick connected and no action data (unless the host gives some), so no button is pressed and no axis moves.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,8 +14,8 @@ namespace Rewired
 
 	/// <summary>
 	/// Rewired's entry point. The action and map data (made in Rewired's editor) isn't here: the action
-	/// categories are empty and the player has no controller maps. Controller events fire only when the host
-	/// connects or disconnects a joystick (StandInConnectJoystick / StandInDisconnectJoystick).
+	/// categories are empty and the player has no controller maps. No joystick is ever connected, so the
+	/// controller events never fire.
 	/// </summary>
 	public static class ReInput
 	{
@@ -37,31 +37,9 @@ namespace Rewired
 		public static event Action<ControllerStatusChangedEventArgs> ControllerPreDisconnectEvent;
 		public static event Action<ControllerStatusChangedEventArgs> ControllerDisconnectedEvent;
 
-		/// <summary>Stand-in only (the host's part): a joystick is plugged in. It joins the controllers, is assigned to
-		/// player 0 (Rewired's auto-assign), then ControllerConnectedEvent fires.</summary>
-		public static void StandInConnectJoystick(Joystick joystick)
-		{
-			if (joystick == null || s_Controllers.Joysticks.Contains(joystick)) return;
-			s_Controllers.Joysticks.Add(joystick);
-			s_Players.GetPlayer(0).controllers.AddController(joystick, true);
-			if (ControllerConnectedEvent != null) ControllerConnectedEvent(new ControllerStatusChangedEventArgs(joystick.name, joystick.id, joystick.type, joystick));
-		}
-
-		/// <summary>Stand-in only: a joystick is unplugged. ControllerPreDisconnectEvent fires, it leaves the controllers and
-		/// the player, then ControllerDisconnectedEvent fires.</summary>
-		public static void StandInDisconnectJoystick(Joystick joystick)
-		{
-			if (joystick == null || !s_Controllers.Joysticks.Contains(joystick)) return;
-			var args = new ControllerStatusChangedEventArgs(joystick.name, joystick.id, joystick.type, joystick);
-			if (ControllerPreDisconnectEvent != null) ControllerPreDisconnectEvent(args);
-			s_Controllers.Joysticks.Remove(joystick);
-			s_Players.GetPlayer(0).controllers.RemoveController(joystick);
-			if (ControllerDisconnectedEvent != null) ControllerDisconnectedEvent(args);
-		}
-
 		public class PlayerHelper
 		{
-			readonly Player m_Player = new Player(0, "Player0");
+			readonly Player m_Player = new Player(0);
 
 			public Player GetPlayer(int playerId)
 			{
@@ -88,8 +66,16 @@ namespace Rewired
 
 		public class MappingHelper
 		{
-			/// <summary>The actions of a category: none here, as the action data isn't available.</summary>
-			public IEnumerable<InputAction> ActionsInCategory(string categoryName) { return Enumerable.Empty<InputAction>(); }
+			/// <summary>Stand-in only (the host's part): the data Rewired's editor would hold, none by default — actions by
+			/// category, and the default controller maps LoadDefaultMaps gives a player.</summary>
+			public readonly Dictionary<string, List<InputAction>> StandInActions = new Dictionary<string, List<InputAction>>();
+			public readonly List<ControllerMap> StandInDefaultMaps = new List<ControllerMap>();
+
+			public IEnumerable<InputAction> ActionsInCategory(string categoryName)
+			{
+				List<InputAction> actions;
+				return StandInActions.TryGetValue(categoryName, out actions) ? actions : Enumerable.Empty<InputAction>();
+			}
 
 			/// <summary>A new instance of the rule set with this id (its rules live in the missing data, so it carries only the id).</summary>
 			public ControllerMapEnabler.RuleSet GetControllerMapEnablerRuleSetInstance(int ruleSetId)
@@ -112,25 +98,32 @@ namespace Rewired
 		readonly ControllerHelper m_Controllers;
 
 		public int id { get; private set; }
-		public string name { get; private set; }
 		public ControllerHelper controllers { get { return m_Controllers; } }
 
-		public Player(int id, string name)
+		public Player(int id)
 		{
 			this.id = id;
-			this.name = name;
 			m_Controllers = new ControllerHelper(this);
 			m_Controllers.AddController(ReInput.controllers.Keyboard, false);
 			m_Controllers.AddController(ReInput.controllers.Mouse, false);
 		}
 
-		// No action data or maps, so no action is ever active.
+		readonly Dictionary<int, int> m_PressFrames = new Dictionary<int, int>();
+
+		/// <summary>Stand-in only (the host's part): the action's button goes down in the next frame.</summary>
+		public void StandInPressButton(int actionId) { m_PressFrames[actionId] = Time.frameCount + 1; }
+
+		// No action data or maps, so no action is active unless the host presses it.
 		public bool GetButton(string actionName) { return false; }
-		public bool GetButton(int actionId) { return false; }
 		public bool GetButtonDown(string actionName) { return false; }
-		public bool GetButtonDown(int actionId) { return false; }
+		public bool GetButtonDown(int actionId)
+		{
+			int frame;
+			if (!m_PressFrames.TryGetValue(actionId, out frame)) return false;
+			if (frame < Time.frameCount) m_PressFrames.Remove(actionId);
+			return frame == Time.frameCount;
+		}
 		public bool GetButtonUp(string actionName) { return false; }
-		public bool GetButtonUp(int actionId) { return false; }
 		public float GetAxis(string actionName) { return 0f; }
 		public float GetAxisRaw(string actionName) { return 0f; }
 		public Vector2 GetAxis2D(string xAxisActionName, string yAxisActionName) { return Vector2.zero; }
@@ -150,13 +143,11 @@ namespace Rewired
 
 		public class ControllerHelper
 		{
-			readonly Player m_Player;
 			readonly List<Controller> m_Controllers = new List<Controller>();
 			readonly MapHelper m_Maps;
 
 			public ControllerHelper(Player player)
 			{
-				m_Player = player;
 				m_Maps = new MapHelper(player);
 			}
 
@@ -175,8 +166,6 @@ namespace Rewired
 				if (controller != null && !m_Controllers.Contains(controller)) m_Controllers.Add(controller);
 			}
 
-			public void RemoveController(Controller controller) { m_Controllers.Remove(controller); }
-
 			public void ClearControllersOfType(ControllerType controllerType)
 			{
 				m_Controllers.RemoveAll(c => c.type == controllerType);
@@ -186,12 +175,10 @@ namespace Rewired
 		/// <summary>The player's controller maps (none are loaded here: their data isn't available) and its map enabler.</summary>
 		public class MapHelper
 		{
-			readonly Player m_Player;
 			readonly List<ControllerMap> m_Maps = new List<ControllerMap>();
 
 			public MapHelper(Player player)
 			{
-				m_Player = player;
 				mapEnabler = new ControllerMapEnabler();
 			}
 
@@ -204,10 +191,12 @@ namespace Rewired
 					&& m.categoryName == categoryName && m.layoutName == layoutName);
 			}
 
-			/// <summary>Replaces the maps of this controller type by the defaults from the data (none here).</summary>
+			/// <summary>Replaces the maps of this controller type by copies of the defaults from the data.</summary>
 			public void LoadDefaultMaps(ControllerType controllerType)
 			{
 				m_Maps.RemoveAll(m => m.controllerType == controllerType);
+				foreach (var map in ReInput.mapping.StandInDefaultMaps)
+					if (map.controllerType == controllerType) m_Maps.Add(map.StandInCopy());
 			}
 
 			public void SetMapsEnabled(bool state, string categoryName)
@@ -220,19 +209,18 @@ namespace Rewired
 	public abstract class Controller
 	{
 		public int id { get; protected set; }
-		public string name { get; protected set; }
 		public ControllerType type { get; protected set; }
 	}
 
 	public class Keyboard : Controller
 	{
-		public Keyboard() { id = 0; name = "Keyboard"; type = ControllerType.Keyboard; }
+		public Keyboard() { id = 0; type = ControllerType.Keyboard; }
 	}
 
 	/// <summary>The mouse, as Unity's Input reports it.</summary>
 	public class Mouse : Controller
 	{
-		public Mouse() { id = 0; name = "Mouse"; type = ControllerType.Mouse; }
+		public Mouse() { id = 0; type = ControllerType.Mouse; }
 
 		public Vector2 screenPosition { get { return Input.mousePosition; } }
 		// The stand-in's mouse position changes only when set, so the previous frame's is the same.
@@ -243,36 +231,15 @@ namespace Rewired
 
 	public class Joystick : Controller
 	{
-		readonly float[] m_Motors;
+		public int vibrationMotorCount { get { return 0; } }
 
-		public Joystick(int id, string name, int vibrationMotorCount)
-		{
-			this.id = id;
-			this.name = name;
-			type = ControllerType.Joystick;
-			m_Motors = new float[vibrationMotorCount];
-		}
+		public void SetVibration(int motorIndex, float motorLevel, float duration) { }
 
-		public int vibrationMotorCount { get { return m_Motors.Length; } }
-
-		public void SetVibration(int motorIndex, float motorLevel, float duration)
-		{
-			if (motorIndex >= 0 && motorIndex < m_Motors.Length) m_Motors[motorIndex] = Mathf.Clamp01(motorLevel);
-		}
-
-		public void StopVibration() { for (int i = 0; i < m_Motors.Length; i++) m_Motors[i] = 0f; }
+		public void StopVibration() { }
 	}
 
 	public class ControllerStatusChangedEventArgs : EventArgs
 	{
-		public ControllerStatusChangedEventArgs(string name, int controllerId, ControllerType controllerType, Controller controller)
-		{
-			this.name = name;
-			this.controllerId = controllerId;
-			this.controllerType = controllerType;
-			this.controller = controller;
-		}
-
 		public string name { get; private set; }
 		public int controllerId { get; private set; }
 		public ControllerType controllerType { get; private set; }
@@ -298,6 +265,8 @@ namespace Rewired
 		public AxisRange axisRange = AxisRange.Positive;
 		public Pole axisContribution = Pole.Positive;
 
+		public ActionElementMap StandInCopy() { return (ActionElementMap)MemberwiseClone(); }
+
 		/// <summary>Whether a field for this axis range shows this binding (full axes in Full, one-sided ones by their pole).</summary>
 		public bool ShowInField(AxisRange fieldAxisRange)
 		{
@@ -317,6 +286,14 @@ namespace Rewired
 		public readonly List<ActionElementMap> AllMaps = new List<ActionElementMap>();
 
 		public IEnumerable<ActionElementMap> ElementMapsWithAction(int actionId) { return AllMaps.Where(m => m.actionId == actionId); }
+
+		/// <summary>Stand-in only: a copy holding copies of the bindings.</summary>
+		public ControllerMap StandInCopy()
+		{
+			var copy = new ControllerMap { controllerType = controllerType, controllerId = controllerId, categoryName = categoryName, layoutName = layoutName, enabled = enabled };
+			foreach (var a in AllMaps) copy.AllMaps.Add(a.StandInCopy());
+			return copy;
+		}
 	}
 
 	/// <summary>Enables maps by rule sets; keeps the rule sets and whether it is enabled.</summary>
@@ -331,19 +308,11 @@ namespace Rewired
 		public class RuleSet
 		{
 			public int id;
-			public string tag;
-			public bool enabled = true;
 		}
 	}
 
 	public struct ControllerPollingInfo
 	{
-		public ControllerPollingInfo(Controller controller, int elementIdentifierId)
-		{
-			this.controller = controller;
-			this.elementIdentifierId = elementIdentifierId;
-		}
-
 		public Controller controller { get; private set; }
 		public int elementIdentifierId { get; private set; }
 	}

@@ -95,12 +95,6 @@ namespace Assets.SimpleLocalization
 			Language = Dictionary.ContainsKey(system) ? system : "English";
 		}
 
-		public static bool HasKey(string localizationKey)
-		{
-			Dictionary<string, string> table;
-			return Dictionary.TryGetValue(Language, out table) && table.ContainsKey(localizationKey);
-		}
-
 		/// <summary>The current language's text for the key, or TranslationNotFound.</summary>
 		public static string Localize(string localizationKey)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Super Tilemap Editor (CreativeSpore.SuperTilemapEditor): tilemaps keep their tile data per cell, tint, visibility and tileset; tiles carry parameters. Nothing is drawn or given colliders.
+// Stand-in for Super Tilemap Editor (CreativeSpore.SuperTilemapEditor): tilemaps keep their tint, visibility and tileset, and every cell is empty (the scene's tile data is missing); tiles carry parameters. Nothing is drawn or given colliders.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,12 +16,6 @@ namespace CreativeSpore.SuperTilemapEditor
 		public string name;
 		public int intValue;
 
-		public Parameter(string name, int value)
-		{
-			this.name = name;
-			intValue = value;
-		}
-
 		public int GetAsInt() { return intValue; }
 	}
 
@@ -32,19 +26,6 @@ namespace CreativeSpore.SuperTilemapEditor
 		public Parameter FindParam(string name)
 		{
 			return ParameterList.Find(p => p.name == name);
-		}
-
-		public void SetParam(string name, int value)
-		{
-			Parameter param = FindParam(name);
-			if (param != null)
-			{
-				param.intValue = value;
-			}
-			else
-			{
-				ParameterList.Add(new Parameter(name, value));
-			}
 		}
 	}
 
@@ -76,27 +57,10 @@ namespace CreativeSpore.SuperTilemapEditor
 		public Color TintColor = Color.white;
 		public eColliderType ColliderType = eColliderType.None;
 
-		readonly Dictionary<long, uint> _tileData = new Dictionary<long, uint>();
-
-		static long Cell(int gridX, int gridY) { return ((long)gridX << 32) ^ (uint)gridY; }
-
-		/// <summary>The cell's tile data, or Tileset.k_TileData_Empty (uint.MaxValue) for an empty cell.</summary>
+		/// <summary>The cell's tile data: Tileset.k_TileData_Empty (uint.MaxValue), as every cell is empty.</summary>
 		public uint GetTileData(int gridX, int gridY)
 		{
-			uint data;
-			return _tileData.TryGetValue(Cell(gridX, gridY), out data) ? data : Tileset.k_TileData_Empty;
-		}
-
-		public void SetTileData(int gridX, int gridY, uint tileData)
-		{
-			if (tileData == Tileset.k_TileData_Empty)
-			{
-				_tileData.Remove(Cell(gridX, gridY));
-			}
-			else
-			{
-				_tileData[Cell(gridX, gridY)] = tileData;
-			}
+			return Tileset.k_TileData_Empty;
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for Thunder and Lightning (DigitalRuby.ThunderAndLightning): bolt scripts keep their endpoints, collision mask and on/off state; no bolts are drawn.
+// Stand-in for Thunder and Lightning (DigitalRuby.ThunderAndLightning): bolt scripts keep their endpoints and collision mask; no bolts are drawn.
 using UnityEngine;
 
 namespace DigitalRuby.ThunderAndLightning
@@ -8,14 +8,11 @@ namespace DigitalRuby.ThunderAndLightning
 		public GameObject Source;
 		public GameObject Destination;
 		public LayerMask CollisionMask;
-		/// <summary>When true, bolts appear only through Trigger().</summary>
+		/// <summary>When true, bolts appear only when triggered.</summary>
 		public bool ManualMode;
 
-		public bool IsOn { get; protected set; }
-
-		public virtual void TurnOn() { IsOn = true; }
-		public virtual void TurnOff() { IsOn = false; }
-		public virtual void Trigger() { }
+		public virtual void TurnOn() { }
+		public virtual void TurnOff() { }
 		public virtual void ForceUpdateCamera() { }
 	}
 

@@ -151,14 +151,10 @@ namespace UnityEngine
 		public bool GetBool(string name) { return Get(StringToHash(name)) != 0f; }
 		public bool GetBool(int id) { return Get(id) != 0f; }
 		public void SetFloat(string name, float value) { Set(StringToHash(name), AnimatorControllerParameterType.Float, value); }
-		public void SetFloat(int id, float value) { Set(id, AnimatorControllerParameterType.Float, value); }
 		public void SetInteger(string name, int value) { Set(StringToHash(name), AnimatorControllerParameterType.Int, value); }
-		public void SetInteger(int id, int value) { Set(id, AnimatorControllerParameterType.Int, value); }
 		/// <summary>A trigger stays set until reset (no state machine consumes it here).</summary>
 		public void SetTrigger(string name) { Set(StringToHash(name), AnimatorControllerParameterType.Trigger, 1f); }
-		public void SetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, 1f); }
 		public void ResetTrigger(string name) { Set(StringToHash(name), AnimatorControllerParameterType.Trigger, 0f); }
-		public void ResetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, 0f); }
 
 		void Set(int id, AnimatorControllerParameterType type, float value)
 		{

@@ -100,12 +100,6 @@ namespace UnityEngine
 		GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 		GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-		{
-			m_ColorKeys = Sorted(colorKeys, k => k.time);
-			m_AlphaKeys = Sorted(alphaKeys, k => k.time);
-		}
-
 		public Color Evaluate(float time)
 		{
 			Color c = Color.white;
@@ -138,13 +132,6 @@ namespace UnityEngine
 			}
 			c.a = a;
 			return c;
-		}
-
-		static T[] Sorted<T>(T[] keys, Func<T, float> time)
-		{
-			T[] copy = keys == null ? new T[0] : (T[])keys.Clone();
-			Array.Sort(copy, (p, q) => time(p).CompareTo(time(q)));
-			return copy;
 		}
 	}
 }

@@ -4,29 +4,25 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
-	public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
 
 	public partial class ParticleSystem : Component
 	{
 		public partial struct MinMaxCurve
 		{
-			public ParticleSystemCurveMode mode { get; set; }
-			public float constantMin { get; set; }
 			public float constantMax { get; set; }
 			public float constant { get { return constantMax; } set { constantMax = value; } }
 
-			public MinMaxCurve(float constant) : this() { mode = ParticleSystemCurveMode.Constant; constantMax = constant; }
-			public MinMaxCurve(float min, float max) : this() { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; }
+			public MinMaxCurve(float constant) : this() { constantMax = constant; }
+			public MinMaxCurve(float min, float max) : this() { constantMax = max; }
 
 			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
 		}
 
 		public partial struct Burst
 		{
-			public float time { get; set; }
 			public MinMaxCurve count { get; set; }
 
-			public Burst(float time, short count) : this() { this.time = time; this.count = count; }
+			public Burst(float time, short count) : this() { this.count = count; }
 		}
 
 		/// <summary>The settings behind all modules of one system.</summary>
@@ -137,7 +133,6 @@ namespace UnityEngine
 		{
 			foreach (ParticleSystem p in Targets(withChildren)) { p.m_Playing = false; p.m_Paused = false; }
 		}
-		public void Clear(bool withChildren = true) { }
 
 		IEnumerable<ParticleSystem> Targets(bool withChildren)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Random: a seedable generator with Unity's ranges (int max exclusive, float max inclusive).
+// Stand-in for UnityEngine.Random: a generator with Unity's ranges (int max exclusive, float max inclusive).
 using System;
 
 namespace UnityEngine
@@ -6,9 +6,6 @@ namespace UnityEngine
 	public static partial class Random
 	{
 		static System.Random s_Generator = new System.Random();
-
-		/// <summary>Restarts the sequence from a seed, so the same calls give the same numbers.</summary>
-		public static void InitState(int seed) { s_Generator = new System.Random(seed); }
 
 		/// <summary>A number in [0, 1], both ends included.</summary>
 		public static float value { get { return (float)(s_Generator.Next(0, 16777217) / 16777216.0); } }

@@ -11,11 +11,6 @@ namespace UnityEngine
 		static readonly string[] s_Names = { "Background", "Default", "Player", "PlayerOnPlatform", "Foreground" };
 		static readonly int[] s_Ids = { 1, 0, 2, 3, 4 };
 
-		int m_Id;
-
-		public int id { get { return m_Id; } }
-		public string name { get { return IDToName(m_Id); } }
-
 		/// <summary>The layer's id, or 0 (Default) for an unknown name, as in Unity.</summary>
 		public static int NameToID(string name) { int i = Array.IndexOf(s_Names, name); return i < 0 ? 0 : s_Ids[i]; }
 		public static string IDToName(int id) { int i = Array.IndexOf(s_Ids, id); return i < 0 ? "" : s_Names[i]; }
@@ -28,9 +23,6 @@ namespace UnityEngine
 		public static int globalMaximumLOD { get; set; } = int.MaxValue;
 
 		static Shader() { PlayerLoop.Resetting += () => globalMaximumLOD = int.MaxValue; }
-
-		/// <summary>A shader by name: no shader assets exist here, so a named shader object is made.</summary>
-		public static Shader Find(string name) { return new Shader { name = name }; }
 
 		/// <summary>The same id for the same name, a new id for each new name.</summary>
 		public static int PropertyToID(string name)

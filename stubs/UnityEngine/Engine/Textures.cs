@@ -154,8 +154,6 @@ namespace UnityEngine
 
 	public partial class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-
 		/// <summary>The render texture ReadPixels reads from (null: the screen).</summary>
 		public static RenderTexture active { get; set; }
 
@@ -164,7 +162,6 @@ namespace UnityEngine
 
 	public partial class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 		/// <summary>Pivot in pixels from the rect's bottom-left corner.</summary>
 		public Vector2 pivot { get; private set; }
@@ -184,7 +181,7 @@ namespace UnityEngine
 		/// <summary>A sprite of a texture area; pivot is normalised (0..1) as in Unity.</summary>
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit };
+			return new Sprite { rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit };
 		}
 	}
 
@@ -203,7 +200,6 @@ namespace UnityEngine
 
 		static ScreenCapture() { PlayerLoop.Resetting += () => StandInRequestedCaptures.Clear(); }
 
-		public static void CaptureScreenshot(string filename) { StandInRequestedCaptures.Add(filename); }
 		public static void CaptureScreenshot(string filename, int superSize) { StandInRequestedCaptures.Add(filename); }
 	}
 }

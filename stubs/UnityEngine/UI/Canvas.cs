@@ -1,5 +1,4 @@
 // Stand-in for the UI canvas pieces (Canvas, CanvasGroup, RectTransformUtility, ScrollRect, CanvasScaler): state is kept; the canvas scaler computes its scale factor as Unity's does.
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -11,20 +10,12 @@ namespace UnityEngine
     {
         [SerializeField] private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
         [SerializeField] private Camera m_Camera;
-        [SerializeField] private float m_PlaneDistance = 100f;
-        [SerializeField] private int m_SortingOrder;
-        [SerializeField] private bool m_OverrideSorting;
-        [SerializeField] private string m_SortingLayerName = "Default";
         [SerializeField] private int m_TargetDisplay;
         [SerializeField] private float m_ScaleFactor = 1f;
         [SerializeField] private float m_ReferencePixelsPerUnit = 100f;
 
         public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
         public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
-        public float planeDistance { get { return m_PlaneDistance; } set { m_PlaneDistance = value; } }
-        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-        public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
-        public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
         public int targetDisplay { get { return m_TargetDisplay; } set { m_TargetDisplay = value; } }
         public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = value; } }
         public float referencePixelsPerUnit { get { return m_ReferencePixelsPerUnit; } set { m_ReferencePixelsPerUnit = value; } }
@@ -57,20 +48,16 @@ namespace UnityEngine
                 return root;
             }
         }
-
-        public static void ForceUpdateCanvases() { }
     }
 
     public partial class CanvasGroup : Behaviour
     {
         [SerializeField] private float m_Alpha = 1f;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
         [SerializeField] private bool m_IgnoreParentGroups;
 
         public float alpha { get { return m_Alpha; } set { m_Alpha = value; } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
         public bool ignoreParentGroups { get { return m_IgnoreParentGroups; } set { m_IgnoreParentGroups = value; } }
     }
 
@@ -101,38 +88,13 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public partial class ScrollRect : UIBehaviour
     {
-        public partial class ScrollRectEvent : UnityEvent<Vector2> { }
-
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private RectTransform m_Viewport;
-        [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         private Vector2 m_NormalizedPosition;
-        private Vector2 m_Velocity;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
-        public Vector2 normalizedPosition
-        {
-            get { return m_NormalizedPosition; }
-            set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
-        }
-        public float horizontalNormalizedPosition { get { return m_NormalizedPosition.x; } set { SetNormalizedPosition(value, 0); } }
-        public float verticalNormalizedPosition { get { return m_NormalizedPosition.y; } set { SetNormalizedPosition(value, 1); } }
-
-        /// <summary>0 is left/bottom, 1 is right/top; a change stops that axis and raises onValueChanged.</summary>
-        protected virtual void SetNormalizedPosition(float value, int axis)
-        {
-            float current = axis == 0 ? m_NormalizedPosition.x : m_NormalizedPosition.y;
-            if (axis == 0) m_Velocity.x = 0f; else m_Velocity.y = 0f;
-            if (current == value) return;
-            if (axis == 0) m_NormalizedPosition.x = value; else m_NormalizedPosition.y = value;
-            m_OnValueChanged.Invoke(m_NormalizedPosition);
-        }
-
-        public virtual void StopMovement() { m_Velocity = Vector2.zero; }
+        /// <summary>0 is bottom, 1 is top.</summary>
+        public float verticalNormalizedPosition { get { return m_NormalizedPosition.y; } set { m_NormalizedPosition.y = value; } }
     }
 
     [RequireComponent(typeof(Canvas))]
@@ -156,13 +118,6 @@ namespace UnityEngine.UI
         private Canvas m_Canvas;
         private float m_PrevScaleFactor = 1f;
         private float m_PrevReferencePixelsPerUnit = 100f;
-
-        public ScaleMode uiScaleMode { get { return m_UiScaleMode; } set { m_UiScaleMode = value; } }
-        public float referencePixelsPerUnit { get { return m_ReferencePixelsPerUnit; } set { m_ReferencePixelsPerUnit = value; } }
-        public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = Mathf.Max(0.01f, value); } }
-        public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
-        public ScreenMatchMode screenMatchMode { get { return m_ScreenMatchMode; } set { m_ScreenMatchMode = value; } }
-        public float matchWidthOrHeight { get { return m_MatchWidthOrHeight; } set { m_MatchWidthOrHeight = value; } }
 
         protected override void OnEnable()
         {

@@ -6,40 +6,24 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { }
 
     /// <summary>Base of the UI components; lifecycle messages are protected virtuals as in Unity.</summary>
     public abstract partial class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake() { }
         protected virtual void OnEnable() { }
-        protected virtual void Start() { }
         protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
-        protected virtual void OnRectTransformDimensionsChange() { }
 
         public virtual bool IsActive() { return isActiveAndEnabled; }
-        public bool IsDestroyed() { return this == null; }
     }
 
     public abstract partial class AbstractEventData
     {
-        protected bool m_Used;
-        public virtual bool used { get { return m_Used; } }
-        public virtual void Reset() { m_Used = false; }
-        public virtual void Use() { m_Used = true; }
     }
 
     public partial class BaseEventData : AbstractEventData
     {
-        private readonly EventSystem m_EventSystem;
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-        public BaseInputModule currentInputModule { get { return m_EventSystem != null ? m_EventSystem.currentInputModule : null; } }
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-            set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
-        }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     /// <summary>Input as the UI reads it (no device: passes on to Input).</summary>
@@ -50,8 +34,6 @@ namespace UnityEngine.EventSystems
             get { return Input.imeCompositionMode; }
             set { Input.imeCompositionMode = value; }
         }
-        public virtual string compositionString { get { return Input.compositionString; } }
-        public virtual Vector2 mousePosition { get { return Input.mousePosition; } }
     }
 
     public abstract partial class BaseInputModule : UIBehaviour
@@ -72,8 +54,6 @@ namespace UnityEngine.EventSystems
                 return m_DefaultInput;
             }
         }
-        public BaseInput inputOverride { get { return m_InputOverride; } set { m_InputOverride = value; } }
-        protected EventSystem eventSystem { get { return GetComponent<EventSystem>(); } }
 
         public abstract void Process();
     }
@@ -103,17 +83,13 @@ namespace UnityEngine.EventSystems
 
         [SerializeField] private GameObject m_FirstSelected;
         [SerializeField] private bool m_sendNavigationEvents = true;
-        [SerializeField] private int m_DragThreshold = 10;
         private GameObject m_CurrentSelected;
         private bool m_SelectionGuard;
         private bool m_FirstSelectionDone;
 
-        public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
         public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
-        public int pixelDragThreshold { get { return m_DragThreshold; } set { m_DragThreshold = value; } }
         public bool alreadySelecting { get { return m_SelectionGuard; } }
-        public bool isFocused { get { return true; } }
 
         public BaseInputModule currentInputModule
         {
@@ -177,9 +153,6 @@ namespace UnityEngine.EventSystems
                     if (c is ISelectHandler handler && IsLive(c)) handler.OnSelect(pointer);
             m_SelectionGuard = false;
         }
-
-        public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
 
         // Events go only to active and enabled behaviours, as ExecuteEvents does.
         private static bool IsLive(Component c)

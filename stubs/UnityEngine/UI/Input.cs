@@ -1,5 +1,4 @@
-// Stand-in for Unity's input (Input, KeyCode, Touch, Cursor...): there is no device, so nothing is pressed unless the host presses a key through Input.PressKey/ReleaseKey.
-using System.Collections.Generic;
+// Stand-in for Unity's input (Input, KeyCode, Touch, Cursor...): there is no device, so nothing is pressed.
 
 namespace UnityEngine
 {
@@ -11,9 +10,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -27,81 +23,22 @@ namespace UnityEngine
 
     public static partial class Input
     {
-        private static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
-        private static readonly Dictionary<KeyCode, int> s_DownFrame = new Dictionary<KeyCode, int>();
-        private static readonly Dictionary<KeyCode, int> s_UpFrame = new Dictionary<KeyCode, int>();
-
         static Input()
         {
             UnityEngine.StandIn.PlayerLoop.Resetting += () =>
             {
-                s_Held.Clear(); s_DownFrame.Clear(); s_UpFrame.Clear();
                 mousePosition = Vector3.zero; imeCompositionMode = IMECompositionMode.Auto;
             };
         }
 
-        /// <summary>Host side (tests): the key goes down in the current frame and stays held until released.</summary>
-        public static void PressKey(KeyCode key)
-        {
-            if (s_Held.Add(key)) s_DownFrame[key] = Time.frameCount;
-        }
+        public static bool GetKey(KeyCode key) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return false; }
 
-        /// <summary>Host side (tests): the key comes up in the current frame.</summary>
-        public static void ReleaseKey(KeyCode key)
-        {
-            if (s_Held.Remove(key)) s_UpFrame[key] = Time.frameCount;
-        }
-
-        public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { int f; return s_DownFrame.TryGetValue(key, out f) && f == Time.frameCount; }
-        public static bool GetKeyUp(KeyCode key) { int f; return s_UpFrame.TryGetValue(key, out f) && f == Time.frameCount; }
-        public static bool GetKey(string name) { return GetKey(ToKeyCode(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(ToKeyCode(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(ToKeyCode(name)); }
-
-        // Unity's key names: "a", "1", "left shift", "up", "[1]", "f1"...
-        private static KeyCode ToKeyCode(string name)
-        {
-            string n = (name ?? "").Trim().ToLowerInvariant();
-            switch (n)
-            {
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-                case "enter": return KeyCode.KeypadEnter;
-                case "return": return KeyCode.Return;
-                case "escape": return KeyCode.Escape;
-                case "space": return KeyCode.Space;
-            }
-            if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
-            if (n.Length == 3 && n[0] == '[' && n[2] == ']' && char.IsDigit(n[1])) return KeyCode.Keypad0 + (n[1] - '0');
-            KeyCode code;
-            if (System.Enum.TryParse(n.Replace(" ", ""), true, out code)) return code;
-            throw new System.ArgumentException("Input Key named: " + name + " is unknown");
-        }
-
-        // Buttons and axes come from a device; there is none.
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-
-        public static bool anyKey { get { return s_Held.Count > 0; } }
-        public static bool anyKeyDown
-        {
-            get { foreach (int f in s_DownFrame.Values) if (f == Time.frameCount) return true; return false; }
-        }
 
         /// <summary>Settable by the host (tests); zero otherwise.</summary>
         public static Vector3 mousePosition { get; set; } = Vector3.zero;
-        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-        public static string inputString { get { return ""; } }
-        public static string compositionString { get { return ""; } }
         public static IMECompositionMode imeCompositionMode { get; set; } = IMECompositionMode.Auto;
 
         public static int touchCount { get { return 0; } }

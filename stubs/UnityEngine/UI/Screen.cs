@@ -18,13 +18,11 @@ namespace UnityEngine
         public Resolution(int width, int height, int refreshRate) { m_Width = width; m_Height = height; m_RefreshRate = refreshRate; }
         public int width { get { return m_Width; } set { m_Width = value; } }
         public int height { get { return m_Height; } set { m_Height = value; } }
-        public int refreshRate { get { return m_RefreshRate; } set { m_RefreshRate = value; } }
         public override string ToString() { return m_Width + " x " + m_Height + " @ " + m_RefreshRate + "Hz"; }
     }
 
     public static partial class Screen
     {
-        private static readonly Resolution s_Desktop = new Resolution(1920, 1080, 60);
         private static FullScreenMode s_Mode = FullScreenMode.FullScreenWindow;
 
         static Screen() { UnityEngine.StandIn.PlayerLoop.Resetting += () => { width = 1920; height = 1080; s_Mode = FullScreenMode.FullScreenWindow; }; }
@@ -32,7 +30,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static float dpi { get { return 96f; } }
-        public static Resolution currentResolution { get { return s_Desktop; } }
 
         /// <summary>The sizes the (single, 1920x1080) monitor offers, smallest first.</summary>
         public static Resolution[] resolutions
@@ -48,15 +45,10 @@ namespace UnityEngine
             get { return s_Mode != FullScreenMode.Windowed; }
             set { s_Mode = value ? (s_Mode == FullScreenMode.Windowed ? FullScreenMode.FullScreenWindow : s_Mode) : FullScreenMode.Windowed; }
         }
-        public static FullScreenMode fullScreenMode { get { return s_Mode; } set { s_Mode = value; } }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, 0);
-        }
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, preferredRefreshRate);
         }
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, int preferredRefreshRate = 0)
         {
@@ -69,16 +61,10 @@ namespace UnityEngine
 
     public partial class Display
     {
-        private readonly int m_Index;
-        private Display(int index) { m_Index = index; }
-
-        public static Display[] displays { get; } = { new Display(0) };
-        public static Display main { get { return displays[0]; } }
+        public static Display[] displays { get; } = { new Display() };
 
         public int renderingWidth { get { return Screen.width; } }
         public int renderingHeight { get { return Screen.height; } }
-        public int systemWidth { get { return Screen.currentResolution.width; } }
-        public int systemHeight { get { return Screen.currentResolution.height; } }
     }
 
     /// <summary>The quality levels of a default Unity project; the current level and v-sync are kept.</summary>
@@ -106,13 +92,10 @@ namespace UnityEngine
     public static partial class SystemInfo
     {
         public static UnityEngine.Rendering.GraphicsDeviceType graphicsDeviceType { get { return UnityEngine.Rendering.GraphicsDeviceType.Null; } }
-        public static string graphicsDeviceName { get { return "Null Device"; } }
         public static int graphicsShaderLevel { get { return 0; } }
         public static int graphicsMemorySize { get { return 0; } }
         public static int processorCount { get { return Environment.ProcessorCount; } }
         public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
-        public static string deviceName { get { return Environment.MachineName; } }
 
         /// <summary>MHz, from /proc/cpuinfo where the system has it; 0 when unknown.</summary>
         public static int processorFrequency
