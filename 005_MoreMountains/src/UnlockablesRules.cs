@@ -64,7 +64,7 @@ public class UnlockablesRules : MonoBehaviour, MMEventListener<MMInventoryEvent>
 	public void OnMMEvent(UnlockablesEvent unlockableEvent)
 	{
 		// Handle instant unlock events
-		if (unlockableEvent.Type == UnlockableEventType.Unlocked && unlockableEvent.Unlock)
+		if ((unlockableEvent.Type == UnlockableEventType.Simple || unlockableEvent.Type == UnlockableEventType.Unlocked) && unlockableEvent.Unlock)
 		{
 			// Also receives the Unlocked event raised by Unlockable.Unlock itself. For an already
 			// unlocked entry this ends at that method's guard. A Multiple entry still gets
