@@ -39,9 +39,7 @@ public abstract class BossTestBase : PlayerLevelTestBase
 		CreateLevel();
 		UnityHost.Build(() =>
 		{
-			RootConsoleManager root = Create<RootConsoleManager>();
-			root.ConsoleManagerConfig.m_PlatformsToUseUnityPlayerPrefsOn = new List<RuntimePlatform>();
-			root.ConsoleManagerConfig.m_AutoLoadOnStartup = false;
+			CreateRoot();
 			Create<ConsoleUserManager>();
 			Create<AchievementsManager>();
 			Create<CutScenesManager>();

@@ -112,9 +112,7 @@ public class EndGameTests : PlayerLevelTestBase
 		PlayableDirector ending = null;
 		UnityHost.Build(() =>
 		{
-			RootConsoleManager root = Create<RootConsoleManager>();
-			root.ConsoleManagerConfig.m_PlatformsToUseUnityPlayerPrefsOn = new List<RuntimePlatform>();
-			root.ConsoleManagerConfig.m_AutoLoadOnStartup = false;
+			CreateRoot();
 			Create<ConsoleUserManager>();
 			Create<AchievementsManager>();
 			Create<CutScenesManager>();

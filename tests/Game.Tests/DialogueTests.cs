@@ -44,9 +44,7 @@ public class DialogueTests : LevelTestBase
 	public DialogueTests()
 	{
 		UnityHost.IsEditor = true;
-		RootConsoleManager root = Create<RootConsoleManager>();
-		root.ConsoleManagerConfig.m_PlatformsToUseUnityPlayerPrefsOn = new List<RuntimePlatform>();
-		root.ConsoleManagerConfig.m_AutoLoadOnStartup = false;
+		CreateRoot();
 		Create<ConsoleUserManager>();
 		Create<AchievementsManager>();
 		DialogHud.Add(HUDController.Instance);

@@ -91,9 +91,7 @@ public class JournalTests : GameTestBase
 		InGameMenuTabContent status = null;
 		UnityHost.Build(() =>
 		{
-			RootConsoleManager root = Create<RootConsoleManager>();
-			root.ConsoleManagerConfig.m_PlatformsToUseUnityPlayerPrefsOn = new List<RuntimePlatform>();
-			root.ConsoleManagerConfig.m_AutoLoadOnStartup = false;
+			CreateRoot();
 			Create<ConsoleUserManager>();
 			Create<AchievementsManager>();
 			HUDController hud = Create<HUDController>();

@@ -22,9 +22,7 @@ public class OwnTypesTests : PlayerLevelTestBase
 	public void PettingAnimals_ProgressesTheTablesAchievements_CappedAtTheirTotals()
 	{
 		UnityHost.IsEditor = true;
-		RootConsoleManager root = Create<RootConsoleManager>();
-		root.ConsoleManagerConfig.m_PlatformsToUseUnityPlayerPrefsOn = new List<RuntimePlatform>();
-		root.ConsoleManagerConfig.m_AutoLoadOnStartup = false;
+		CreateRoot();
 		Create<ConsoleUserManager>();
 		Create<AchievementsManager>();
 		Create<GameManager>();

@@ -12,7 +12,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class PartsTests : PlatformTestBase
+public class PartsTests : GameTestBase
 {
 	private static RectTransform CreateRect(string a_Name, Transform a_Parent = null)
 	{

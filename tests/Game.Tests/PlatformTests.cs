@@ -18,25 +18,7 @@ using JALVIBEX.ConsoleManagers.VoiceChat;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// The platform tests: the game's test world plus the boot scene's root manager.
-/// </summary>
-public abstract class PlatformTestBase : GameTestBase
-{
-	/// <summary>
-	/// What the boot scene holds: the root with its config asset (empty Unity-prefs platform list,
-	/// no scene auto-load).
-	/// </summary>
-	protected static RootConsoleManager CreateRoot()
-	{
-		RootConsoleManager root = new GameObject("RootConsoleManager").AddComponent<RootConsoleManager>();
-		root.ConsoleManagerConfig.m_PlatformsToUseUnityPlayerPrefsOn = new List<RuntimePlatform>();
-		root.ConsoleManagerConfig.m_AutoLoadOnStartup = false;
-		return root;
-	}
-}
-
-public class PlatformTests : PlatformTestBase
+public class PlatformTests : GameTestBase
 {
 	public override void Dispose()
 	{

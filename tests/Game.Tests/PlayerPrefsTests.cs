@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class PlayerPrefsTests : PlatformTestBase
+public class PlayerPrefsTests : GameTestBase
 {
 	public override void Dispose()
 	{
