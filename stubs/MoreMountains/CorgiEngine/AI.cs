@@ -19,10 +19,8 @@ namespace MoreMountains.CorgiEngine
 
 		protected CorgiController _controller;
 		protected BGCharacter _character;
-		protected Health _health;
 		protected CharacterHorizontalMovement _characterHorizontalMovement;
 		protected Vector2 _direction;
-		protected Vector2 _startPosition;
 
 		protected virtual void Start()
 		{
@@ -34,8 +32,6 @@ namespace MoreMountains.CorgiEngine
 			_controller = GetComponent<CorgiController>();
 			_character = GetComponent<BGCharacter>();
 			_characterHorizontalMovement = GetComponent<CharacterHorizontalMovement>();
-			_health = GetComponent<Health>();
-			_startPosition = transform.position;
 			if (_direction == Vector2.zero && _character != null)
 			{
 				_direction = _character.IsFacingRight ? Vector2.right : Vector2.left;
@@ -93,7 +89,6 @@ namespace MoreMountains.CorgiEngine
 	{
 		public bool AgentFollowsPlayer { get; set; }
 		public float RunDistance = 10f;
-		public float WalkDistance = 5f;
 		public float StopDistance = 1f;
 
 		protected Transform _target;

@@ -13,7 +13,6 @@ namespace MoreMountains.CorgiEngine
 		public bool RequiresPlayerCharacter = true;
 		public bool RequiresButtonActivationAbility = true;
 		public bool AutoActivation = false;
-		public bool CanOnlyActivateIfGrounded = false;
 		public bool UnimitedActivations = true;
 		public int MaxNumberOfActivations = 0;
 		public float DelayBetweenUses = 0f;

@@ -34,7 +34,6 @@ namespace MoreMountains.CorgiEngine
 		protected BGCorgiController _controller;
 		protected BGHealth _health;
 		protected SpriteRenderer _spriteRenderer;
-		protected bool _abilitiesCachedOnce = false;
 
 		protected virtual void Awake()
 		{
@@ -62,17 +61,6 @@ namespace MoreMountains.CorgiEngine
 		public virtual void CacheAbilities()
 		{
 			_characterAbilities = GetComponentsInChildren<CharacterAbility>();
-			_abilitiesCachedOnce = true;
-		}
-
-		public T FindAbility<T>() where T : CharacterAbility
-		{
-			if (!_abilitiesCachedOnce) { CacheAbilities(); }
-			foreach (CharacterAbility ability in _characterAbilities)
-			{
-				if (ability is T found) { return found; }
-			}
-			return null;
 		}
 
 		/// the player is driven by the InputManager whose PlayerID matches; AI characters have none

@@ -58,8 +58,6 @@ namespace MoreMountains.CorgiEngine
 					else { _controller.AddVerticalForce(-_controller.Speed.y / JumpReleaseForceFactor); }
 				}
 			}
-			_controller.State.IsJumping = _movement.CurrentState == CharacterStates.MovementStates.Jumping
-				|| _movement.CurrentState == CharacterStates.MovementStates.WallJumping;
 		}
 
 		/// grounded, or with jumps left after a first one

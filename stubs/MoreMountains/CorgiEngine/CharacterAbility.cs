@@ -22,7 +22,6 @@ namespace MoreMountains.CorgiEngine
 		protected BGCorgiController _controller;
 		protected InputManager _inputManager;
 		protected Animator _animator;
-		protected SpriteRenderer _spriteRenderer;
 		protected MMStateMachine<CharacterStates.MovementStates> _movement;
 		protected MMStateMachine<CharacterStates.CharacterConditions> _condition;
 		protected uint _abilityInProgressSfxId = 0;
@@ -44,7 +43,6 @@ namespace MoreMountains.CorgiEngine
 			_characterBasicMovement = GetComponent<BGCharacterHorizontalMovement>();
 			_characterGravity = GetComponent<CharacterGravity>();
 			_collisionWithPhysics = GetComponent<CollisionWithPhysicsVolumeCheck>();
-			_spriteRenderer = GetComponent<SpriteRenderer>();
 			_health = GetComponent<BGHealth>();
 			if (_character != null)
 			{
@@ -133,11 +131,6 @@ namespace MoreMountains.CorgiEngine
 		public virtual void LateProcessAbility() { }
 
 		public virtual void UpdateAnimator() { }
-
-		public virtual void PermitAbility(bool abilityPermitted)
-		{
-			AbilityPermitted = abilityPermitted;
-		}
 
 		public virtual void Flip() { }
 

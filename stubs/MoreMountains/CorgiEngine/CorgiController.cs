@@ -2,7 +2,6 @@
 // world of its own (the game's BGCorgiController casts its rays through the Physics2D stand-in). The base step integrates
 // position += speed * dt.
 using System.Collections.Generic;
-using MoreMountains.Tools;
 using UnityEngine;
 
 namespace MoreMountains.CorgiEngine
@@ -30,7 +29,6 @@ namespace MoreMountains.CorgiEngine
 		public bool IsCollidingLeft { get; set; }
 		public bool IsCollidingAbove { get; set; }
 		public bool IsCollidingBelow { get; set; }
-		public bool HasCollisions { get { return IsCollidingRight || IsCollidingLeft || IsCollidingAbove || IsCollidingBelow; } }
 		public bool IsFullyNearWallLeft { get; set; }
 		public bool IsFullyNearWallRight { get; set; }
 		public bool IsPartiallyNearWallLeft { get; set; }
@@ -45,7 +43,6 @@ namespace MoreMountains.CorgiEngine
 		public bool OnAMovingPlatform { get; set; }
 		public bool IsGrounded { get { return IsCollidingBelow; } }
 		public bool IsFalling { get; set; }
-		public bool IsJumping { get; set; }
 		public bool WasGroundedLastFrame { get; set; }
 		public bool WasTouchingTheCeilingLastFrame { get; set; }
 		public bool JustGotGrounded { get; set; }
@@ -160,7 +157,6 @@ namespace MoreMountains.CorgiEngine
 		protected float _movingPlatformCurrentGravity;
 		protected float _movingPlatformsGravity = -500f;
 		protected bool _gravityActive = true;
-		protected bool _collisionsOn = true;
 		protected Collider2D _ignoredCollider = null;
 		protected float _movementDirection;
 		protected List<RaycastHit2D> _contactList;
@@ -369,12 +365,10 @@ namespace MoreMountains.CorgiEngine
 
 		public virtual void CollisionsOn()
 		{
-			_collisionsOn = true;
 		}
 
 		public virtual void CollisionsOff()
 		{
-			_collisionsOn = false;
 		}
 
 		/// the parameters of the physics volume on that collider replace the defaults until ResetParameters (game addition)
@@ -387,12 +381,6 @@ namespace MoreMountains.CorgiEngine
 		public virtual void ResetParameters()
 		{
 			_overrideParameters = null;
-		}
-
-		public virtual void Teleport(Vector3 position)
-		{
-			transform.position = position;
-			_speed = Vector2.zero;
 		}
 
 		protected virtual void OnTriggerEnter2D(Collider2D collider)

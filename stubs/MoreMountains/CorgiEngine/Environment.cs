@@ -60,7 +60,6 @@ namespace MoreMountains.CorgiEngine
 
 	public class Coin : PickableItem
 	{
-		public int PointsToAdd = 10;
 	}
 
 	/// gives health to the player that picks it
@@ -114,7 +113,6 @@ namespace MoreMountains.CorgiEngine
 	public class SurfaceModifier : MonoBehaviour
 	{
 		public float Friction = 0f;
-		public Vector2 AddedForce = Vector2.zero;
 
 		protected bool _active = true;
 

@@ -1,7 +1,6 @@
 // Stand-in for Corgi Engine Health (game's modified kit): keeps health, takes damage, kills and revives, and tells the
 // character, the level manager and the listeners as Corgi does.
 using System.Collections;
-using MoreMountains.Tools;
 using UnityEngine;
 
 namespace MoreMountains.CorgiEngine
@@ -28,7 +27,6 @@ namespace MoreMountains.CorgiEngine
 		public delegate void OnDeathDelegate();
 		public OnDeathDelegate OnDeath;
 
-		protected Vector3 _initialPosition;
 		protected Color _initialColor;
 		protected Renderer _renderer;
 		protected Character _character;
@@ -56,7 +54,6 @@ namespace MoreMountains.CorgiEngine
 			_collider2D = GetComponent<Collider2D>();
 			_autoRespawn = GetComponent<AutoRespawn>();
 			if (_animator == null) { _animator = GetComponent<Animator>(); }
-			_initialPosition = transform.position;
 			_initialized = true;
 			CurrentHealth = InitialHealth;
 			DamageEnabled();

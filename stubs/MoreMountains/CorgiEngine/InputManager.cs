@@ -36,11 +36,9 @@ namespace MoreMountains.CorgiEngine
 		/// the state of the climbing button (game addition)
 		public MMInput.ButtonStates ClimbingButtonState { get { return ClimbingButton.State.CurrentState; } }
 		public Vector2 PrimaryMovement { get { return _primaryMovement; } }
-		public Vector2 SecondaryMovement { get { return _secondaryMovement; } }
 
 		protected List<MMInput.IMButton> ButtonList;
 		protected Vector2 _primaryMovement = Vector2.zero;
-		protected Vector2 _secondaryMovement = Vector2.zero;
 
 		protected override void Awake()
 		{
@@ -99,24 +97,9 @@ namespace MoreMountains.CorgiEngine
 			}
 		}
 
-		public virtual void SetMovement(Vector2 movement)
-		{
-			if (InputDetectionActive) { _primaryMovement = movement; }
-		}
-
-		public virtual void SetSecondaryMovement(Vector2 movement)
-		{
-			if (InputDetectionActive) { _secondaryMovement = movement; }
-		}
-
 		public virtual void SetHorizontalMovement(float horizontalInput)
 		{
 			if (InputDetectionActive) { _primaryMovement.x = horizontalInput; }
-		}
-
-		public virtual void SetVerticalMovement(float verticalInput)
-		{
-			if (InputDetectionActive) { _primaryMovement.y = verticalInput; }
 		}
 	}
 }

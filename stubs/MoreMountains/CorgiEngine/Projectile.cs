@@ -22,8 +22,6 @@ namespace MoreMountains.CorgiEngine
 		/// the projectile turns with its velocity (game addition)
 		public bool IsRotateByDirection = false;
 
-		protected Weapon _weapon;
-		protected GameObject _owner;
 		protected Vector3 _movement;
 		protected float _initialSpeed;
 		protected SpriteRenderer _spriteRenderer;
@@ -79,16 +77,13 @@ namespace MoreMountains.CorgiEngine
 
 		public virtual void SetWeapon(Weapon newWeapon)
 		{
-			_weapon = newWeapon;
 		}
 
 		public virtual void SetOwner(GameObject newOwner)
 		{
-			_owner = newOwner;
 			if (_damageOnTouch == null) { _damageOnTouch = GetComponent<DamageOnTouch>(); }
 			if (_damageOnTouch != null)
 			{
-				_damageOnTouch.Owner = newOwner;
 				_damageOnTouch.IgnoreGameObject(newOwner);
 			}
 		}
@@ -110,7 +105,6 @@ namespace MoreMountains.CorgiEngine
 		public KnockbackStyles DamageTakenKnockbackType = KnockbackStyles.NoKnockback;
 		public Vector2 DamageTakenKnockbackForce = Vector2.zero;
 		public float DamageTakenInvincibilityDuration = 0.5f;
-		public GameObject Owner;
 
 		protected Vector3 _lastPosition;
 		protected Vector2 _velocity;

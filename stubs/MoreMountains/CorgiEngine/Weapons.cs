@@ -20,9 +20,7 @@ namespace MoreMountains.CorgiEngine
 		public float TimeBetweenUses = 1f;
 		public bool FlipWeaponOnCharacterFlip = true;
 
-		public string WeaponID { get; set; }
 		public Character Owner { get; protected set; }
-		public CharacterHandleWeapon CharacterHandleWeapon { get; set; }
 		public bool Flipped { get; set; }
 		public MMStateMachine<WeaponStates> WeaponState;
 
@@ -39,7 +37,6 @@ namespace MoreMountains.CorgiEngine
 		public virtual void SetOwner(Character newOwner)
 		{
 			Owner = newOwner;
-			if (Owner != null) { CharacterHandleWeapon = Owner.GetComponent<CharacterHandleWeapon>(); }
 		}
 
 		/// starts a use if the time between uses has passed
@@ -129,7 +126,6 @@ namespace MoreMountains.CorgiEngine
 	/// a weapon whose damage area is active while it is used
 	public class MeleeWeapon : Weapon
 	{
-		public float ActiveDuration = 1f;
 		public GameObject DamageArea;
 
 		public override void WeaponUse()
@@ -161,13 +157,8 @@ namespace MoreMountains.CorgiEngine
 	/// where the character's hands hold the weapon
 	public class WeaponIK : MonoBehaviour
 	{
-		public Transform LeftHandTarget { get; protected set; }
-		public Transform RightHandTarget { get; protected set; }
-
 		public virtual void SetHandles(Transform leftHand, Transform rightHand)
 		{
-			LeftHandTarget = leftHand;
-			RightHandTarget = rightHand;
 		}
 	}
 
@@ -234,12 +225,6 @@ namespace MoreMountains.CorgiEngine
 		public override bool Equip()
 		{
 			EquipWeapon(EquippableWeapon);
-			return true;
-		}
-
-		public override bool UnEquip()
-		{
-			EquipWeapon(null);
 			return true;
 		}
 
@@ -314,7 +299,6 @@ namespace MoreMountains.CorgiEngine
 			CurrentWeapon = Instantiate(newWeapon, WeaponAttachment.position + newWeapon.WeaponAttachmentOffset, WeaponAttachment.rotation);
 			CurrentWeapon.transform.parent = WeaponAttachment;
 			CurrentWeapon.SetOwner(_character);
-			CurrentWeapon.WeaponID = weaponID;
 			_aimableWeapon = CurrentWeapon.GetComponent<WeaponAim>();
 			if (_weaponIK != null) { _weaponIK.SetHandles(CurrentWeapon.LeftHandHandle, CurrentWeapon.RightHandHandle); }
 			CurrentWeapon.Initialization();

@@ -1,7 +1,6 @@
 // Stand-in for MoreMountains Inventory Engine's Inventory: a fixed number of slots holding item copies, with stacking, use and removal; raises MMInventoryEvents. Nothing is saved to disk.
 using System.Collections.Generic;
 using UnityEngine;
-using MoreMountains.Tools;
 
 namespace MoreMountains.InventoryEngine
 {

@@ -1,10 +1,9 @@
-// Stand-in for MoreMountains Inventory Engine's InventoryDisplay (the inventory's UI; only keeps the inventory it shows).
+// Stand-in for MoreMountains Inventory Engine's InventoryDisplay (the inventory's UI; nothing is shown here).
 using UnityEngine;
 
 namespace MoreMountains.InventoryEngine
 {
 	public class InventoryDisplay : MonoBehaviour
 	{
-		public string TargetInventoryName = "MainInventory";
 	}
 }

@@ -38,6 +38,5 @@ namespace MoreMountains.InventoryEngine
 		public virtual bool Pick() { return true; }
 		public virtual bool Use() { return true; }
 		public virtual bool Equip() { return true; }
-		public virtual bool UnEquip() { return true; }
 	}
 }

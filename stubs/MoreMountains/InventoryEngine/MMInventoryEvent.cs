@@ -15,7 +15,6 @@ namespace MoreMountains.InventoryEngine
 		public MMInventoryEventType InventoryEventType;
 		public string TargetInventoryName;
 		public InventoryItem EventItem;
-		public int Quantity;
 		public int Index;
 
 		public MMInventoryEvent(MMInventoryEventType eventType, string targetInventoryName, InventoryItem eventItem, int quantity, int index)
@@ -23,7 +22,6 @@ namespace MoreMountains.InventoryEngine
 			InventoryEventType = eventType;
 			TargetInventoryName = targetInventoryName;
 			EventItem = eventItem;
-			Quantity = quantity;
 			Index = index;
 		}
 

@@ -14,15 +14,8 @@ namespace MoreMountains.Tools
 	{
 		public enum InformationType { Error, Info, None, Warning }
 
-		public string Message;
-		public InformationType Type;
-		public bool MessageAfterProperty;
-
 		public InformationAttribute(string message, InformationType type, bool messageAfterProperty)
 		{
-			Message = message;
-			Type = type;
-			MessageAfterProperty = messageAfterProperty;
 		}
 	}
 }

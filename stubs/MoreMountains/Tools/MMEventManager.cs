@@ -90,11 +90,8 @@ namespace MoreMountains.Tools
 	/// <summary>A named game event (e.g. "Save").</summary>
 	public struct MMGameEvent
 	{
-		public string EventName;
-
 		public MMGameEvent(string newName)
 		{
-			EventName = newName;
 		}
 	}
 
@@ -103,25 +100,19 @@ namespace MoreMountains.Tools
 	{
 	}
 
-	/// <summary>Asks a fader to fade in (to opaque) over Duration seconds.</summary>
+	/// <summary>Asks a fader to fade in (to opaque).</summary>
 	public struct MMFadeInEvent
 	{
-		public float Duration;
-
 		public MMFadeInEvent(float duration)
 		{
-			Duration = duration;
 		}
 	}
 
-	/// <summary>Asks a fader to fade out (to transparent) over Duration seconds.</summary>
+	/// <summary>Asks a fader to fade out (to transparent).</summary>
 	public struct MMFadeOutEvent
 	{
-		public float Duration;
-
 		public MMFadeOutEvent(float duration)
 		{
-			Duration = duration;
 		}
 	}
 }

@@ -3,6 +3,5 @@ namespace MoreMountains.Tools
 {
 	public interface MMIStateMachine
 	{
-		bool TriggerEvents { get; set; }
 	}
 }

@@ -9,11 +9,9 @@ namespace MoreMountains.Tools
 		public class IMButton
 		{
 			public MMStateMachine<ButtonStates> State { get; protected set; }
-			public string ButtonID;
 
 			public IMButton(string playerID, string buttonID)
 			{
-				ButtonID = playerID + "_" + buttonID;
 				State = new MMStateMachine<ButtonStates>(null, false);
 				State.ChangeState(ButtonStates.Off);
 			}

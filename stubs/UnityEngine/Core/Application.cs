@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine.Application: platform and paths from the host (UnityHost), log events, Quit through the host; OpenURL only records.
+// Stand-in for UnityEngine.Application: platform and paths from the host (UnityHost), log events, Quit through the host; OpenURL opens nothing.
 using System;
 using System.Globalization;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -25,8 +24,6 @@ namespace UnityEngine
 
 	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
 
-	public enum ApplicationInstallMode { Unknown = 0, Store = 1, DeveloperBuild = 2, Adhoc = 3, Enterprise = 4, Editor = 5 }
-
 	public partial class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -40,27 +37,10 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return UnityHost.Platform; } }
 		public static bool isEditor { get { return UnityHost.IsEditor; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isFocused { get; set; } = true;
-		public static bool isBatchMode { get { return false; } }
-		public static bool isMobilePlatform { get { var p = platform; return p == RuntimePlatform.Android || p == RuntimePlatform.IPhonePlayer; } }
-		public static bool isConsolePlatform { get { var p = platform; return p == RuntimePlatform.PS4 || p == RuntimePlatform.PS5 || p == RuntimePlatform.XboxOne || p == RuntimePlatform.Switch || p == RuntimePlatform.GameCoreXboxOne || p == RuntimePlatform.GameCoreXboxSeries; } }
 		public static string persistentDataPath { get { return UnityHost.PersistentDataPath; } }
-		public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data"); } }
-		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-		public static string temporaryCachePath { get { var p = Path.Combine(Path.GetTempPath(), "Program"); Directory.CreateDirectory(p); return p; } }
-		public static string version { get; set; } = "1.0";
-		public static string productName { get; set; } = "Program";
-		public static string companyName { get; set; } = "DefaultCompany";
-		public static string identifier { get; set; } = "com.DefaultCompany.Program";
-		public static string unityVersion { get { return "2020.3.0f1"; } }
-		public static string buildGUID { get { return ""; } }
-		public static bool genuine { get { return true; } }
-		public static bool genuineCheckAvailable { get { return false; } }
-		public static ApplicationInstallMode installMode { get { return ApplicationInstallMode.Unknown; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-		public static string absoluteURL { get { return ""; } }
 
 		public static SystemLanguage systemLanguage
 		{
@@ -76,11 +56,8 @@ namespace UnityEngine
 		}
 
 		public static void Quit() { UnityHost.StandInRequestQuit(); }
-		public static void Quit(int exitCode) { UnityHost.StandInRequestQuit(); }
-		/// <summary>Records the URL in UnityHost.OpenedUrls; nothing is opened.</summary>
-		public static void OpenURL(string url) { UnityHost.OpenedUrls.Add(url); }
-		public static bool CanStreamedLevelBeLoaded(string levelName) { return true; }
-		public static bool CanStreamedLevelBeLoaded(int levelIndex) { return levelIndex >= 0 && levelIndex < UnityHost.BuildScenes.Count; }
+		/// <summary>Nothing is opened.</summary>
+		public static void OpenURL(string url) { }
 
 		// ---- stand-in only ----
 		public static void StandInRaiseLog(string condition, string stackTrace, LogType type)
@@ -96,12 +73,11 @@ namespace UnityEngine
 			return true;
 		}
 		public static void StandInRaiseQuitting() { var h = quitting; if (h != null) h(); }
-		public static void StandInRaiseFocus(bool focus) { isFocused = focus; var h = focusChanged; if (h != null) h(focus); }
-		/// <summary>UnityHost.Reset: events cleared, runtime values back to their defaults (version/productName/companyName are kept).</summary>
+		/// <summary>UnityHost.Reset: events cleared, runtime values back to their defaults.</summary>
 		public static void StandInReset()
 		{
 			StandInClearEvents();
-			targetFrameRate = -1; runInBackground = false; isFocused = true; backgroundLoadingPriority = ThreadPriority.BelowNormal;
+			targetFrameRate = -1; runInBackground = false; backgroundLoadingPriority = ThreadPriority.BelowNormal;
 		}
 		public static void StandInClearEvents() { logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null; wantsToQuit = null; focusChanged = null; }
 	}

@@ -215,12 +215,6 @@ namespace UnityEngine.StandIn
 			s_All.RemoveAll(e => e.Cancelled);
 		}
 
-		public static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			foreach (var e in s_All) if (!e.Cancelled && e.Owner == (object)owner && (name == null || e.Name == name)) return true;
-			return false;
-		}
-
 		public static void Tick()
 		{
 			var now = UnityEngine.Time.time;

@@ -1,6 +1,5 @@
 // Stand-in for the Unity player's native side: object life cycle, hierarchy, search, messages and Instantiate copies.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.SceneManagement;
@@ -380,21 +379,6 @@ namespace UnityEngine.StandIn
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			return received;
-		}
-
-		public static void SendMessageUpwards(GameObject go, string methodName, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			for (var t = go.transform; (object)t != null; t = t.StandInParent)
-				any |= SendMessage(t.gameObject, methodName, value, true, SendMessageOptions.DontRequireReceiver);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public static void BroadcastMessage(GameObject go, string methodName, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (var g in Walk(go)) any |= SendMessage(g, methodName, value, true, SendMessageOptions.DontRequireReceiver);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		// ---------------- destruction ----------------

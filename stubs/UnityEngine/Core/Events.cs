@@ -7,8 +7,6 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
 	public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
 
@@ -38,9 +36,6 @@ namespace UnityEngine.Events
 		public int GetPersistentEventCount() { return m_Persistent.Count; }
 		public string GetPersistentMethodName(int index) { return m_Persistent[index].Method.Name; }
 		public Object GetPersistentTarget(int index) { return m_PersistentTargets[index]; }
-		public void SetPersistentListenerState(int index, UnityEventCallState state) { m_PersistentStates[index] = state; }
-		/// <summary>Stand-in only: the number of runtime listeners.</summary>
-		public int StandInListenerCount { get { return m_Calls.Count; } }
 		public override string ToString() { return base.ToString() + " " + GetType().FullName; }
 	}
 
@@ -61,29 +56,5 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
 		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in Calls()) c(arg0); }
-	}
-
-	[Serializable]
-	public partial class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-		public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> c in Calls()) c(arg0, arg1); }
-	}
-
-	[Serializable]
-	public partial class UnityEvent<T0, T1, T2> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
-		public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> c in Calls()) c(arg0, arg1, arg2); }
-	}
-
-	[Serializable]
-	public partial class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1, T2, T3> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { RemoveCall(call); }
-		public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (UnityAction<T0, T1, T2, T3> c in Calls()) c(arg0, arg1, arg2, arg3); }
 	}
 }

@@ -60,45 +60,23 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
 
 		public T GetComponent<T>() { return (T)(object)Engine.GetComponent(this, typeof(T)); }
-		public Component GetComponent(Type type) { return Engine.GetComponent(this, type); }
 		public Component GetComponent(string type) { return Engine.GetComponent(this, Engine.FindType(type)); }
 		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return (object)component != null; }
-		public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return (object)component != null; }
 		public T[] GetComponents<T>() { return Engine.Cast<T>(Engine.GetComponents(this, typeof(T), false, false, true)); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-		public Component[] GetComponents(Type type) { return Engine.Cast<Component>(Engine.GetComponents(this, type, false, false, true)); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive) { var a = Engine.GetComponents(this, type, true, false, includeInactive); return a.Count > 0 ? a[0] : null; }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.Cast<T>(Engine.GetComponents(this, typeof(T), true, false, includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Engine.Cast<Component>(Engine.GetComponents(this, type, true, false, includeInactive)); }
 		public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
 		public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
-		public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
 		public Component GetComponentInParent(Type type, bool includeInactive) { var a = Engine.GetComponents(this, type, false, true, includeInactive); return a.Count > 0 ? a[0] : null; }
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return Engine.Cast<T>(Engine.GetComponents(this, typeof(T), false, true, includeInactive)); }
-		public void GetComponentsInParent<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInParent<T>(includeInactive)); }
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false) { return Engine.Cast<Component>(Engine.GetComponents(this, type, false, true, includeInactive)); }
 
 		// ---- messages ----
-		public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Engine.SendMessage(this, methodName, null, false, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendMessage(this, methodName, value, true, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Engine.SendMessageUpwards(this, methodName, value, options); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { Engine.SendMessageUpwards(this, methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Engine.BroadcastMessage(this, methodName, parameter, options); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { Engine.BroadcastMessage(this, methodName, null, options); }
 
 		// ---- search ----
 		public static GameObject Find(string name) { return Engine.FindGameObject(name); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { var a = Engine.FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.FindGameObjectsWithTag(tag); }
 	}
 }

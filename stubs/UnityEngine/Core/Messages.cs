@@ -91,17 +91,5 @@ namespace UnityEngine.StandIn
 		{
 			return name == "Start" || name.Contains("Collision") || name.Contains("Trigger");
 		}
-
-		/// <summary>Calls a message by name (no parameters) if the object has it.</summary>
-		public static void Send(object target, string name)
-		{
-			Call(target, Find(target.GetType(), name, 0));
-		}
-
-		/// <summary>Calls a one-parameter message by name if the object has it (physics callbacks and the like).</summary>
-		public static void Send(object target, string name, object arg)
-		{
-			Call(target, Find(target.GetType(), name, 1), new[] { arg });
-		}
 	}
 }

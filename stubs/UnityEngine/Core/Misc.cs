@@ -24,12 +24,6 @@ namespace UnityEngine
 	{
 		public ScriptableObject() { Engine.Assets.Add(this); }
 
-		public static ScriptableObject CreateInstance(string className)
-		{
-			var t = Engine.FindType(className, typeof(ScriptableObject));
-			if (t == null) { Debug.LogWarning("Instance of " + className + " couldn't be created because there is no script with that name."); return null; }
-			return CreateInstance(t);
-		}
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -40,7 +34,6 @@ namespace UnityEngine
 			return so;
 		}
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public void SetDirty() { }
 	}
 
 	public partial class TextAsset : Object
@@ -58,8 +51,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
 			}
 		}
-		public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
-		public long dataSize { get { return m_Bytes.Length; } }
 		public override string ToString() { return text; }
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Object: Unity's null rule, names, Instantiate/Destroy and object search over live objects.
 using System;
-using System.Collections.Generic;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -54,32 +53,20 @@ namespace UnityEngine
 		public static implicit operator bool(Object exists) { return !IsNativeNull(exists); }
 
 		// ---- Instantiate ----
-		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Engine.Instantiate(original, parent, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Engine.Instantiate(original, parent, instantiateInWorldSpace, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, null, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Instantiate(original, parent, true, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null, false, null, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Instantiate(original, parent, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Engine.Instantiate(original, parent, worldPositionStays, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Instantiate(original, null, true, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Instantiate(original, parent, true, position, rotation); }
 
 		// ---- Destroy ----
 		public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { SceneManagement.SceneManager.StandInDontDestroyOnLoad(target); }
 
 		// ---- Find ----
 		public static T FindObjectOfType<T>() where T : Object { return (T)Engine.FindObjectOfType(typeof(T), false); }
-		public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)Engine.FindObjectOfType(typeof(T), includeInactive); }
 		public static Object FindObjectOfType(Type type) { return Engine.FindObjectOfType(type, false); }
-		public static Object FindObjectOfType(Type type, bool includeInactive) { return Engine.FindObjectOfType(type, includeInactive); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindObjectsOfType<T>(false); }
-		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return Engine.FindObjectsOfType<T>(includeInactive); }
 		public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjectsOfType(type, false); }
-		public static Object[] FindObjectsOfType(Type type, bool includeInactive) { return Engine.FindObjectsOfType(type, includeInactive); }
 	}
 }

@@ -7,11 +7,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public partial class ResourceRequest : AsyncOperation
-	{
-		public Object asset { get; set; }
-	}
-
 	public partial class Resources
 	{
 		static readonly string[] s_TextExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml", ".fnt", ".md" };
@@ -27,7 +22,6 @@ namespace UnityEngine
 			var file = FindFiles(path, false).FirstOrDefault();
 			return file == null ? null : Asset(file);
 		}
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static T[] LoadAll<T>(string path) where T : Object { return (T[])LoadAll(path, typeof(T)); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
@@ -37,17 +31,6 @@ namespace UnityEngine
 			if (systemTypeInstance == null || !systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return Engine.TypedArray(systemTypeInstance, new Object[0]);
 			return Engine.TypedArray(systemTypeInstance, FindFiles(path, true).Select(f => (Object)Asset(f)));
 		}
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			var r = new ResourceRequest { StandInStartFrame = Time.frameCount };
-			r.StandInOnComplete = () => r.asset = Load(path, type);
-			SceneManagement.SceneManager.StandInQueueOp(r);
-			return r;
-		}
-		public static void UnloadAsset(Object assetToUnload) { }
-		public static AsyncOperation UnloadUnusedAssets() { return SceneManagement.SceneManager.StandInQueue(null); }
 
 		/// <summary>Every live object of the type, active or not, prefab assets (UnityHost.CreatePrefab) and live ScriptableObjects.</summary>
 		public static Object[] FindObjectsOfTypeAll(Type type) { return Engine.TypedArray(type, Engine.FindAll(type, true, true)); }

@@ -17,13 +17,6 @@ namespace UnityEngine
 
 		public bool isDone { get; private set; }
 		public float progress { get; private set; }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get { return m_AllowSceneActivation; } set { m_AllowSceneActivation = value; } }
-		public event Action<AsyncOperation> completed
-		{
-			add { if (isDone) value(this); else m_Completed += value; }
-			remove { m_Completed -= value; }
-		}
 		Action<AsyncOperation> m_Completed;
 
 		/// <summary>Stand-in only: one frame of progress (0.9, then done when activation is allowed). True when done.</summary>
@@ -53,15 +46,6 @@ namespace UnityEngine
 namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single = 0, Additive = 1 }
-	public enum LocalPhysicsMode { None = 0, Physics2D = 1, Physics3D = 2 }
-
-	public partial struct LoadSceneParameters
-	{
-		public LoadSceneMode loadSceneMode;
-		public LocalPhysicsMode localPhysicsMode;
-		public LoadSceneParameters(LoadSceneMode mode) { loadSceneMode = mode; localPhysicsMode = LocalPhysicsMode.None; }
-		public LoadSceneParameters(LoadSceneMode mode, LocalPhysicsMode physicsMode) { loadSceneMode = mode; localPhysicsMode = physicsMode; }
-	}
 
 	public partial struct Scene : IEquatable<Scene>
 	{
@@ -71,26 +55,8 @@ namespace UnityEngine.SceneManagement
 		SceneData Data { get { return SceneManager.StandInData(m_Handle); } }
 		public int handle { get { return m_Handle; } }
 		public string name { get { var d = Data; return d == null ? null : d.Name; } set { var d = Data; if (d != null) d.Name = value; } }
-		public string path { get { var d = Data; return d == null ? null : d.Path; } }
 		public int buildIndex { get { var d = Data; return d == null ? -1 : d.BuildIndex; } }
 		public bool isLoaded { get { var d = Data; return d != null && d.IsLoaded; } }
-		public bool isDirty { get { return false; } }
-		public bool isSubScene { get { return false; } }
-		public int rootCount { get { var d = Data; return d == null ? 0 : d.Roots.Count; } }
-		public bool IsValid() { var d = Data; return d != null && d.IsLoaded; }
-
-		public GameObject[] GetRootGameObjects()
-		{
-			var r = new List<GameObject>();
-			GetRootGameObjects(r);
-			return r.ToArray();
-		}
-		public void GetRootGameObjects(List<GameObject> rootGameObjects)
-		{
-			rootGameObjects.Clear();
-			var d = Data;
-			if (d != null) foreach (var t in d.Roots) rootGameObjects.Add(t.gameObject);
-		}
 
 		public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
 		public static bool operator !=(Scene lhs, Scene rhs) { return lhs.m_Handle != rhs.m_Handle; }
@@ -116,8 +82,6 @@ namespace UnityEngine.SceneManagement
 		static readonly List<AsyncOperation> s_PendingOps = new List<AsyncOperation>();
 
 		public static int sceneCount { get { return s_Loaded.Count; } }
-		public static int loadedSceneCount { get { return s_Loaded.Count; } }
-		public static int sceneCountInBuildSettings { get { return UnityHost.BuildScenes.Count; } }
 
 		public static Scene GetActiveScene() { var a = StandInActiveSceneData(false); return a == null ? default(Scene) : a.Scene; }
 		public static bool SetActiveScene(Scene scene)
@@ -136,54 +100,12 @@ namespace UnityEngine.SceneManagement
 			foreach (var s in s_Loaded) if (s.Name == name || s.Path == name) return s.Scene;
 			return default(Scene);
 		}
-		public static Scene GetSceneByPath(string scenePath) { return GetSceneByName(scenePath); }
-		public static Scene GetSceneByBuildIndex(int buildIndex)
-		{
-			foreach (var s in s_Loaded) if (s.BuildIndex == buildIndex && buildIndex >= 0) return s.Scene;
-			return default(Scene);
-		}
-		public static Scene CreateScene(string sceneName)
-		{
-			var d = NewScene(sceneName);
-			d.IsLoaded = true;
-			s_Loaded.Add(d);
-			return d.Scene;
-		}
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { var n = NameOf(sceneBuildIndex); if (n != null) LoadScene(n, mode); }
-		public static Scene LoadScene(string sceneName, LoadSceneParameters parameters) { LoadScene(sceneName, parameters.loadSceneMode); return default(Scene); }
 		/// <summary>As in Unity, the load happens at the start of the next frame.</summary>
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { s_PendingLoads.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode)); }
-
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { var n = NameOf(sceneBuildIndex); return n == null ? null : LoadSceneAsync(n, mode); }
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneParameters parameters) { return LoadSceneAsync(sceneName, parameters.loadSceneMode); }
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-		{
-			return StandInQueue(() => StandInLoadNow(sceneName, mode));
-		}
-
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-		public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
-		public static AsyncOperation UnloadSceneAsync(Scene scene)
-		{
-			var d = StandInData(scene.handle);
-			if (d == null || !d.IsLoaded) { Debug.LogError("Scene to unload is invalid"); return null; }
-			return StandInQueue(() => StandInUnloadNow(d));
-		}
-
-		public static void MoveGameObjectToScene(GameObject go, Scene scene)
-		{
-			var d = StandInData(scene.handle);
-			var t = go.transform;
-			if (d == null || !d.IsLoaded || (object)t.StandInParent != null) return;
-			if (go.StandInScene != null) go.StandInScene.Roots.Remove(t);
-			go.StandInScene = d;
-			d.Roots.Add(t);
-		}
 
 		// ---------------- stand-in only ----------------
 		/// <summary>A scene's data by handle, loaded or not (an unloaded scene keeps its name, as in the sceneUnloaded callback).</summary>

@@ -12,24 +12,16 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static double realtimeSinceStartupAsDouble { get { return realtimeSinceStartup; } }
 		public static float fixedTime { get; private set; }
-		public static float fixedUnscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedUnscaledDeltaTime { get { return s_FixedDeltaTime; } }
 		public static int frameCount { get; private set; }
-		public static int renderedFrameCount { get { return frameCount; } }
 		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
-		public static bool inFixedTimeStep { get { return s_InFixedStep; } }
 		public static int captureFramerate { get; set; }
-		public static float captureDeltaTime { get { return captureFramerate > 0 ? 1f / captureFramerate : 0f; } set { captureFramerate = value > 0f ? (int)System.Math.Round(1f / value) : 0; } }
-		public static float maximumParticleDeltaTime { get; set; } = 0.03f;
 
 		static float s_DeltaTime, s_LevelLoadTime;
 		public static float deltaTime { get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
 		public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = System.Math.Max(0.0001f, value); } }
-		public static float maximumDeltaTime { get { return s_MaximumDeltaTime; } set { s_MaximumDeltaTime = value; } }
 		public static float timeScale
 		{
 			get { return s_TimeScale; }
@@ -54,7 +46,6 @@ namespace UnityEngine
 		{
 			if (s_TimeScale <= 0f || fixedTime + s_FixedDeltaTime > time + 1e-5f) return false;
 			fixedTime += s_FixedDeltaTime;
-			fixedUnscaledTime += s_FixedDeltaTime / s_TimeScale;
 			s_InFixedStep = true;
 			return true;
 		}
@@ -64,7 +55,7 @@ namespace UnityEngine
 
 		public static void StandInReset()
 		{
-			time = unscaledTime = realtimeSinceStartup = fixedTime = fixedUnscaledTime = 0f;
+			time = unscaledTime = realtimeSinceStartup = fixedTime = 0f;
 			s_DeltaTime = unscaledDeltaTime = s_LevelLoadTime = 0f;
 			frameCount = 0; captureFramerate = 0; s_InFixedStep = false;
 			s_TimeScale = 1f; s_FixedDeltaTime = 0.02f; s_MaximumDeltaTime = 1f / 3f;

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public Transform StandInParent { get { return m_Parent; } set { m_Parent = value; } }
 		public List<Transform> StandInChildren { get { return m_Children; } }
 
-		public bool hasChanged { get; set; }
 
 		// ---- hierarchy ----
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
@@ -42,18 +41,14 @@ namespace UnityEngine
 				m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 				position = pos;
 			}
-			hasChanged = true;
 		}
-		public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null); }
 		public bool IsChildOf(Transform p) { for (var t = this; (object)t != null; t = t.m_Parent) if (t == p) return true; return false; }
-		public int GetSiblingIndex() { return Engine.Siblings(this).IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			var list = Engine.Siblings(this);
 			list.Remove(this);
 			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
 		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		public Transform Find(string n)
 		{
@@ -71,9 +66,9 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
 		// ---- local values ----
-		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; hasChanged = true; } }
-		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = Norm(value); hasChanged = true; } }
-		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; hasChanged = true; } }
+		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = Norm(value); } }
+		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		// ---- world values ----
@@ -101,8 +96,6 @@ namespace UnityEngine
 		public Vector3 up { get { return Rot(rotation, new Vector3(0f, 1f, 0f)); } set { rotation = Quaternion.FromToRotation(new Vector3(0f, 1f, 0f), value); } }
 		public Vector3 forward { get { return Rot(rotation, new Vector3(0f, 0f, 1f)); } set { rotation = Quaternion.LookRotation(value); } }
 
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-
 		// ---- space conversion ----
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -110,27 +103,17 @@ namespace UnityEngine
 			var v = Add(Rot(m_LocalRotation, new Vector3(p.x * s.x, p.y * s.y, p.z * s.z)), m_LocalPosition);
 			return (object)m_Parent == null ? v : m_Parent.TransformPoint(v);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			var local = (object)m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
 			var v = Rot(Inv(m_LocalRotation), new Vector3(local.x - m_LocalPosition.x, local.y - m_LocalPosition.y, local.z - m_LocalPosition.z));
 			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
 		}
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 		public Vector3 TransformDirection(Vector3 d) { return Rot(rotation, d); }
-		public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Rot(Inv(rotation), d); }
-		public Vector3 TransformVector(Vector3 v) { return Add(TransformPoint(v), Neg(TransformPoint(new Vector3(0f, 0f, 0f)))); }
-		public Vector3 InverseTransformVector(Vector3 v) { return Add(InverseTransformPoint(v), Neg(InverseTransformPoint(new Vector3(0f, 0f, 0f)))); }
 
 		// ---- movement ----
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo) { position = Add(position, relativeTo == Space.World ? translation : TransformDirection(translation)); }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void Translate(Vector3 translation, Transform relativeTo) { position = Add(position, (object)relativeTo == null ? translation : relativeTo.TransformDirection(translation)); }
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
 		public void Rotate(Vector3 eulers, Space relativeTo)
 		{
 			var q = Quaternion.Euler(eulers);
@@ -138,23 +121,12 @@ namespace UnityEngine
 			else rotation = Mul(q, rotation);
 		}
 		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo)
 		{
 			if (relativeTo == Space.Self) axis = TransformDirection(axis);
 			rotation = Mul(Quaternion.AngleAxis(angle, axis), rotation);
 		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			var d = Add(position, Neg(point));
-			position = Add(point, Rot(q, d));
-			rotation = Mul(q, rotation);
-		}
-		public void LookAt(Transform target) { LookAt(target.position, new Vector3(0f, 1f, 0f)); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, new Vector3(0f, 1f, 0f)); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			var d = Add(worldPosition, Neg(position));

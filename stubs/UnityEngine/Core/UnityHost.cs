@@ -14,13 +14,13 @@ namespace UnityEngine
 		public sealed partial class LogEntry
 		{
 			public LogType Type;
-			public string Message, StackTrace;
+			public string Message;
 			public override string ToString() { return "[" + Type + "] " + Message; }
 		}
 
 		static readonly List<string> s_BuildScenes = new List<string>();
 		static string s_PersistentDataPath;
-		static bool s_QuitRequested, s_HasQuit, s_Started, s_InFrame;
+		static bool s_QuitRequested, s_HasQuit, s_InFrame;
 
 		/// <summary>Scene names by build index (what the build settings would list).</summary>
 		public static List<string> BuildScenes { get { return s_BuildScenes; } }
@@ -59,12 +59,8 @@ namespace UnityEngine
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		/// <summary>Print log lines to the console (default true).</summary>
 		public static bool EchoToConsole { get; set; } = true;
-		/// <summary>URLs passed to Application.OpenURL (nothing is opened).</summary>
-		public static readonly List<string> OpenedUrls = new List<string>();
 		/// <summary>True once Application.Quit was called (the host quits at the end of that frame).</summary>
 		public static bool QuitRequested { get { return s_QuitRequested; } }
-		public static bool HasQuit { get { return s_HasQuit; } }
-		public static bool Started { get { return s_Started; } }
 
 		/// <summary>Runs the [RuntimeInitializeOnLoadMethod] methods of the given assemblies (and of the stand-ins) around loading build scene 0 (or "Boot").
 		/// Objects made before Start stay in that first scene.</summary>
@@ -99,7 +95,6 @@ namespace UnityEngine
 			}
 			else SceneManager.StandInLoadNow(BuildScenes.Count > 0 ? BuildScenes[0] : "Boot", LoadSceneMode.Single);
 			run(RuntimeInitializeLoadType.AfterSceneLoad);
-			s_Started = true;
 		}
 
 		/// <summary>A prefab asset, as the project's prefab files would hold: a GameObject in no scene, whose components never wake
@@ -159,21 +154,6 @@ namespace UnityEngine
 			s_HasQuit = true;
 		}
 
-		/// <summary>Sends OnApplicationPause(paused) to every component (stand-in for the player being paused/resumed).</summary>
-		public static void Pause(bool paused)
-		{
-			foreach (var c in Engine.LoopComponents.ToArray())
-				if (!c.StandInDestroyed) Messages.Call(c, StandIn.TypeInfo.Get(c.GetType()).OnApplicationPause, new object[] { paused });
-		}
-
-		/// <summary>Sends OnApplicationFocus(focus) to every component and raises Application.focusChanged.</summary>
-		public static void Focus(bool focus)
-		{
-			foreach (var c in Engine.LoopComponents.ToArray())
-				if (!c.StandInDestroyed) Messages.Call(c, StandIn.TypeInfo.Get(c.GetType()).OnApplicationFocus, new object[] { focus });
-			Application.StandInRaiseFocus(focus);
-		}
-
 		/// <summary>Tests: destroys every object, clears scenes, coroutines, invokes, events, logs and Time. Keeps the settings
 		/// (BuildScenes, Platform, IsEditor, PersistentDataPath, RepoRoot, PopulateScene, EchoToConsole); registered Resources are cleared;
 		/// PlayerPrefs are re-read from their file.</summary>
@@ -190,9 +170,8 @@ namespace UnityEngine
 			PlayerPrefs.StandInReload();
 			Logs.Clear();
 			Exceptions.Clear();
-			OpenedUrls.Clear();
 			Resources.Clear();
-			s_QuitRequested = s_HasQuit = s_Started = s_InFrame = false;
+			s_QuitRequested = s_HasQuit = s_InFrame = false;
 		}
 
 		// ---- stand-in internals ----
@@ -202,7 +181,7 @@ namespace UnityEngine
 
 		public static void StandInLog(LogType type, string message, string stackTrace)
 		{
-			lock (Logs) Logs.Add(new LogEntry { Type = type, Message = message, StackTrace = stackTrace });
+			lock (Logs) Logs.Add(new LogEntry { Type = type, Message = message });
 			if (EchoToConsole)
 			{
 				var line = type == LogType.Log ? message : type + ": " + message;

@@ -1,7 +1,6 @@
 // Stand-in for MoreMountains Tools' AI state (AIState, AITransition): a named state with actions and decision-driven transitions.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace MoreMountains.Tools
 {
