@@ -15,19 +15,15 @@ namespace MoreMountains.Tools
 
 		public static IEnumerator FadeImage(Image target, float duration, Color color)
 		{
-			if (target == null) yield break;
-			Color start = target.color;
-			float t = 0f;
-			while (t < duration && target != null)
-			{
-				t += Time.deltaTime;
-				target.color = Color.Lerp(start, color, t / duration);
-				yield return null;
-			}
-			if (target != null) target.color = color;
+			return FadeGraphic(target, duration, color);
 		}
 
 		public static IEnumerator FadeText(Text target, float duration, Color color)
+		{
+			return FadeGraphic(target, duration, color);
+		}
+
+		private static IEnumerator FadeGraphic(Graphic target, float duration, Color color)
 		{
 			if (target == null) yield break;
 			Color start = target.color;
