@@ -6,12 +6,7 @@ using UnityEngine;
 /// </summary>
 public class FilteredStringInListAttribute : PropertyAttribute
 {
-    public Type HelperType { get; private set; }
-    public string MemberName { get; private set; }
-
     public FilteredStringInListAttribute(Type helperType, string memberName)
     {
-        HelperType = helperType;
-        MemberName = memberName;
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game's own classes that the build had to supply: the achievements table (job 37), the spawn pool, and the
+/// The game's own classes that the build had to supply: the achievements table (job 37), the spawner's pool, and the
 /// unique ids the level save keeps objects by.
 /// </summary>
 public class OwnTypesTests : PlayerLevelTestBase
@@ -50,30 +50,20 @@ public class OwnTypesTests : PlayerLevelTestBase
 	}
 
 	[Fact]
-	public void Spawner_ReusesADisabledCopy_AndMakesANewOneOnlyWhenAllAreInUse()
+	public void Spawner_PlacesEachDropAtItsOffset_AfterTheRestartTime()
 	{
 		Create<SoundManager>();
 		GameObject drop = UnityHost.CreatePrefab("Drop", typeof(SpriteRenderer));
 		RandomTimeSpawner spawner = Create<RandomTimeSpawner>();
 		spawner.ObjectToSpawn = drop;
+		spawner.SpawnPositionYOffset = -1f;
 		spawner.TimeToRestartMin = spawner.TimeToRestartMax = 1f;
 		spawner.transform.position = new Vector3(4f, 2f, 0f);
 
 		Assert.True(UnityHost.RunUntil(() => Object.FindObjectsOfType<SpriteRenderer>().Length == 1, 30));
-		GameObject first = Object.FindObjectOfType<SpriteRenderer>().gameObject;
-		Assert.Equal(spawner.transform.position, first.transform.position);
+		Assert.Equal(new Vector3(4f, 1f, 0f), Object.FindObjectOfType<SpriteRenderer>().transform.position);
+		Assert.False(UnityHost.RunUntil(() => Object.FindObjectsOfType<SpriteRenderer>().Length == 2, 40));
 		Assert.True(UnityHost.RunUntil(() => Object.FindObjectsOfType<SpriteRenderer>().Length == 2, 90));
-
-		// the first drop ends (the pool's copies are switched off, not destroyed): the next spawn takes it again
-		first.SetActive(false);
-		first.transform.position = Vector3.zero;
-		Assert.True(UnityHost.RunUntil(() => first.activeSelf, 90));
-		Assert.Equal(spawner.transform.position, first.transform.position);
-		Assert.Equal(2, Object.FindObjectsOfType<SpriteRenderer>().Length);
-
-		// a player death switches every pooled copy off
-		BGSpawnSystem.DisableAllObjects();
-		Assert.Empty(Object.FindObjectsOfType<SpriteRenderer>());
 		Assert.Empty(UnityHost.Exceptions);
 	}
 

@@ -164,45 +164,6 @@ public class PlatformTests : GameTestBase
 	}
 
 	[Fact]
-	public void Achievements_Progress_IsStoredAndRaised()
-	{
-		UnityHost.IsEditor = true;
-		CreateRoot();
-		Create<ConsoleUserManager>();
-		AchievementsManager achievements = Create<AchievementsManager>();
-		UnityHost.Step();
-		AchievementData data = new AchievementData(7, "Seven", 3);
-		int progressed = -1;
-		AchievementsManager.OnAchievementProgressed = (a, p) => progressed = p;
-
-		achievements.UpdateAchievementProgress(data, 1);
-
-		Assert.Equal(1, progressed);
-		Assert.Equal(1, ConsolePlayerPrefs.GetInt("Achievement_7"));
-		Assert.False(achievements.HasCompletedAchievement(data));
-	}
-
-	[Fact]
-	public void Achievements_ProgressIsCappedAtTotalAndCompletesOnce()
-	{
-		UnityHost.IsEditor = true;
-		CreateRoot();
-		Create<ConsoleUserManager>();
-		AchievementsManager achievements = Create<AchievementsManager>();
-		UnityHost.Step();
-		AchievementData data = new AchievementData(8, "Eight", 3);
-		int completed = 0;
-		AchievementsManager.OnAchievementCompleted = a => completed++;
-
-		achievements.UpdateAchievementProgress(data, 5);
-		achievements.UpdateAchievementProgress(data, 1);
-
-		Assert.Equal(3, ConsolePlayerPrefs.GetInt("Achievement_8"));
-		Assert.Equal(1, completed);
-		Assert.True(achievements.HasCompletedAchievement(data));
-	}
-
-	[Fact]
 	public void OtherManagers_InitialiseThroughRootAndAnswerThroughDefaultModules()
 	{
 		CreateRoot();

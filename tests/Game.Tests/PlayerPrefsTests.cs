@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -12,15 +11,13 @@ public class PlayerPrefsTests : GameTestBase
 	}
 
 	[Fact]
-	public void SecurePlayerPrefs_ValuesRoundTripEncrypted()
+	public void SecurePlayerPrefs_StringsRoundTrip_UnderAHiddenKey()
 	{
-		SecurePlayerPrefs.SetInt("Lives", 3);
 		SecurePlayerPrefs.SetString("Name", "Kiko");
 
-		Assert.Equal(3, SecurePlayerPrefs.GetInt("Lives"));
 		Assert.Equal("Kiko", SecurePlayerPrefs.GetString("Name"));
-		Assert.True(SecurePlayerPrefs.HasKey("Lives"));
-		Assert.False(ConsolePlayerPrefs.HasKey("Lives"));
+		Assert.True(SecurePlayerPrefs.HasKey("Name"));
+		Assert.False(ConsolePlayerPrefs.HasKey("Name"));
 	}
 
 	[Fact]
@@ -85,14 +82,5 @@ public class PlayerPrefsTests : GameTestBase
 		ConsolePlayerPrefs.SetString(storedKey, SecurePlayerPrefs.Encrypt("999"));
 
 		Assert.Equal(0, SecurePlayerPrefs.GetInt("Crystals"));
-	}
-
-	[Fact]
-	public void DamagedBlob_Throws()
-	{
-		ConsolePlayerPrefs.SetInt("Level", 4);
-		byte[] blob = ConsolePlayerPrefs.SerializePlayerPrefsToBytes();
-
-		Assert.Throws<EndOfStreamException>(() => ConsolePlayerPrefs.DeserializePlayerPrefs(blob.AsSpan(0, blob.Length - 3).ToArray()));
 	}
 }

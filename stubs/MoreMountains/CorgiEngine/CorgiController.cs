@@ -10,8 +10,6 @@ namespace MoreMountains.CorgiEngine
 	public class CorgiControllerParameters
 	{
 		public float Gravity = -30f;
-		public float FallMultiplier = 1f;
-		public float AscentMultiplier = 1f;
 		public Vector2 MaxVelocity = new Vector2(100f, 100f);
 		public float SpeedAccelerationOnGround = 20f;
 		public float SpeedAccelerationInAir = 5f;
@@ -233,8 +231,6 @@ namespace MoreMountains.CorgiEngine
 		protected virtual void ApplyGravity()
 		{
 			_currentGravity = Parameters.Gravity;
-			if (_speed.y > 0) { _currentGravity = _currentGravity / Parameters.AscentMultiplier; }
-			if (_speed.y < 0) { _currentGravity = _currentGravity * Parameters.FallMultiplier; }
 			if (_gravityActive) { _speed.y += (_currentGravity + _movingPlatformCurrentGravity) * Time.deltaTime; }
 			if (_fallSlowFactor != 0) { _speed.y *= _fallSlowFactor; }
 		}

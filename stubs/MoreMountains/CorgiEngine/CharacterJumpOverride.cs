@@ -1,3 +1,5 @@
+// Stand-in for Corgi Engine CharacterJumpOverride (game's modified kit): a zone that gives a character other jump values
+// while it is inside.
 using UnityEngine;
 
 namespace MoreMountains.CorgiEngine
