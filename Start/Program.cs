@@ -60,10 +60,13 @@ public static class Program
     static void CreateBootScene()
     {
         GameObject platform = new GameObject("ConsoleManagers");
-        platform.AddComponent<RootConsoleManager>();
+        RootConsoleManager root = platform.AddComponent<RootConsoleManager>();
+        // The config asset: this scene runs the splash screens itself, so startup loads no other scene.
+        root.ConsoleManagerConfig.m_AutoLoadOnStartup = false;
         platform.AddComponent<ConsoleUserManager>();
         platform.AddComponent<StorageManager>();
         platform.AddComponent<AchievementsManager>();
+        platform.AddComponent<ConsoleStartup>();
 
         GameObject systems = new GameObject("Systems");
         systems.AddComponent<GameEvents>();

@@ -52,6 +52,11 @@ public class ConsoleStartup : MonoBehaviourSingletonPersistent<ConsoleStartup>
             ConsolePlayerPrefs.ForceUnityPrefs();
     }
 
+    private void Start()
+    {
+        Initialize();
+    }
+
     private IEnumerator LoadNextScene()
     {
         yield return new WaitForEndOfFrame();
@@ -74,8 +79,8 @@ public class ConsoleStartup : MonoBehaviourSingletonPersistent<ConsoleStartup>
             ConsolePlayerPrefs.OnConsolePlayerPrefsSaved += SaveLocalPlayerPrefs;
 
         ConsoleUserManager.Instance.OnConsoleUsersSignedOut += UserSignedOut;
-        // Autosave stays off until a user has signed in; SignInResult and LoadPlayerPrefsResult
-        // turn it back on.
+        // Autosave stays off until a user has signed in; SignInResult, LoadPlayerPrefsResult and
+        // StorageManager's load at sign-in turn it back on.
         ConsolePlayerPrefs.DisableAutoSave();
 
         GoToTitleScreen();

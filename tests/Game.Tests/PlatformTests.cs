@@ -225,12 +225,10 @@ public class PlatformTests : GameTestBase
 		root.ConsoleManagerConfig.m_AutomaticallySavePlayerPrefs = false;
 		Create<ConsoleUserManager>();
 		Create<StorageManager>();
-		ConsoleStartup startup = Create<ConsoleStartup>();
-		UnityHost.Step();
+		Create<ConsoleStartup>();
 		bool complete = false;
 		ConsoleStartup.OnStartupComplete = () => complete = true;
 
-		startup.Initialize();
 		UnityHost.RunUntil(() => complete, 30);
 
 		Assert.True(complete);
@@ -248,14 +246,12 @@ public class PlatformTests : GameTestBase
 		File.WriteAllBytes(Path.Combine(m_DataPath, "Save", "PlayerPrefs"), new byte[] { 2, 0, 0, 0, 9 });
 		Create<ConsoleUserManager>();
 		Create<StorageManager>();
-		ConsoleStartup startup = Create<ConsoleStartup>();
-		UnityHost.Step();
+		Create<ConsoleStartup>();
 		bool complete = false;
 		ConsoleStartup.LoadErrorType? error = null;
 		ConsoleStartup.OnStartupComplete = () => complete = true;
 		ConsoleStartup.OnLoadError = (type, message) => error = type;
 
-		startup.Initialize();
 		UnityHost.RunUntil(() => error != null, 30);
 
 		Assert.Equal(ConsoleStartup.LoadErrorType.PlayerPrefsFailed, error);

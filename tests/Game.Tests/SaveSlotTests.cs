@@ -1,5 +1,10 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using Assets.SimpleLocalization;
+using JALVIBEX.ConsoleManagers;
+using JALVIBEX.ConsoleManagers.Storage;
+using JALVIBEX.ConsoleManagers.User;
 using Doozy.Engine.UI;
 using MoreMountains.CorgiEngine;
 using TMPro;
@@ -102,6 +107,44 @@ public class SaveSlotTests : LevelTestBase
 		Assert.Equal(0, m_Game.CurrentLevelId);
 		Assert.False(m_Game.DashEnabled);
 		Assert.Equal("CP_Start", LevelManager.Instance.CurrentCheckPoint.name);
+	}
+
+	/// Jobs 3 and 5: the boot scene's platform layer, no settings read yet, and the sign-in the press-to-start
+	/// view asks for.
+	private void SignInAsTheGameDoes()
+	{
+		typeof(SettingsManager).GetField("_settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		UnityHost.Build(() =>
+		{
+			GameObject platform = CreateRoot().gameObject;
+			platform.AddComponent<ConsoleUserManager>();
+			platform.AddComponent<StorageManager>();
+			platform.AddComponent<ConsoleStartup>();
+			platform.AddComponent<PlayerLoginInfoManager>();
+		});
+		UnityHost.Step();
+		Assert.True(PlayerLoginInfoManager.Instance.AttemptAutoSignIn(0));
+		Assert.True(UnityHost.RunUntil(() => PlayerLoginInfoManager.Instance.IsUserSignedIn, 30));
+	}
+
+	[Fact]
+	public void SettingsAndSaves_ReachTheUsersStorage_AndComeBackAfterANewStart()
+	{
+		SignInAsTheGameDoes();
+		SettingsManager.SetMusicVolume(0.25f);
+		SettingsManager.SaveSettings();
+		m_Game.ProfileId = 1;
+		PlayLevel(() => m_Game.NewGame());
+		SaveLoad.SaveGame(true);
+		Assert.True(File.Exists(Path.Combine(m_DataPath, "Save", "PlayerPrefs")));
+
+		Restart();
+		ClearPrefsSavedListeners();
+		InMemoryPlayerPrefs.DeleteAll();
+		SignInAsTheGameDoes();
+
+		Assert.Equal(0.25f, SettingsManager.Settings.MusicVolume);
+		Assert.True(ConsolePlayerPrefs.HasKey("save1"));
 	}
 
 	[Fact]

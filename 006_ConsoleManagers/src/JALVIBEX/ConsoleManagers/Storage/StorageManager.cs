@@ -66,9 +66,10 @@ namespace JALVIBEX.ConsoleManagers.Storage {
 		}
 
 		/// <summary>
-		/// When the Console User Signs in.
+		/// When the Console User Signs in: loads that user's prefs blob.
 		/// </summary>
 		private void OnConsoleUserSignIn(IConsoleUser a_User) {
+			LoadPlayerPrefs();
 		}
 
 		/// <summary>
