@@ -9,7 +9,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Job 29: the pause button pauses the level, the pause menu resumes it or, once confirmed, goes back to the main menu.
+/// Job 29: the pause button pauses the level and its looped sounds, the pause menu resumes them or, once confirmed, goes
+/// back to the main menu.
 /// </summary>
 public class PauseTests : PlayerLevelTestBase
 {
@@ -58,15 +59,22 @@ public class PauseTests : PlayerLevelTestBase
 	}
 
 	[Fact]
-	public void PauseButton_StopsTheLevel_ResumeRestoresIt_MainMenuOnlyAfterConfirming()
+	public void PauseButton_StopsTheLevelAndItsLoops_ResumeRestoresThem_MainMenuOnlyAfterConfirming()
 	{
 		CreatePausableLevel();
+		// an ambience loop in the level
+		SoundAmbient ambience = null;
+		UnityHost.Build(() => ambience = Create<SoundAmbient>());
+		ambience.AmbientSfxName = "birds_loop";
+		UnityHost.Step();
+		AkPostedEvent loop = AkSoundEngine.Posted.Values.Single(e => e.GameObject == ambience.gameObject);
 
 		PressPause();
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(GameManager.Instance.Paused);
 		Assert.Equal(CharacterStates.CharacterConditions.Paused, m_Player.ConditionState.CurrentState);
 		Assert.Equal("menu", AkSoundEngine.States["game_scene"]);
+		Assert.True(loop.Paused);
 
 		m_Resume.ExecuteClick();
 		UnityHost.RunFrames(3);
@@ -74,6 +82,7 @@ public class PauseTests : PlayerLevelTestBase
 		Assert.False(GameManager.Instance.Paused);
 		Assert.Equal(CharacterStates.CharacterConditions.Normal, m_Player.ConditionState.CurrentState);
 		Assert.Equal("level", AkSoundEngine.States["game_scene"]);
+		Assert.False(loop.Paused || loop.Stopped);
 
 		PressPause();
 		m_MainMenu.ExecuteClick();

@@ -41,6 +41,11 @@ namespace MoreMountains.CorgiEngine
         /// </summary>
         private bool _isSfxOn = true;
         private bool _isMusicOn = true;
+        /// <summary>
+        /// Playing IDs handed out by PlayLoopedSound and not stopped since; they pause and resume with
+        /// the game.
+        /// </summary>
+        private readonly List<uint> _loopedSoundIds = new List<uint>();
 
         public void Initialize()
         {
@@ -112,6 +117,7 @@ namespace MoreMountains.CorgiEngine
                 return;
             }
             AkSoundEngine.StopPlayingID(sfxPlayingId);
+            _loopedSoundIds.Remove(sfxPlayingId);
         }
 
         public void StopAllSoundsOnGameObject(GameObject go)
@@ -134,9 +140,10 @@ namespace MoreMountains.CorgiEngine
                 if (sfxPlayingId != 0)
                 {
                     AkSoundEngine.StopPlayingID(sfxPlayingId);
+                    _loopedSoundIds.Remove(sfxPlayingId);
                 }
                 
-                return AkSoundEngine.PostEvent("bat_movment_start", soundInstigator);
+                return KeepLoopedSound(AkSoundEngine.PostEvent("bat_movment_start", soundInstigator));
             }
 
             return 0;
@@ -153,12 +160,19 @@ namespace MoreMountains.CorgiEngine
                 if (sfxPlayingId != 0 & StopSound)
                 {
                     AkSoundEngine.StopPlayingID(sfxPlayingId);
+                    _loopedSoundIds.Remove(sfxPlayingId);
                 }
                 
-                return AkSoundEngine.PostEvent(sfxName, soundInstigator);
+                return KeepLoopedSound(AkSoundEngine.PostEvent(sfxName, soundInstigator));
             }
 
             return 0;
+        }
+
+        private uint KeepLoopedSound(uint playingId)
+        {
+            _loopedSoundIds.Add(playingId);
+            return playingId;
         }
         
         /// <summary>
@@ -171,6 +185,7 @@ namespace MoreMountains.CorgiEngine
                 return;
             }
             AkSoundEngine.StopPlayingID(playingId);
+            _loopedSoundIds.Remove(playingId);
         }
         
         protected void SetMusic(bool status)
@@ -220,14 +235,27 @@ namespace MoreMountains.CorgiEngine
         
         public void StopAllLoopedSounds()
         {
+            foreach (uint playingId in _loopedSoundIds)
+            {
+                AkSoundEngine.StopPlayingID(playingId);
+            }
+            _loopedSoundIds.Clear();
         }
         
         public void PauseAllLoopedSounds()
         {
+            foreach (uint playingId in _loopedSoundIds)
+            {
+                AkSoundEngine.ExecuteActionOnPlayingID(AkActionOnEventType.AkActionOnEventType_Pause, playingId);
+            }
         }
 
         public void UnpauseAllLoopedSounds()
         {
+            foreach (uint playingId in _loopedSoundIds)
+            {
+                AkSoundEngine.ExecuteActionOnPlayingID(AkActionOnEventType.AkActionOnEventType_Resume, playingId);
+            }
         }
 
         public void TurnOnAllSoundsMusicAfterGameOver()
