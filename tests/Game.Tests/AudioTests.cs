@@ -10,6 +10,23 @@ public class AudioTests : LevelTestBase
 {
 	private static string State(string group) { return AkSoundEngine.States[group]; }
 
+	/// a zone ahead of the player (which, as its prefab, has a body)
+	private T Zone<T>() where T : MonoBehaviour
+	{
+		T zone = null;
+		UnityHost.Build(() =>
+		{
+			Player.gameObject.AddComponent<Rigidbody2D>();
+			zone = Create<T>();
+			zone.transform.position = new Vector3(5f, 0f, 0f);
+			BoxCollider2D box = zone.gameObject.AddComponent<BoxCollider2D>();
+			box.size = new Vector2(2f, 1000f);
+			box.isTrigger = true;
+		});
+		UnityHost.Step();
+		return zone;
+	}
+
 	[Fact]
 	public void LevelMusic_ZoneSwitchesTheStateBySide_SfxPlayOnlyWhileOn()
 	{
@@ -20,19 +37,7 @@ public class AudioTests : LevelTestBase
 		Assert.Equal("None", State("boss"));
 		Assert.Equal("level", SoundManager.Instance.GameSceneSwitch);
 
-		// a zone ahead of the player (which, as its prefab, has a body)
-		MusicStateTrigger zone = null;
-		UnityHost.Build(() =>
-		{
-			Player.gameObject.AddComponent<Rigidbody2D>();
-			zone = Create<MusicStateTrigger>();
-			zone.transform.position = new Vector3(5f, 0f, 0f);
-			BoxCollider2D box = zone.gameObject.AddComponent<BoxCollider2D>();
-			box.size = new Vector2(2f, 1000f);
-			box.isTrigger = true;
-			zone.ActivateSwitchOnCollision = true;
-		});
-		UnityHost.Step();
+		Zone<MusicStateTrigger>().ActivateSwitchOnCollision = true;
 		Player.transform.position = new Vector3(5f, 0f, 0f);
 		UnityHost.RunFrames(3);
 		Assert.Equal("Action", State("Music_State"));
@@ -48,6 +53,21 @@ public class AudioTests : LevelTestBase
 		Assert.Equal(0u, sound.PlayUISound("ui_select", Player.gameObject));
 		sound.SfxToggle();
 		Assert.NotEqual(0u, sound.PlayUISound("ui_select", Player.gameObject));
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	/// <summary>A boss arena's zone switches the music's game scene from the level's to the boss's.</summary>
+	[Fact]
+	public void BossZone_SwitchesTheMusicGameScene()
+	{
+		PlayLevel(() => m_Game.NewGame());
+		GameObject music = SoundManager.Instance.gameObject;
+		Assert.Equal("level", AkSoundEngine.Switches[(music, "GameScene")]);
+
+		Zone<MusicGameSceneTrigger>().ActivateSwitchOnCollision = true;
+		Player.transform.position = new Vector3(5f, 0f, 0f);
+		UnityHost.RunFrames(3);
+		Assert.Equal("boss", AkSoundEngine.Switches[(music, "GameScene")]);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 

@@ -26,6 +26,7 @@ namespace MoreMountains.CorgiEngine
             {
                 if (ActivateSwitchOnCollision)
                 {
+                    PersistentSingleton<SoundManager>.Instance.SetMusicGameScene(MusicGameScene);
                 }
             }
         }
