@@ -12,6 +12,7 @@ public class TormentorArenaController : MonoBehaviour, MMEventListener<CorgiEngi
     [Header("References")]
     [SerializeField] private AITormentorBoss _AITormentorWrapper;
     [SerializeField] private TormentorArenaDarknessTrigger _darknessTrigger;
+    [SerializeField] private TormentorArenaTrigger _tormentorArenaTrigger;
     [SerializeField] private TormentorArenaLantern[] _lanterns;
     [SerializeField] private GameObject _NPC_Mother_Prisoner;
     [SerializeField] private GameObject _beforeFightCameraBoundaries;
@@ -72,12 +73,13 @@ public class TormentorArenaController : MonoBehaviour, MMEventListener<CorgiEngi
     IEnumerator Restart_Coroutine()
     {
         yield return new WaitForSeconds(.5f);
-        // The boss restarts before it is repositioned. The prisoner, the darkness trigger and the
-        // lanterns are then reset for another attempt.
+        // The boss restarts before it is repositioned. The prisoner, the darkness and arena triggers
+        // and the lanterns are then reset for another attempt.
         _AITormentorWrapper.Restart();
         _AITormentorWrapper.SetSpawnPosition(RestartPosition.position);
         _NPC_Mother_Prisoner.SetActive(true);
         _darknessTrigger.Restart();
+        _tormentorArenaTrigger.Restart();
 
         for (int i = 0; i < _lanterns.Length; i++) 
         {

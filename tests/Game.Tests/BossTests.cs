@@ -371,8 +371,9 @@ public class BossTests : BossTestBase
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
-	[Fact]
-	public void Tormentor_ShieldDropsOnlyInLanternLight_HitsThenAdvanceTheStage_UntilDefeat()
+	/// the Tormentor's arena: the boss (two stages, a stage per hit once unshielded), its controller with the entry trigger
+	/// around the player, and a lantern whose light reaches the spot where the boss spawns; the fight starts at once
+	private AITormentorBoss CreateTormentorArena(out TormentorDamageController damageController, out TormentorArenaLantern arenaLantern)
 	{
 		AITormentorBoss boss = null;
 		TormentorDamageController damage = null;
@@ -389,11 +390,12 @@ public class BossTests : BossTestBase
 			TormentorEnergyShield shield = Wire(shieldObject.AddComponent<TormentorEnergyShield>(), ("_damageController", damage),
 				("_tormentorCrystal", Wire(crystal.AddComponent<TormentorCrystal>(), ("_lightColorAnimation", crystal.AddComponent<LightColorAnimation>()))));
 			Wire(boss, ("_damageController", damage), ("_selectAttack", Wire(go.AddComponent<AIActionTormentorSelectAttack>(), ("_tormentorWrapper", boss))),
-				("_tormentorWrapper", wrapper), ("_energyShield", shield), ("_NumberOfStages", 2));
+				("_tormentorWrapper", wrapper), ("_energyShield", shield), ("_health", go.GetComponent<BGHealth>()), ("_NumberOfStages", 2));
 
 			TormentorArenaController arena = Wire(new GameObject("TormentorArena").AddComponent<TormentorArenaController>(), ("_AITormentorWrapper", boss));
 			Get<Transform>(arena, "SpawnPoint").position = new Vector3(30f, 5f, 0f);
-			Wire(Trigger<TormentorArenaTrigger>("ArenaTrigger"), ("_tormentorArenaController", arena));
+			SetField(arena, "_tormentorArenaTrigger", Wire(Trigger<TormentorArenaTrigger>("ArenaTrigger"), ("_tormentorArenaController", arena)));
+			SetField(arena, "_darknessTrigger", Wire(new GameObject("DarknessTrigger").AddComponent<TormentorArenaDarknessTrigger>(), ("_arenaController", arena)));
 			// a lantern whose light reaches the spot where the boss spawns
 			GameObject light = Box("LightArea", new Vector3(30f, 5f, 0f), true);
 			light.AddComponent<TormentorArenaLightArea>();
@@ -401,8 +403,18 @@ public class BossTests : BossTestBase
 			EnergyLightLantern energy = Wire(new GameObject("EnergyLantern").AddComponent<EnergyLightLantern>());
 			Child("Light", energy.LightBall).AddComponent<Light2D>().gameObject.AddComponent<LightColorAnimation>();
 			lantern = Wire(new GameObject("Lantern").AddComponent<TormentorArenaLantern>(), ("_lightArea", light), ("_energyLantern", energy));
+			SetField(arena, "_lanterns", new[] { lantern });
 		});
 		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled, 20));
+		damageController = damage;
+		arenaLantern = lantern;
+		return boss;
+	}
+
+	[Fact]
+	public void Tormentor_ShieldDropsOnlyInLanternLight_HitsThenAdvanceTheStage_UntilDefeat()
+	{
+		AITormentorBoss boss = CreateTormentorArena(out TormentorDamageController damage, out TormentorArenaLantern lantern);
 
 		// shielded: a hit does nothing
 		damage.GetHit();
@@ -428,6 +440,25 @@ public class BossTests : BossTestBase
 		Assert.Equal("Dead", boss.Brain.CurrentState.StateName);
 		Assert.Equal(new[] { "LIKE_A_FLY_BEATING_A_SPIDER" }, m_Achieved);
 		Assert.Equal(new[] { CutScenesID.TormentorOutro }, m_Played);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	/// <summary>The player dies in the fight: the arena restarts, and walking into its trigger again starts the fight again.</summary>
+	[Fact]
+	public void Tormentor_AfterThePlayersDeath_TheTriggerStartsTheFightAgain()
+	{
+		AITormentorBoss boss = CreateTormentorArena(out _, out _);
+		Vector3 trigger = m_Player.transform.position;
+
+		// the player dies in the fight and comes back at the checkpoint, away from the trigger (the level's own
+		// handling of the respawn is not under test)
+		LevelManager.Instance.KillPlayer(m_Player);
+		Assert.True(UnityHost.RunUntil(() => !boss.gameObject.activeSelf, 300));
+		Assert.False(boss.IsEnabled);
+		LevelManager.Instance.CurrentCheckPoint.SpawnPlayer(m_Player);
+
+		m_Player.transform.position = trigger;
+		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled, 20));
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
