@@ -208,8 +208,7 @@ public class CharacterTests : PlayerLevelTestBase
 		Assert.Equal(CharacterStates.CharacterConditions.Dead, m_Player.ConditionState.CurrentState);
 		Assert.Equal(new[] { BGGUIEventTypes.LifeLost, BGGUIEventTypes.LifeLost }, events.GUI);
 		Assert.Contains(CorgiEngineEventTypes.PlayerDeath, events.Engine);
-		// the level saves at once and, after its 0.45 s fade-out, freezes the player for the respawn
-		Assert.True(SaveLoadManager.HasKey("MainSave"));
+		// after its 0.45 s fade-out, the level freezes the player for the respawn
 		UnityHost.RunFrames(60);
 		Assert.Equal(CharacterStates.CharacterConditions.Frozen, m_Player.ConditionState.CurrentState);
 		Assert.Empty(UnityHost.Exceptions);

@@ -1,7 +1,9 @@
+using System.Linq;
 using Assets.SimpleLocalization;
 using MoreMountains.CorgiEngine;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -47,6 +49,25 @@ public class CheckpointTests : LevelTestBase
 		Assert.Equal(StateComponent.States.Activated, GameObject.Find("Door").GetComponent<StateComponent>().State);
 		Assert.True(UnlockablesManager.CheckUnlocked(Bestiary));
 		Assert.True(Level.IsFuture);
+	}
+
+	/// <summary>The save taken at a death holds what the respawn gives back: the checkpoint's time and full lives.</summary>
+	[Fact]
+	public void DeathThenContinue_StartsWithTheRespawnsHealthAndTime()
+	{
+		PlayLevel(() => m_Game.NewGame());
+		Level.IsFuture = true;
+		LevelManager.Instance.KillPlayer(Player);
+		Assert.True(UnityHost.RunUntil(() => m_Events.Contains(CorgiEngineEventTypes.Respawn), 300));
+		Assert.Equal(3, Player.GetComponent<BGHealth>().CurrentHealth);
+		Assert.False(Level.IsFuture);
+		Assert.Empty(UnityHost.Exceptions);
+
+		ContinueProfile();
+
+		Assert.Equal(3, GameObject.Find("Lives").GetComponentsInChildren<Image>().Count(life => life.enabled));
+		Assert.False(Level.IsFuture);
+		Assert.False(((BGCheckPoint)LevelManager.Instance.CurrentCheckPoint).IsActivatedInFuture);
 	}
 
 	[Fact]

@@ -157,12 +157,14 @@ public abstract class LevelTestBase : GameTestBase, MMEventListener<CorgiEngineE
 		player.tag = "Player";
 		BGHealth health = player.GetComponent<BGHealth>();
 		health.InitialHealth = health.MaximumHealth = health.CurrentHealth = 3;
+		health.RespawnEffect = Child(player.gameObject, "RespawnEffect");
 		player.gameObject.AddComponent<BGCharacterInventory>();
-		foreach (System.Type ability in new[] { typeof(BGCharacterDash), typeof(BGCharacterMegastomp), typeof(BGCharacterWalljump), typeof(BGCharacterBomb), typeof(BGCharacterTimeFreeze), typeof(BGCharacterEnergyLight) })
+		foreach (System.Type ability in new[] { typeof(BGCharacterDash), typeof(BGCharacterMegastomp), typeof(BGCharacterWalljump), typeof(BGCharacterBomb), typeof(BGCharacterTimeFreeze), typeof(BGCharacterEnergyLight), typeof(BGCharacterRope), typeof(BGCharacterHorizontalMovement) })
 		{
 			player.gameObject.AddComponent(ability);
 		}
 		player.GetComponent<BGCharacterTimeFreeze>().FoliageMaterial = new Material((Shader)null);
+		player.GetComponent<BGCharacterEnergyLight>().LightChargingObject = Child(player.gameObject, "LightCharging");
 		player.gameObject.AddComponent<AncientInterfaceCrystalCollector>().MagnetShield = Child(player.gameObject, "MagnetShield");
 		player.GetComponent<AncientInterfaceCrystalCollector>().MagnetShield.AddComponent<CircleCollider2D>();
 		HairController hair = player.gameObject.AddComponent<HairController>();

@@ -202,7 +202,6 @@ namespace MoreMountains.CorgiEngine
                     Debug.Log("CorgiEngineEvent PlayerDeath");
                     
                     HUDController.Instance.FadeOutCamera(0.45f, null, true, false);
-                    SaveLoad.SaveGame(true);
 
                     LevelManager.Instance.Players[0].GetComponent<BGCharacterTimeFreeze>().StopTimeFreeze();
                     FreezeAllCharacters();
@@ -240,6 +239,9 @@ namespace MoreMountains.CorgiEngine
                     // nastav graphicke objekty
                     IsFuture = LevelManager.Instance.CurrentCheckPoint.GetComponent<BGCheckPoint>().IsActivatedInFuture;
                     SetTimeline();
+                    // The death's save: taken now that the player is back with the health and time
+                    // state of the checkpoint, which is what Continue restores.
+                    SaveLoad.SaveGame(true);
                     
                     Camera2d.MoveCameraInstantlyToPosition(LevelManager.Instance.CurrentCheckPoint.transform.position);
                     DeactivateAllDistanceObjects();
