@@ -1,4 +1,4 @@
-// Stand-in only (no Unity equivalent): the host that drives the Unity stand-in — start-up, the frame loop, quit, and test reset.
+// Stand-in only (no Unity equivalent): the host that drives the Unity stand-in — start-up, the frame loop, the user's keys and IMGUI clicks, quit, and test reset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -125,6 +125,12 @@ namespace UnityEngine
 			finally { s_InFrame = false; }
 			if (s_QuitRequested) Quit();
 		}
+
+		/// <summary>A key pressed on the keyboard: Input.GetKey/GetKeyDown answer it in the next frame, as a keyboard's press.</summary>
+		public static void PressKey(KeyCode key) { Input.StandInPress(key); }
+
+		/// <summary>A click on the IMGUI button with this label: GUILayout.Button answers it in the next frame's GUI pass.</summary>
+		public static void ClickGUIButton(string label) { GUILayout.StandInClick(label); }
 
 		public static void RunFrames(int n) { for (int i = 0; i < n && !s_HasQuit; i++) Step(); }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUISkin, GUIStyle, GUIContent, Font...): nothing is drawn; windows run their draw functions, buttons are never pressed, sizes are estimated from character counts.
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUISkin, GUIStyle, GUIContent, Font...): nothing is drawn; windows run their draw functions, a button answers the click the host gives (UnityHost.ClickGUIButton), sizes are estimated from character counts.
 using System;
 using System.Collections.Generic;
 
@@ -161,13 +161,26 @@ namespace UnityEngine
 
     public partial class GUILayout
     {
+        private static string s_ClickedLabel;
+        private static int s_ClickFrame;
+
+        static GUILayout() { UnityEngine.StandIn.PlayerLoop.Resetting += () => s_ClickedLabel = null; }
+
+        /// <summary>A click (UnityHost.ClickGUIButton): the first button drawn with this label in the next frame answers it.</summary>
+        internal static void StandInClick(string label) { s_ClickedLabel = label; s_ClickFrame = Time.frameCount + 1; }
+
         public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options)
         {
             return GUI.Window(id, screenRect, func, text);
         }
 
         public static void Label(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, params GUILayoutOption[] options)
+        {
+            if (text != s_ClickedLabel || s_ClickFrame != Time.frameCount) return false;
+            s_ClickedLabel = null;
+            return true;
+        }
 
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
     }

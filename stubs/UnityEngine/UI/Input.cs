@@ -1,4 +1,5 @@
-// Stand-in for Unity's input (Input, KeyCode, Touch, Cursor...): there is no device, so nothing is pressed.
+// Stand-in for Unity's input (Input, KeyCode, Touch, Cursor...): the keyboard's keys are pressed through the host (UnityHost.PressKey); no touch.
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -23,16 +24,21 @@ namespace UnityEngine
 
     public static partial class Input
     {
+        static readonly Dictionary<KeyCode, int> s_PressFrames = new Dictionary<KeyCode, int>();
+
         static Input()
         {
             UnityEngine.StandIn.PlayerLoop.Resetting += () =>
             {
-                mousePosition = Vector3.zero; imeCompositionMode = IMECompositionMode.Auto;
+                mousePosition = Vector3.zero; imeCompositionMode = IMECompositionMode.Auto; s_PressFrames.Clear();
             };
         }
 
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        /// <summary>A press (UnityHost.PressKey): the key goes down in the next frame and is up again after it.</summary>
+        internal static void StandInPress(KeyCode key) { s_PressFrames[key] = Time.frameCount + 1; }
+
+        public static bool GetKey(KeyCode key) { int frame; return s_PressFrames.TryGetValue(key, out frame) && frame == Time.frameCount; }
+        public static bool GetKeyDown(KeyCode key) { return GetKey(key); }
 
         public static float GetAxis(string axisName) { return 0f; }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
