@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: assets the host registers (UnityHost.Resources) and text assets in the project's Resources/ folders; nothing else exists here (null).
+// Stand-in for UnityEngine.Resources: assets the host registers (UnityHost.Resources; a prefab gives its component when one is asked for) and text assets in the project's Resources/ folders; nothing else exists here (null).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +17,11 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Object registered;
-			if (path != null && UnityHost.Resources.TryGetValue(path, out registered) && registered && (systemTypeInstance == null || systemTypeInstance.IsInstanceOfType(registered))) return registered;
+			if (path != null && UnityHost.Resources.TryGetValue(path, out registered) && registered)
+			{
+				if (systemTypeInstance == null || systemTypeInstance.IsInstanceOfType(registered)) return registered;
+				if (registered is GameObject && typeof(Component).IsAssignableFrom(systemTypeInstance)) return Engine.GetComponent((GameObject)registered, systemTypeInstance);
+			}
 			if (systemTypeInstance == null || !systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
 			var file = FindFiles(path, false).FirstOrDefault();
 			return file == null ? null : Asset(file);
