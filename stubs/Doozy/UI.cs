@@ -101,7 +101,8 @@ namespace Doozy.Engine.UI
 		}
 	}
 
-	/// <summary>Wraps the Unity Button on its object. ExecuteClick fires OnClick when interactable; selection fires OnSelected/OnDeselected.</summary>
+	/// <summary>Wraps the Unity Button on its object. ExecuteClick (a click) fires the Button's onClick and OnClick when interactable;
+	/// selection fires OnSelected/OnDeselected.</summary>
 	public class UIButton : UIComponentBase<UIButton>, ISelectHandler, IDeselectHandler, ISubmitHandler
 	{
 		public UIButtonBehavior OnClick = new UIButtonBehavior();
@@ -136,6 +137,7 @@ namespace Doozy.Engine.UI
 		public void ExecuteClick()
 		{
 			if (!Interactable) return;
+			Button.onClick.Invoke();
 			OnClick.Invoke(gameObject);
 		}
 

@@ -51,7 +51,7 @@ public class CreditsTests : GameTestBase
 		UnityHost.Step();
 		GameManager.Instance.IsIngame = true;
 
-		credits.Button.onClick.Invoke();
+		credits.ExecuteClick();
 		Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == "Credits", 100));
 		Assert.False(GameManager.Instance.IsIngame);
 		Assert.Equal("HideAll", graph.ActiveNodeName);

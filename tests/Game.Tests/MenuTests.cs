@@ -53,7 +53,7 @@ public class MenuTests : GameTestBase
 		});
 		UnityHost.Step();
 
-		quit.Button.onClick.Invoke();
+		quit.ExecuteClick();
 		UIPopup popup = VisiblePopup();
 		Assert.Equal("Exit the game?", popup.Data.Labels[1].GetComponent<TextMeshProUGUI>().text);
 		Assert.Equal("No", popup.Data.Buttons[1].TextMeshProLabel.text);
@@ -62,7 +62,7 @@ public class MenuTests : GameTestBase
 		Assert.Null(VisiblePopup());
 		Assert.False(UnityHost.QuitRequested);
 
-		quit.Button.onClick.Invoke();
+		quit.ExecuteClick();
 		VisiblePopup().Data.Buttons[0].ExecuteClick();
 		Assert.True(UnityHost.QuitRequested);
 	}
