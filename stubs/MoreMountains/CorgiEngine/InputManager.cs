@@ -1,6 +1,6 @@
 // Stand-in for Corgi Engine InputManager (game's modified kit): the buttons and axes the character abilities read.
 // No input device exists here (the game's Rewired stand-in has no controller), so buttons and axes change only when
-// code sets them (button.State.ChangeState, SetMovement); after the frame's abilities ran, Down becomes Pressed and Up
+// code sets them (button.State.ChangeState, SetHorizontalMovement, SetVerticalMovement); after the frame's abilities ran, Down becomes Pressed and Up
 // becomes Off.
 using System.Collections.Generic;
 using MoreMountains.Tools;
@@ -100,6 +100,11 @@ namespace MoreMountains.CorgiEngine
 		public virtual void SetHorizontalMovement(float horizontalInput)
 		{
 			if (InputDetectionActive) { _primaryMovement.x = horizontalInput; }
+		}
+
+		public virtual void SetVerticalMovement(float verticalInput)
+		{
+			if (InputDetectionActive) { _primaryMovement.y = verticalInput; }
 		}
 	}
 }
