@@ -183,7 +183,7 @@ public class CharacterTests : PlayerLevelTestBase
 	}
 
 	[Fact]
-	public void Hits_CostLivesWithInvulnerability_LastOneKillsThePlayer()
+	public void Hits_CostLivesWithInvulnerability_AHeavyOneKillsThePlayerThroughIt()
 	{
 		CreateLevel();
 		Recorder events = new Recorder();
@@ -201,12 +201,15 @@ public class CharacterTests : PlayerLevelTestBase
 		Assert.Equal(2, m_Health.CurrentHealth);
 
 		Assert.True(UnityHost.RunUntil(() => !m_Health.Invulnerable, 120));
-		m_Health.Damage(5, spikes);
+		m_Health.Damage(1, spikes);
+		Assert.True(m_Health.Invulnerable);
+		// a hit of 50 or more lands even while invulnerable
+		m_Health.Damage(50, spikes);
 		Assert.Equal(0, m_Health.CurrentHealth);
-		Assert.Equal(2, hits);
+		Assert.Equal(3, hits);
 		Assert.Equal(1, deaths);
 		Assert.Equal(CharacterStates.CharacterConditions.Dead, m_Player.ConditionState.CurrentState);
-		Assert.Equal(new[] { BGGUIEventTypes.LifeLost, BGGUIEventTypes.LifeLost }, events.GUI);
+		Assert.Equal(new[] { BGGUIEventTypes.LifeLost, BGGUIEventTypes.LifeLost, BGGUIEventTypes.LifeLost }, events.GUI);
 		Assert.Contains(CorgiEngineEventTypes.PlayerDeath, events.Engine);
 		// the level saves at once and, after its 0.45 s fade-out, freezes the player for the respawn
 		Assert.True(SaveLoadManager.HasKey("MainSave"));

@@ -67,10 +67,12 @@ namespace MoreMountains.CorgiEngine
 			UpdateHealthBar(false);
 		}
 
-		/// takes damage unless invulnerable; at zero a player goes through LevelManager.KillPlayer, anything else is killed
+		/// takes damage; while invulnerable, only what BGHealth lets through: a hit of 50 or more (BGHealth hands it on cut
+		/// down to the health left, so a hit that takes all the health left passes too); at zero a player goes through
+		/// LevelManager.KillPlayer, anything else is killed
 		public virtual void Damage(int damage, GameObject instigator, float flickerDuration, float invincibilityDuration)
 		{
-			if (Invulnerable) { return; }
+			if (Invulnerable && damage < 50 && damage < CurrentHealth) { return; }
 			if (CurrentHealth <= 0 && InitialHealth != 0) { return; }
 
 			CurrentHealth -= damage;
