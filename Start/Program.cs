@@ -55,10 +55,13 @@ public static class Program
     }
 
     /// <summary>
-    /// Build scene 0: the persistent systems, then the boot sequence.
+    /// Build scene 0: Rewired's input manager (input starts there), the persistent systems, then the
+    /// boot sequence.
     /// </summary>
     static void CreateBootScene()
     {
+        new GameObject("Rewired Input Manager").AddComponent<Rewired.InputManager>();
+
         GameObject platform = new GameObject("ConsoleManagers");
         platform.AddComponent<RootConsoleManager>();
         platform.AddComponent<ConsoleUserManager>();

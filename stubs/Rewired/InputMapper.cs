@@ -1,6 +1,7 @@
-// Stand-in for Rewired's InputMapper (Rewired): listens for an input to bind; none arrives here, so it stops when the timeout runs out or Stop is called.
+// Stand-in for Rewired's InputMapper (Rewired): listens for an input to bind: a key pressed on the keyboard (Unity's Input) is bound in a keyboard map; it stops then, when the timeout runs out or when Stop is called.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Rewired
@@ -42,6 +43,7 @@ namespace Rewired
 
 		readonly Options m_Options = new Options();
 		float m_ListenTime;
+		Context m_Context;
 
 		public Options options { get { return m_Options; } }
 		public bool isListening { get; private set; }
@@ -56,6 +58,7 @@ namespace Rewired
 			if (mappingContext == null || mappingContext.controllerMap == null) return false;
 			isListening = true;
 			m_ListenTime = 0f;
+			m_Context = mappingContext;
 			InputMapperRunner.Add(this);
 			return true;
 		}
@@ -69,12 +72,54 @@ namespace Rewired
 			if (StoppedEvent != null) StoppedEvent(new StoppedEventData());
 		}
 
-		/// <summary>One frame of listening (real time): no input can arrive, so only the timeout runs.</summary>
+		/// <summary>One frame of listening (real time): when listening for a keyboard map, a key that went down is polled; then the timeout runs.</summary>
 		public void Tick(float unscaledDeltaTime)
 		{
 			if (!isListening) return;
+			if (m_Context.controllerMap.controllerType == ControllerType.Keyboard)
+				foreach (KeyCode key in Enum.GetValues(typeof(KeyCode)))
+					if (key > KeyCode.None && key < KeyCode.Mouse0 && Input.GetKeyDown(key)) { Poll(key); break; }
 			m_ListenTime += unscaledDeltaTime;
-			if (m_Options.timeout > 0f && m_ListenTime >= m_Options.timeout) Stop();
+			if (isListening && m_Options.timeout > 0f && m_ListenTime >= m_Options.timeout) Stop();
+		}
+
+		/// <summary>An allowed key is bound to the context's action; when another action of the map has it, the conflict
+		/// goes to ConflictFoundEvent and its response decides (Cancel stops, Replace takes the key from the other action,
+		/// Add keeps both, Ignore goes on listening).</summary>
+		void Poll(KeyCode key)
+		{
+			var info = new ControllerPollingInfo(ReInput.controllers.Keyboard, (int)key);
+			if (m_Options.isElementAllowedCallback != null && !m_Options.isElementAllowedCallback(info)) return;
+			var context = m_Context;
+			var conflicts = context.controllerMap.AllMaps.Where(a => a.elementIdentifierId == (int)key && a.actionId != context.actionId
+				&& a != context.actionElementMapToReplace).ToList();
+			if (conflicts.Count == 0 || ConflictFoundEvent == null) { Bind(context, key); return; }
+			ConflictFoundEvent(new ConflictFoundEventData
+			{
+				responseCallback = response =>
+				{
+					if (response == ConflictResponse.Cancel) Stop();
+					if (response == ConflictResponse.Replace) foreach (var c in conflicts) context.controllerMap.AllMaps.Remove(c);
+					if (response == ConflictResponse.Replace || response == ConflictResponse.Add) Bind(context, key);
+				}
+			});
+		}
+
+		/// <summary>The key takes the place of the binding to replace (or is added), InputMappedEvent fires, and listening stops.</summary>
+		void Bind(Context context, KeyCode key)
+		{
+			var bindings = context.controllerMap.AllMaps;
+			var binding = new ActionElementMap
+			{
+				actionId = context.actionId, elementIdentifierId = (int)key, elementIdentifierName = key.ToString(),
+				axisRange = context.actionRange == AxisRange.Full ? AxisRange.Full : AxisRange.Positive,
+				axisContribution = context.actionRange == AxisRange.Negative ? Pole.Negative : Pole.Positive
+			};
+			int index = bindings.IndexOf(context.actionElementMapToReplace);
+			if (index >= 0) bindings[index] = binding;
+			else bindings.Add(binding);
+			if (InputMappedEvent != null) InputMappedEvent(new InputMappedEventData());
+			Stop();
 		}
 	}
 
@@ -83,6 +128,8 @@ namespace Rewired
 	{
 		static InputMapperRunner s_Instance;
 		static readonly List<InputMapper> s_Mappers = new List<InputMapper>();
+
+		static InputMapperRunner() { UnityEngine.StandIn.PlayerLoop.Resetting += s_Mappers.Clear; }
 
 		public static void Add(InputMapper mapper)
 		{

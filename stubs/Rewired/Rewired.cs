@@ -1,4 +1,4 @@
-// Stand-in for Rewired (Rewired): one player (id 0) with the keyboard and mouse, no joystick connected and no action data (unless the host gives some), so no button is pressed and no axis moves.
+// Stand-in for Rewired (Rewired): one player (id 0) with the keyboard and mouse, no joystick connected and no action data (unless the host gives some); an action is active only in the frame the host presses it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,11 +14,22 @@ namespace Rewired
 
 	/// <summary>
 	/// Rewired's entry point. The action and map data (made in Rewired's editor) isn't here: the action
-	/// categories are empty and the player has no controller maps. No joystick is ever connected, so the
-	/// controller events never fire.
+	/// categories are empty and there are no default maps unless the host gives them. No joystick is ever
+	/// connected, so the controller events never fire.
 	/// </summary>
 	public static class ReInput
 	{
+		// A new start (UnityHost.Reset) begins with no data and a player without maps or presses.
+		static ReInput()
+		{
+			UnityEngine.StandIn.PlayerLoop.Resetting += () =>
+			{
+				s_Mapping.StandInActions.Clear();
+				s_Mapping.StandInDefaultMaps.Clear();
+				s_Players.GetPlayer(0).StandInReset();
+			};
+		}
+
 		// The controllers come first: making the player assigns the keyboard and mouse to it.
 		static readonly ControllerHelper s_Controllers = new ControllerHelper();
 		static readonly PlayerHelper s_Players = new PlayerHelper();
@@ -110,24 +121,42 @@ namespace Rewired
 
 		readonly Dictionary<int, int> m_PressFrames = new Dictionary<int, int>();
 
-		/// <summary>Stand-in only (the host's part): the action's button goes down in the next frame.</summary>
+		/// <summary>Stand-in only (the host's part): the action's button goes down in the next frame and is up again after it.</summary>
 		public void StandInPressButton(int actionId) { m_PressFrames[actionId] = Time.frameCount + 1; }
 
-		// No action data or maps, so no action is active unless the host presses it.
-		public bool GetButton(string actionName) { return false; }
-		public bool GetButtonDown(string actionName) { return false; }
-		public bool GetButtonDown(int actionId)
+		internal void StandInReset()
+		{
+			m_PressFrames.Clear();
+			m_Controllers.maps.AllMaps.Clear();
+			m_Controllers.maps.mapEnabler = new ControllerMapEnabler();
+		}
+
+		/// <summary>Whether the action was pressed in the frame that is this many frames back (by id; the name is looked up in the data).</summary>
+		bool Pressed(int actionId, int framesAgo)
 		{
 			int frame;
-			if (!m_PressFrames.TryGetValue(actionId, out frame)) return false;
-			if (frame < Time.frameCount) m_PressFrames.Remove(actionId);
-			return frame == Time.frameCount;
+			return m_PressFrames.TryGetValue(actionId, out frame) && frame == Time.frameCount - framesAgo;
 		}
-		public bool GetButtonUp(string actionName) { return false; }
-		public float GetAxis(string actionName) { return 0f; }
-		public float GetAxisRaw(string actionName) { return 0f; }
-		public Vector2 GetAxis2D(string xAxisActionName, string yAxisActionName) { return Vector2.zero; }
-		public Vector2 GetAxis2DPrev(string xAxisActionName, string yAxisActionName) { return Vector2.zero; }
+
+		bool Pressed(string actionName, int framesAgo)
+		{
+			foreach (var actions in ReInput.mapping.StandInActions.Values)
+				foreach (var a in actions)
+					if (a.name == actionName) return Pressed(a.id, framesAgo);
+			return false;
+		}
+
+		public bool GetButton(string actionName) { return Pressed(actionName, 0); }
+		public bool GetButtonDown(string actionName) { return Pressed(actionName, 0); }
+		public bool GetButtonDown(int actionId) { return Pressed(actionId, 0); }
+		public bool GetButtonUp(string actionName) { return Pressed(actionName, 1); }
+		public float GetAxis(string actionName) { return Pressed(actionName, 0) ? 1f : 0f; }
+		public float GetAxisRaw(string actionName) { return GetAxis(actionName); }
+		public Vector2 GetAxis2D(string xAxisActionName, string yAxisActionName) { return new Vector2(GetAxis(xAxisActionName), GetAxis(yAxisActionName)); }
+		public Vector2 GetAxis2DPrev(string xAxisActionName, string yAxisActionName)
+		{
+			return new Vector2(Pressed(xAxisActionName, 1) ? 1f : 0f, Pressed(yAxisActionName, 1) ? 1f : 0f);
+		}
 
 		/// <summary>Sets the motor on every joystick the player has (none here).</summary>
 		public void SetVibration(int motorIndex, float motorLevel) { SetVibration(motorIndex, motorLevel, 0f); }
@@ -172,7 +201,7 @@ namespace Rewired
 			}
 		}
 
-		/// <summary>The player's controller maps (none are loaded here: their data isn't available) and its map enabler.</summary>
+		/// <summary>The player's controller maps (loaded when input starts, see InputManager) and its map enabler.</summary>
 		public class MapHelper
 		{
 			readonly List<ControllerMap> m_Maps = new List<ControllerMap>();
@@ -182,7 +211,7 @@ namespace Rewired
 				mapEnabler = new ControllerMapEnabler();
 			}
 
-			public ControllerMapEnabler mapEnabler { get; private set; }
+			public ControllerMapEnabler mapEnabler { get; internal set; }
 			public IList<ControllerMap> AllMaps { get { return m_Maps; } }
 
 			public ControllerMap GetMap(ControllerType controllerType, int controllerId, string categoryName, string layoutName)
@@ -313,13 +342,27 @@ namespace Rewired
 
 	public struct ControllerPollingInfo
 	{
+		public ControllerPollingInfo(Controller controller, int elementIdentifierId) : this()
+		{
+			this.controller = controller;
+			this.elementIdentifierId = elementIdentifierId;
+		}
+
 		public Controller controller { get; private set; }
 		public int elementIdentifierId { get; private set; }
 	}
 
-	/// <summary>Rewired's Input Manager component (the scene object that owns the data).</summary>
+	/// <summary>Rewired's Input Manager component (the scene object that owns the data). Input starts when it wakes:
+	/// the player's keyboard and mouse get the data's default maps, then the user data store loads the saved maps.</summary>
 	public class InputManager : MonoBehaviour
 	{
+		void Awake()
+		{
+			var maps = ReInput.players.GetPlayer(0).controllers.maps;
+			maps.LoadDefaultMaps(ControllerType.Keyboard);
+			maps.LoadDefaultMaps(ControllerType.Mouse);
+			ReInput.userDataStore.Load();
+		}
 	}
 }
 
@@ -328,23 +371,45 @@ namespace Rewired.Data
 	public abstract class UserDataStore
 	{
 		public abstract void Save();
+		public abstract void Load();
 	}
 
-	/// <summary>Saves each player's controller maps to PlayerPrefs (one key per map: its bindings as text).</summary>
+	/// <summary>Saves each player's controller maps to PlayerPrefs (one key per map: its bindings as text), and loads
+	/// them back into the player's maps of the same controller, category and layout.</summary>
 	public class UserDataStore_PlayerPrefs : UserDataStore
 	{
 		public string playerPrefsKeyPrefix = "RewiredSaveData";
+
+		string Key(Player player, ControllerMap map)
+		{
+			return playerPrefsKeyPrefix + "|playerId=" + player.id + "|controllerType=" + map.controllerType + "|controllerId=" + map.controllerId
+				+ "|category=" + map.categoryName + "|layout=" + map.layoutName;
+		}
 
 		public override void Save()
 		{
 			var player = ReInput.players.GetPlayer(0);
 			foreach (var map in player.controllers.maps.AllMaps)
-			{
-				string key = playerPrefsKeyPrefix + "|playerId=" + player.id + "|controllerType=" + map.controllerType + "|controllerId=" + map.controllerId
-					+ "|category=" + map.categoryName + "|layout=" + map.layoutName;
-				PlayerPrefs.SetString(key, string.Join(";", map.AllMaps.Select(a => a.actionId + ":" + a.elementIdentifierId + ":" + a.axisRange + ":" + a.axisContribution)));
-			}
+				PlayerPrefs.SetString(Key(player, map), string.Join(";", map.AllMaps.Select(a =>
+					a.actionId + ":" + a.elementIdentifierId + ":" + a.axisRange + ":" + a.axisContribution + ":" + a.elementIdentifierName)));
 			PlayerPrefs.Save();
+		}
+
+		public override void Load()
+		{
+			var player = ReInput.players.GetPlayer(0);
+			foreach (var map in player.controllers.maps.AllMaps)
+			{
+				string key = Key(player, map);
+				if (!PlayerPrefs.HasKey(key)) continue;
+				map.AllMaps.Clear();
+				foreach (var binding in PlayerPrefs.GetString(key).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					var f = binding.Split(new[] { ':' }, 5);
+					map.AllMaps.Add(new ActionElementMap { actionId = int.Parse(f[0]), elementIdentifierId = int.Parse(f[1]),
+						axisRange = (AxisRange)Enum.Parse(typeof(AxisRange), f[2]), axisContribution = (Pole)Enum.Parse(typeof(Pole), f[3]), elementIdentifierName = f[4] });
+				}
+			}
 		}
 	}
 }

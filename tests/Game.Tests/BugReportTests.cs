@@ -15,12 +15,6 @@ public class BugReportTests : GameTestBase
 {
 	private const int ReportBugAction = 35;
 
-	public override void Dispose()
-	{
-		ReInput.players.GetPlayer(0).controllers.maps.mapEnabler.ruleSets.Clear();
-		base.Dispose();
-	}
-
 	[Fact]
 	public void Hotkey_OpensThePausedFormWithAScreenshot_ReportGoesToTheSender_HotkeyAgainCloses()
 	{

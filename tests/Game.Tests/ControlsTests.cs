@@ -9,81 +9,96 @@ using Xunit;
 
 public class ControlsTests : GameTestBase
 {
-	private const int Jump = 3;
-	private const string SavedKeyboardMap = "RewiredSaveData|playerId=0|controllerType=Keyboard|controllerId=0|category=Default|layout=Default";
+	private const int Jump = 3, Dash = 4, UICancel = 36, UIConfirm = 16;
+	private ControlRemapperController.ActionEntry m_Jump;
+	private UIPopup m_Popup;
+	private UIView m_View;
+	private UIButton m_Restore;
+	private UIToggle m_Vibration;
 
-	/// <summary>Rewired's data is static: what a test gave it goes with the test.</summary>
-	public override void Dispose()
-	{
-		ReInput.mapping.StandInActions.Clear();
-		ReInput.mapping.StandInDefaultMaps.Clear();
-		ReInput.players.GetPlayer(0).controllers.maps.AllMaps.Clear();
-		ReInput.players.GetPlayer(0).controllers.maps.mapEnabler.ruleSets.Clear();
-		base.Dispose();
-	}
-
-	private static ControllerMap KeyboardMap(string category, int actionId, int elementId, string elementName)
+	private static ControllerMap KeyboardMap(string category, params (int action, KeyCode key)[] bindings)
 	{
 		ControllerMap map = new ControllerMap { controllerType = ControllerType.Keyboard, categoryName = category, layoutName = "Default" };
-		map.AllMaps.Add(new ActionElementMap { actionId = actionId, elementIdentifierId = elementId, elementIdentifierName = elementName });
+		foreach ((int action, KeyCode key) in bindings)
+			map.AllMaps.Add(new ActionElementMap { actionId = action, elementIdentifierId = (int)key, elementIdentifierName = key.ToString() });
 		return map;
 	}
 
-	[Fact]
-	public void RemapMenu_ClickListensForAKey_RestoreDefaultsRelabels_ClosingSavesMapsAndVibration()
+	private static ControllerMap PlayerMap(string category)
+	{
+		return ReInput.players.GetPlayer(0).controllers.maps.GetMap(ControllerType.Keyboard, 0, category, "Default");
+	}
+
+	/// What a start brings up for the remap screen: Rewired's data (Space jumps, X dashes, the UI cancels and
+	/// confirms on Escape and Return) and its input manager, the menu services, and the screen as its scene holds it.
+	private void StartRemapMenu()
 	{
 		MenuWorld.Boot();
-		ReInput.mapping.StandInActions["Default"] = new List<InputAction> { new InputAction { id = Jump, name = "Jump", type = InputActionType.Button } };
-		ReInput.mapping.StandInDefaultMaps.Add(KeyboardMap("Default", Jump, 10, "Space"));
-		ReInput.mapping.StandInDefaultMaps.Add(KeyboardMap("UI", 36, 11, "Escape"));
-		Player.MapHelper maps = ReInput.players.GetPlayer(0).controllers.maps;
-		maps.LoadDefaultMaps(ControllerType.Keyboard);
-		maps.GetMap(ControllerType.Keyboard, 0, "Default", "Default").AllMaps[0].elementIdentifierName = "K"; // an earlier remap
-		ControllerMap uiMap = maps.GetMap(ControllerType.Keyboard, 0, "UI", "Default");
-
-		ControlRemapperController.ActionEntry entry = new ControlRemapperController.ActionEntry { actionName = "Jump" };
-		UIPopup popup = null;
-		UIView view = null;
-		UIButton restore = null;
-		UIToggle vibration = null;
+		ReInput.mapping.StandInActions["Default"] = new List<InputAction>
+		{
+			new InputAction { id = Jump, name = "Jump", type = InputActionType.Button },
+			new InputAction { id = Dash, name = "Dash", type = InputActionType.Button }
+		};
+		ReInput.mapping.StandInDefaultMaps.Add(KeyboardMap("Default", (Jump, KeyCode.Space), (Dash, KeyCode.X)));
+		ReInput.mapping.StandInDefaultMaps.Add(KeyboardMap("UI", (UICancel, KeyCode.Escape), (UIConfirm, KeyCode.Return)));
+		m_Jump = new ControlRemapperController.ActionEntry { actionName = "Jump" };
 		UnityHost.Build(() =>
 		{
-			entry.Button = Create<UIButton>();
-			entry.ButtonSecondary = Create<UIButton>();
-			entry.KeyLabel = Create<TextMeshProUGUI>();
-			entry.KeyLabelSecondary = Create<TextMeshProUGUI>();
+			Rewired.InputManager rewired = Create<Rewired.InputManager>();
+			m_Jump.Button = Create<UIButton>();
+			m_Jump.ButtonSecondary = Create<UIButton>();
+			m_Jump.KeyLabel = Create<TextMeshProUGUI>();
+			m_Jump.KeyLabelSecondary = Create<TextMeshProUGUI>();
 			ListenToKeyRemapPopupController listen = Create<ListenToKeyRemapPopupController>();
-			SetField(listen, "_popup", popup = Create<UIPopup>());
+			SetField(listen, "_popup", m_Popup = Create<UIPopup>());
 			SetField(listen, "_TimerText", Create<TextMeshProUGUI>());
 			ControlsRemapMenuController menu = Create<ControlsRemapMenuController>();
-			SetField(menu, "uiVIew", view = MenuWorld.View());
+			SetField(menu, "uiVIew", m_View = MenuWorld.View());
 			SetField(menu, "_selectControlUIButton", Create<UIButton>());
-			SetField(menu, "_restoreDefaultControllsUIButton", restore = Create<UIButton>());
-			SetField(menu, "_controllerVibrationUIButton", vibration = Create<UIToggle>());
+			SetField(menu, "_restoreDefaultControllsUIButton", m_Restore = Create<UIButton>());
+			SetField(menu, "_controllerVibrationUIButton", m_Vibration = Create<UIToggle>());
 			ControlRemapperController remapper = Create<ControlRemapperController>();
+			SetField(remapper, "_rewiredInputManager", rewired);
 			SetField(remapper, "_menuController", menu);
 			SetField(remapper, "_remappingPopup", listen);
 			SetField(remapper, "selectedControlLabel", Create<TextMeshProUGUI>());
-			SetField(remapper, "_actionsEntries", new List<ControlRemapperController.ActionEntry> { entry });
+			SetField(remapper, "_actionsEntries", new List<ControlRemapperController.ActionEntry> { m_Jump });
 		});
-		Assert.Equal("K", entry.KeyLabel.text);
+	}
 
-		entry.Button.ExecuteClick();
-		Assert.True(UnityHost.RunUntil(() => popup.IsVisible, 30));
-		Assert.False(uiMap.enabled);
-		// No key arrives here, so listening ends at the timeout and the UI map is back on.
-		Assert.True(UnityHost.RunUntil(() => !popup.IsVisible, 400));
-		Assert.True(uiMap.enabled);
+	[Fact]
+	public void RemapMenu_KeyPressedWhileListeningIsBound_ClosingSaves_ANewStartLoadsIt()
+	{
+		StartRemapMenu();
+		Assert.Equal("Space", m_Jump.KeyLabel.text);
 
-		restore.ExecuteClick();
-		Assert.Equal("Space", entry.KeyLabel.text);
-		vibration.IsOn = false;
+		m_Jump.Button.ExecuteClick();
+		Assert.True(UnityHost.RunUntil(() => m_Popup.IsVisible, 30));
+		Assert.False(PlayerMap("UI").enabled);
+		// With no key pressed, listening ends at the timeout and the UI map is back on.
+		Assert.True(UnityHost.RunUntil(() => !m_Popup.IsVisible, 400));
+		Assert.True(PlayerMap("UI").enabled);
+
+		// X is Dash's key: the remapper answers the conflict by taking it over.
+		m_Jump.Button.ExecuteClick();
+		Assert.True(UnityHost.RunUntil(() => m_Popup.IsVisible, 30));
+		UnityHost.PressKey(KeyCode.X);
+		UnityHost.Step();
+		Assert.False(m_Popup.IsVisible);
+		Assert.True(PlayerMap("UI").enabled);
+		Assert.Equal("X", m_Jump.KeyLabel.text);
+		Assert.Empty(PlayerMap("Default").ElementMapsWithAction(Dash));
+		m_Vibration.IsOn = false;
 		Assert.False(SettingsManager.Settings.IsVibrationOn);
-
-		Assert.False(PlayerPrefs.HasKey(SavedKeyboardMap));
-		view.Hide();
-		Assert.True(PlayerPrefs.HasKey(SavedKeyboardMap));
+		m_View.Hide();
 		Assert.False(MenuWorld.Saved().IsVibrationOn);
+
+		// A new start on the same stored data: Rewired loads the saved maps over the defaults.
+		UnityHost.Reset();
+		StartRemapMenu();
+		Assert.Equal("X", m_Jump.KeyLabel.text);
+		m_Restore.ExecuteClick();
+		Assert.Equal("Space", m_Jump.KeyLabel.text);
 	}
 
 	[Fact]

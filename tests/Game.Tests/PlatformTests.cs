@@ -15,7 +15,11 @@ using JALVIBEX.ConsoleManagers.User;
 using JALVIBEX.ConsoleManagers.UserProfileDisplay;
 using JALVIBEX.ConsoleManagers.Utilities;
 using JALVIBEX.ConsoleManagers.VoiceChat;
+using Doozy.Engine.Nody;
+using MoreMountains.CorgiEngine;
+using Rewired;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PlatformTests : GameTestBase
@@ -77,6 +81,47 @@ public class PlatformTests : GameTestBase
 		Assert.False(GOGConsoleUserModule.IsGOGSignedIn);
 		Assert.IsType<DummyUser>(user);
 		Assert.Equal("Dummy_0", user.UserUniqueID);
+	}
+
+	[Fact]
+	public void SignOutButton_OnTheTitle_SignsOutAndReturnsToPressToStart()
+	{
+		const int SignOutAction = 60;
+		UnityHost.IsEditor = true;
+		ReInput.mapping.StandInActions["Default"] = new List<InputAction> { new InputAction { id = SignOutAction, name = "SignOut" } };
+		GraphController graph = null;
+		GameObject profile = null;
+		Text userName = null;
+		UnityHost.Build(() =>
+		{
+			CreateRoot();
+			Create<ConsoleUserManager>();
+			Create<GameManager>();
+			Create<PlayerLoginInfoManager>();
+			SetField(Create<UIController>(), "_graphControler", graph = Create<GraphController>());
+			UserProfileSet profileSet = Create<UserProfileSet>();
+			SetField(profileSet, "m_userProfileGrp", profile = new GameObject("Profile"));
+			SetField(profileSet, "m_userProfileImage", Create<RawImage>());
+			SetField(profileSet, "m_userProfileNameText", userName = Create<Text>());
+			SetField(profileSet, "m_signoutText", Create<Text>());
+			SetField(profileSet, "m_signoutButtonIcon", Create<Image>());
+		});
+		UnityHost.Step();
+		PlayerLoginInfoManager login = PlayerLoginInfoManager.Instance;
+		Assert.True(login.AttemptAutoSignIn(0));
+		Assert.True(UnityHost.RunUntil(() => login.IsUserSignedIn, 30));
+		UserProfileSet.SetVisible(true);
+		Assert.True(profile.activeSelf);
+		Assert.Equal("Dummy User", userName.text);
+
+		ReInput.players.GetPlayer(0).StandInPressButton(SignOutAction);
+		UnityHost.Step();
+
+		Assert.False(login.IsUserSignedIn);
+		Assert.Equal("OpenPressToStart", graph.ActiveNodeName);
+		Assert.False(profile.activeSelf);
+		// right after a switch, the press-to-start screen does not sign in by itself
+		Assert.False(login.AttemptAutoSignIn(0));
 	}
 
 	[Fact]
