@@ -60,9 +60,10 @@ public class HazardTests : PlayerLevelTestBase
 	}
 
 	[Fact]
-	public void LaserCycles_OnPhaseStopsAtTheWall_AndHurtsAndPushesThePlayer()
+	public void LaserCycles_OnPhaseStopsAtTheWall_AndHurtsAndPushesThePlayer_OnceWhileInvulnerable()
 	{
 		CreateLaserLevel();
+		m_Health.InitialHealth = m_Health.CurrentHealth = 2;
 		UnityHost.Step();
 		float start = Time.time;
 		Assert.Equal(HazardBasic.HazardStates.Idle, m_Laser.HazardState.CurrentState);
@@ -75,8 +76,9 @@ public class HazardTests : PlayerLevelTestBase
 		UnityHost.RunFrames(3);
 		Assert.Equal(5f, m_Beam.GetComponent<BoxCollider2D>().size.x, 2);
 
-		// the player in the beam loses a life and is knocked up and back
-		Assert.Equal(2, m_Health.CurrentHealth);
+		// the player in the beam loses one life, not both, and is knocked up and back
+		Assert.Equal(1, m_Health.CurrentHealth);
+		Assert.True(m_Health.Invulnerable);
 		Assert.True(m_Controller.Speed.y > 0f);
 
 		// off again after ActiveTime (1 s)

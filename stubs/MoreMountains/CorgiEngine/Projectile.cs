@@ -89,7 +89,7 @@ namespace MoreMountains.CorgiEngine
 		}
 	}
 
-	/// hurts the Health on the target layers it touches
+	/// hurts the Health on the target layers it touches, unless that Health is invulnerable
 	public class DamageOnTouch : MonoBehaviour
 	{
 		public enum KnockbackStyles { NoKnockback, SetForce, AddForce }
@@ -151,7 +151,7 @@ namespace MoreMountains.CorgiEngine
 			_colliderHealth = collider.gameObject.GetComponent<BGHealth>();
 			if (_colliderHealth != null && _colliderHealth.enabled)
 			{
-				if (_colliderHealth.CurrentHealth > 0) { OnCollideWithDamageable(_colliderHealth); }
+				if (_colliderHealth.CurrentHealth > 0 && !_colliderHealth.Invulnerable) { OnCollideWithDamageable(_colliderHealth); }
 			}
 			else
 			{
