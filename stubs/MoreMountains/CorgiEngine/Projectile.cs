@@ -162,7 +162,7 @@ namespace MoreMountains.CorgiEngine
 		protected virtual void OnCollideWithDamageable(BGHealth health)
 		{
 			_colliderCorgiController = health.gameObject.GetComponent<CorgiController>();
-			if (_colliderCorgiController != null && DamageCausedKnockbackForce != Vector2.zero && !_colliderHealth.Invulnerable)
+			if (_colliderCorgiController != null && DamageCausedKnockbackForce != Vector2.zero)
 			{
 				Vector2 totalVelocity = _colliderCorgiController.Speed + _velocity;
 				_knockbackForce.x = -1f * Mathf.Sign(totalVelocity.x) * DamageCausedKnockbackForce.x;
