@@ -45,6 +45,11 @@ public class DisableGameObject : MonoBehaviour
 		JALVIBEXQuality.m_qualityChangedEvent += OnQualitySettingsChanged;
 	}
 
+	private void OnDestroy()
+	{
+		JALVIBEXQuality.m_qualityChangedEvent -= OnQualitySettingsChanged;
+	}
+
 	private bool ShouldHideOnSplitScreen()
 	{
 		if (m_HideOnSplitScreen)
