@@ -72,6 +72,7 @@ public class EditorMovieCreator : MonoBehaviour
 					tex.Apply();
 					byte[] bytes = tex.EncodeToPNG();
 					System.IO.File.WriteAllBytes(strFilename, bytes);
+					Destroy(tex);
 				}
 				else
 				{
