@@ -164,7 +164,11 @@ public class JALVIBEXQuality : MonoBehaviour {
             Debug.Log("[QUALITY] graphics api = " + SystemInfo.graphicsDeviceType);
             Debug.Log("[QUALITY] deviceinfo SM(" + SystemInfo.graphicsShaderLevel + ") graphmem(" + SystemInfo.graphicsMemorySize + ") sysmemsize(" + SystemInfo.systemMemorySize + " procspeed(" + SystemInfo.processorFrequency + ") numprocs(" + SystemInfo.processorCount + ")");
 
-            if (IsLowPerformanceDevice())
+            if (SecurePlayerPrefs.GetInt(QUALITY_SETTING_PPREF_KEY, -1) >= 0)
+            {
+                // keep the level already stored in prefs
+            }
+            else if (IsLowPerformanceDevice())
             {
                 CurrentQualityLevel = JALVIBEXQualityLevel.Low;
             }
