@@ -5,6 +5,7 @@ namespace JALVIBEX.Console {
     public class obmeTorManager : MonoBehaviourSingletonPersistent<obmeTorManager> {
         private List<obmeTorWindow> m_consoleWindows = new List<obmeTorWindow>();
         private GUISkin m_foundGUISkin;
+        private int m_lastWindowId = 0;
 
         private void Awake()
         {
@@ -30,7 +31,7 @@ namespace JALVIBEX.Console {
         {
             m_consoleWindows.Add(a_window);
             // IDs start at 1, because the window uses -1 to mean unregistered.
-            return m_consoleWindows.Count;
+            return ++m_lastWindowId;
         }
 
         public bool RemoveWindow(obmeTorWindow a_window)
