@@ -170,6 +170,8 @@ public class AIActionDashAttack : AIAction
     {
         base.OnExitState();
         StopAllCoroutines();
+        _dashTweenSequence?.Kill();
+        _dashDamageCollider.gameObject.SetActive(false);
         _isAttacking = false;
         Helpers.ResetParameters(_animator);
     }
