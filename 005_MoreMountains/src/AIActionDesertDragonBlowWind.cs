@@ -98,7 +98,8 @@ public class AIActionDesertDragonBlowWind : AIAction
 
         yield return new WaitForSeconds(_timeLengthTelegraphAttackTime);
         _animator.SetTrigger("OpenMouth");
-        _tweenTelegraphSequence.Append(_dragonHead.transform.DORotate(new Vector3(0, 0, 0), _timeLengthTelegraphAttackTime /2f, RotateMode.Fast).SetUpdate(UpdateType.Fixed)
+        _tweenTelegraphSequence = DOTween.Sequence().SetUpdate(UpdateType.Fixed)
+            .Append(_dragonHead.transform.DORotate(new Vector3(0, 0, 0), _timeLengthTelegraphAttackTime /2f, RotateMode.Fast).SetUpdate(UpdateType.Fixed)
             .SetEase(Ease.OutBack));
 
         DesertDragonArenaController.Instance.CameraShake();
