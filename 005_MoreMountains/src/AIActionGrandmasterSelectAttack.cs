@@ -49,8 +49,12 @@ public class AIActionGrandmasterSelectAttack : AIAction
         {
             // Attack uses the current index before it advances. With a list of 3 the order is 0,
             // 1, 2, then the summoning transition, then 0 again.
+            bool summoning = _goToSummoningPosition;
             Attack();
-            SelectNextAttack();
+            if (!summoning)
+            {
+                SelectNextAttack();
+            }
         }
 
         base.PerformAction();
