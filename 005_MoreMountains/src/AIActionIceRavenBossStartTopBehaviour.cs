@@ -127,6 +127,7 @@ public class AIActionIceRavenBossStartTopBehaviour : AIAction
         // Cancels a pending StartTopPhase wait so it cannot transition after the state is left.
         StopAllCoroutines();
         _dashTweenSequence.Kill();
+        _goToStartPositionTweenSequence.Kill();
     }
 
     protected void OnRestart()
