@@ -166,6 +166,7 @@ public class AIActionMegaStompAttack : AIAction
     public override void OnExitState()
     {
         base.OnExitState();
+        _megaStompTweenSequence?.Kill();
         StopAllCoroutines();
         _isAttacking = false;
         Helpers.ResetParameters(_animator);
@@ -177,6 +178,7 @@ public class AIActionMegaStompAttack : AIAction
     protected virtual void OnRestart()
     {
         _change = 0;
+        _megaStompTweenSequence?.Kill();
         _isAttacking = false;
         _megaStompDamageCollider.SetActive(false);
         _megaStompPFX.Stop(true, ParticleSystemStopBehavior.StopEmitting);
