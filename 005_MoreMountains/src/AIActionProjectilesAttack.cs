@@ -178,11 +178,12 @@ public class AIActionProjectilesAttack : AIAction
 
     #region Listeners
     /// <summary>
-    /// Coroutines keep running here; the firing loop ends at its next check of the flag.
+    /// Stops the length timer and the firing loop and clears the flag.
     /// </summary>
     protected void OnRestart()
     {
         _change = 0;
+        StopAllCoroutines();
         _isAttacking = false;
 
     }
