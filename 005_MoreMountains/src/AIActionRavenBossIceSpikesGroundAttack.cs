@@ -105,7 +105,8 @@ public class AIActionRavenBossIceSpikesGroundAttack : AIAction
     protected void OnRestart()
     {
         _change = 0;
-        // Only clears the flag. A running loop ends at its next check, after the current cooldown.
+        // Stops any running loop at once and clears the flag so the next action starts a new loop.
+        StopAllCoroutines();
         _isAttacking = false; 
     }
 
