@@ -125,6 +125,8 @@ public class AIActionRavenBossStun : MoreMountains.Tools.AIAction
     {
         base.OnExitState();
         StopAllCoroutines();
+        _goToCampPositionTweenSequence?.Kill();
+        _fallToStunPositionTweenSequence?.Kill();
         _isAttacking = false;
     }
 
