@@ -88,6 +88,7 @@ public class AIIceRavenBoss : MonoBehaviour
     public bool IsTopPhase { get; private set; }
     public bool IsRecovering { get; private set; }
     private int _shadowCounter;
+    private Coroutine _spawnShadowsCoroutine;
     public bool IsTransitionToProjectileAttack { get; set; }
     /// <summary>
     /// Runs before Initialize's GetComponent fallbacks. So _brain, _controller and
@@ -196,6 +197,11 @@ public class AIIceRavenBoss : MonoBehaviour
         _followObject.enabled = false;
         _shadowCounter = 0;
         
+        if (_spawnShadowsCoroutine != null)
+        {
+            StopCoroutine(_spawnShadowsCoroutine);
+            _spawnShadowsCoroutine = null;
+        }
         RestartShadows();
 
         for (int i = 0; i < _iceArmor.Length; i++)
@@ -466,7 +472,7 @@ public class AIIceRavenBoss : MonoBehaviour
         _brain.TransitionToState("Stunned");
         _animator.SetTrigger("Defeated");
         this.gameObject.transform.position = _stunnedDefeatedPostion.position;
-        StartCoroutine(SpawnShadows_Coroutine());
+        _spawnShadowsCoroutine = StartCoroutine(SpawnShadows_Coroutine());
     }
 
     private IEnumerator SpawnShadows_Coroutine()
