@@ -296,7 +296,7 @@ public class AITormentorBoss : MonoBehaviour
     public void FacePlayer()
     {
         // Flips only when the target is on the side the boss is not facing. Equal x never flips.
-        if ((transform.position.x > _brain.Target.transform.position.x && !_character.IsFacingRight) || (transform.position.x < _brain.Target.transform.position.x && _character.IsFacingRight))
+        if ((transform.position.x > _brain.Target.transform.position.x && _character.IsFacingRight) || (transform.position.x < _brain.Target.transform.position.x && !_character.IsFacingRight))
         {
             _character.Flip();
         }
