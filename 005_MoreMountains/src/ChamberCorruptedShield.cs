@@ -65,6 +65,12 @@ public class ChamberCorruptedShield : MonoBehaviour
 			var shieldColor = _energyShieldSprite.color;
 			shieldColor.a = _originalShieldAlpha;
 			_energyShieldSprite.color = shieldColor;
+			_energyShieldLight.intensity = _originalShieldLightIntensity;
+			foreach (var fx in _particleFX)
+			{
+				var emission = fx.emission;
+				emission.enabled = true;
+			}
 			_defensiveShieldCollider.SetActive(true);
 			_physicBlockCollider.SetActive(true);
 		}
