@@ -55,6 +55,7 @@ public class ClimbingChaingsTrigger : MonoBehaviour
         {
             // The chain count restarts from zero only after a full cooldown has expired.
             _timeOnChains = 0;
+            _cooldownExpired = false;
         }
 
         if (_onChainsTimerCoroutine != null)
