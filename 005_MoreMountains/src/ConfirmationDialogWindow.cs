@@ -73,7 +73,8 @@ public class ConfirmationDialogWindow : MonoBehaviour
                 if (!found)
                 {
                     //Get the current selected game object
-                    _previouslySelectedElement = UIView.UnityEventSystem.currentSelectedGameObject;
+                    if (_previouslySelectedElement == null)
+                        _previouslySelectedElement = UIView.UnityEventSystem.currentSelectedGameObject;
 
                     //Select the button
                     UIView.UnityEventSystem.SetSelectedGameObject(m_Popup.SelectedButton);
