@@ -159,6 +159,12 @@ public class ControlRemapperController : MonoBehaviour
         Initialize();
     }
 
+    void OnDestroy()
+    {
+        ReInput.ControllerConnectedEvent -= OnControllerConnected;
+        ReInput.ControllerDisconnectedEvent -= OnControllerDisconnected;
+    }
+
     /// <summary>
     /// A connected gamepad takes priority over the keyboard at start.
     /// </summary>
