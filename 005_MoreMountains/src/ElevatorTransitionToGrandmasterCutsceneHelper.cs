@@ -87,7 +87,7 @@ public class ElevatorTransitionToGrandmasterCutsceneHelper : CutsceneHelper
         var lerpAmount = 0f;
         while (lerpAmount < 1)
         {
-            BGLevelManager.Instance.DayNightManager.CaveDepth = 1 - Mathf.Lerp(_lightUpDarkness, _startDarkness, lerpAmount);
+            BGLevelManager.Instance.DayNightManager.CaveDepth = Mathf.Lerp(_startDarkness, _lightUpDarkness, lerpAmount);
             lerpAmount += Time.deltaTime * fadeSpeed;
             yield return null;
         }
