@@ -97,6 +97,7 @@ public class GrandmasterArenaController : MonoBehaviour, MMEventListener<CorgiEn
     /// </summary>
     public void EndBossFight()
     {
+        _bossFightActive = false;
         MMEventManager.TriggerEvent(
             new UnlockablesEvent("CorruptedTimeKeeper", UnlockableEventType.Simple, true, 1));
         MonoBehaviourSingletonPersistent<AchievementsManager>.Instance.UpdateAchievementProgress(
