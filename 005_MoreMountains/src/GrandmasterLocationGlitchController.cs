@@ -43,6 +43,8 @@ public class GrandmasterLocationGlitchController : MonoBehaviour
     [SerializeField]
     private float _timeToResume = 1.0f;
 
+    private bool _charactersFrozen;
+
     /// <summary>
     /// Nothing stops an earlier switch, so overlapping calls run side by side, and the one that
     /// finishes last sets the final layout.
@@ -64,6 +66,12 @@ public class GrandmasterLocationGlitchController : MonoBehaviour
         _clocktowerLayoutObject.SetActive(false);
         _defaultLayoutObject.SetActive(true);
         StopAllCoroutines();
+        if (_charactersFrozen)
+        {
+            _charactersFrozen = false;
+            LevelManager.Instance.UnFreezeCharacters();
+            BGInputManager.Instance.EnablePlayerInput();
+        }
     }
 
     private IEnumerator ChangeLocation_Coroutine(LocationGlitchIsland island)
@@ -77,6 +85,7 @@ public class GrandmasterLocationGlitchController : MonoBehaviour
         // _timeToResume. With the defaults that is 0.5 + 1.0 = 1.5 s.
         LevelManager.Instance.FreezeCharacters();
         BGInputManager.Instance.SetCutSceneInputMode();
+        _charactersFrozen = true;
         _pusherObject.SetActive(false);
         yield return new WaitForSeconds(_timeToChangeLayout);
 
@@ -125,6 +134,7 @@ public class GrandmasterLocationGlitchController : MonoBehaviour
         // Undoes the freeze and the cutscene input mode set before the swap.
         LevelManager.Instance.UnFreezeCharacters();
         BGInputManager.Instance.EnablePlayerInput();
+        _charactersFrozen = false;
     }
 
     public enum LocationGlitchIsland
