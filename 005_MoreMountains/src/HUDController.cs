@@ -184,9 +184,9 @@ public class HUDController : PersistentSingleton<HUDController>, MMEventListener
             _livesInfoContainer.transform.GetChild(i).gameObject.SetActive(false);
         }
 
-        // Index i is cast from currentHealth, but minHealth stays a float, so the comparison is
+        // Index i is cast from maxHealth, but minHealth stays a float, so the comparison is
         // float against int.
-        for (var i = (int)currentHealth - 1; i >= minHealth; i--)
+        for (var i = (int)maxHealth - 1; i >= minHealth; i--)
         {
             _livesInfoContainer.transform.GetChild(i).gameObject.SetActive(true);
         }
