@@ -178,6 +178,12 @@ public class IceFallingPlatform : MonoBehaviour
         }
 
         _isOnPlatform = true;
+
+        if (_timerResetCoroutine != null)
+        {
+            StopCoroutine(_timerResetCoroutine);
+            _timerResetCoroutine = null;
+        }
         
         // Restarted so only one standing timer runs.
         if (_StayOnPlaftormCoroutine != null)
