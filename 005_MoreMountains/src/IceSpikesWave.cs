@@ -49,6 +49,7 @@ public class IceSpikesWave : MonoBehaviour
     /// </summary>
     public void StartSpikes() {
         _reachedEnd = false;
+        currentStep = 0;
         
         _damageObject.SetActive(false);
         gameObject.SetActive(true);
@@ -90,8 +91,7 @@ public class IceSpikesWave : MonoBehaviour
         if (currentStep > numberOfSteps) {
             _reachedEnd = true;
             StopSpikesReachedEnd();
-            // Only reset here, so the next StartSpikes counts from zero only if the last wave
-            // reached its end.
+            // Reset here as well as in StartSpikes, so each wave counts from zero.
             currentStep = 0;
         }
     }
