@@ -79,6 +79,11 @@ public class InGameMenuController : MonoBehaviour, MMEventListener<CorgiEngineEv
         this.MMEventStopListening<CorgiEngineEvent>();
     }
 
+    private void OnDestroy()
+    {
+        Message.RemoveListener<GameEventMessage>(OnMessage);
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -20,6 +20,12 @@ namespace Doozy.Engine
 			list.Add(callback);
 		}
 
+		public static void RemoveListener<T>(UnityAction<T> callback) where T : Message
+		{
+			List<Delegate> list;
+			if (callback != null && s_Listeners.TryGetValue(typeof(T), out list)) list.Remove(callback);
+		}
+
 		public static void Send<T>(T message) where T : Message
 		{
 			List<Delegate> list;
