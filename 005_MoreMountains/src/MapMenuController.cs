@@ -119,7 +119,7 @@ public class MapMenuController : Singleton<MapMenuController>, MMEventListener<U
 
 			foreach (MapIslandsEnum island in islandsToOpen)
 			{
-				_expandableCategoriesItemDictionary[island].SetNewUnlock(true);
+				_expandableCategoriesItemDictionary[island].SetNewUnlock(_newlyUnlockedEntries[island].Count != 0);
 			}
 
 			CheckNewsIconVisibility();
