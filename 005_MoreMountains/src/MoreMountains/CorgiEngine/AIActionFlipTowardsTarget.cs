@@ -40,10 +40,10 @@ namespace MoreMountains.CorgiEngine
 			// The timer keeps counting down even when no flip is needed. It starts at 0, so the
 			// first flip is never delayed.
 			_coolDownTimer -= Time.deltaTime;
-			// Flips when right of the target while facing left, or left of it while facing right.
+			// Flips when right of the target while facing right, or left of it while facing left.
 			// At equal x nothing happens.
-			if ((this.transform.position.x > _brain.Target.position.x) && (!_character.IsFacingRight) 
-				|| (this.transform.position.x < _brain.Target.position.x) && (_character.IsFacingRight))
+			if ((this.transform.position.x > _brain.Target.position.x) && (_character.IsFacingRight) 
+				|| (this.transform.position.x < _brain.Target.position.x) && (!_character.IsFacingRight))
 			{
 				if (_limitFlipsFrequency)
 				{
