@@ -109,7 +109,7 @@ namespace MoreMountains.CorgiEngine
         /// </summary>
         public override void OnExitState()
         {
-            base.OnEnterState();
+            base.OnExitState();
             _characterHorizontalMovement.SetHorizontalMove(0f);
         }
 
