@@ -121,6 +121,7 @@ namespace MoreMountains.CorgiEngine
                 else
                 {
                     _canMoveAvoidFalling = false;
+                    _characterHorizontalMovement.SetHorizontalMove(0f);
                     ChangeDirection();
 
                 }
