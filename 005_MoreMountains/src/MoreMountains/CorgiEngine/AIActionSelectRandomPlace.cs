@@ -42,7 +42,7 @@ namespace MoreMountains.CorgiEngine
 
 		public override void OnExitState()
 		{
-			base.OnEnterState ();
+			base.OnExitState ();
 			
 		}
 	}
