@@ -151,7 +151,7 @@ namespace MoreMountains.CorgiEngine
 			}
 			else if (Stage == Stages.CutScene)
 			{
-				foreach (Spline cupSpline in pathsToChoose) cupSpline.gameObject.SetActive(false);
+				foreach (Spline cupSpline in PathSplinesStage2) cupSpline.gameObject.SetActive(false);
 				pathsToChoose = PathExit;
 			}
 
