@@ -262,7 +262,10 @@ namespace MoreMountains.CorgiEngine
 
 				#region Sounds
 
-				PersistentSingleton<SoundManager>.Instance.PlaySound(ThrowSfxName, gameObject);
+				if (ThrowSfxName != "" && PersistentSingleton<SoundManager>.Instance != null)
+				{
+					PersistentSingleton<SoundManager>.Instance.PlaySound(ThrowSfxName, gameObject);
+				}
 
 				#endregion
 
@@ -270,11 +273,6 @@ namespace MoreMountains.CorgiEngine
 				_hasIceBlock = false;
 				HornCollider.SetActive(!_hasIceBlock);
 				MMAnimator.UpdateAnimatorBoolIfExists(_animator, "HasIceBlock", _hasIceBlock);
-
-				if (ThrowSfxName != "" && PersistentSingleton<SoundManager>.Instance != null)
-				{
-					PersistentSingleton<SoundManager>.Instance.PlaySound(ThrowSfxName, gameObject);
-				}
 			}
 		}
 
