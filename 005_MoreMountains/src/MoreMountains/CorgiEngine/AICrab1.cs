@@ -105,7 +105,7 @@ namespace MoreMountains.CorgiEngine
 			{
 				PersistentSingleton<SoundManager>.Instance.PlaySound(AttackStopSfxName, gameObject);	
 			}
-			if(FollowSfxName != "")
+			if(FollowSfxName != "" && PersistentSingleton<SoundManager>.Instance != null)
 			{
 				PersistentSingleton<SoundManager>.Instance.PlaySound(FollowSfxName, gameObject);	
 			}
@@ -171,7 +171,10 @@ namespace MoreMountains.CorgiEngine
 			// The only place the hitbox is turned on. Idle, patrol, wait, reset and the Everlight
 			// pause turn it off.
 			AttackDamageCollider.SetActive(true);
-			PersistentSingleton<SoundManager>.Instance.PlaySound(AttackSfxName, gameObject);
+			if(AttackSfxName != "" && PersistentSingleton<SoundManager>.Instance != null)
+			{
+				PersistentSingleton<SoundManager>.Instance.PlaySound(AttackSfxName, gameObject);
+			}
 		}
 		protected void StartWait()
 		{
