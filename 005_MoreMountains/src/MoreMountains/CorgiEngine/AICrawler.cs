@@ -147,6 +147,10 @@ namespace MoreMountains.CorgiEngine
                 _fly.SetVerticalMove(0);
                 _fly.SetHorizontalMove(0);
             }
+            if (SplinePath)
+            {
+                SplinePath.SetActive(false);
+            }
         }
 
         /// <summary>
