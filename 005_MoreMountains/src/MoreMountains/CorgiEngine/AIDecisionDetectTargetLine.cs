@@ -5,7 +5,7 @@ using System;
 namespace MoreMountains.CorgiEngine
 {
     /// <summary>
-    /// Casts horizontal and/or downward lines for colliders on TargetLayer. A hit is then rejected
+    /// Casts horizontal and/or vertical lines for colliders on TargetLayer. A hit is then rejected
     /// if an obstacle is nearer, if AvoidFalling finds no ground ahead, or if IsTargetGrounded is
     /// set and the target is airborne.
     /// </summary>
@@ -157,8 +157,8 @@ namespace MoreMountains.CorgiEngine
             }
 
             // For the vertical cast, width and length swap: the box is RayWidthInTiles wide and
-            // half the detection distance tall. Only Down and BothDownUp cast; no upward cast
-            // exists.
+            // half the detection distance tall. Down and BothDownUp cast downward; Up and
+            // BothDownUp cast upward.
             _boxcastSize.y = DetectionDistanceInTiles * 32 / 2 / 100;
             _boxcastSize.x = RayWidthInTiles * 32 / 100;
 
@@ -178,6 +178,26 @@ namespace MoreMountains.CorgiEngine
                 {
                     detected = true;
                     _direction = Vector2.down;
+                    _distanceToTarget = Vector2.Distance(_raycastOrigin, raycast.point);
+                    detectedTransform = raycast.collider.gameObject.transform;
+                }
+            }
+
+            if ((DetectionDirection == DetectionDirections.BothDownUp)
+                || (DetectionDirection == DetectionDirections.Up))
+            {
+                if (DetectMethod == DetectMethods.Ray)
+                {
+                    raycast = MMDebug.RayCast(_raycastOrigin, Vector2.up, DetectionDistanceInTiles * 32 / 100, TargetLayer, GizmoColor2, true);
+                }
+                else
+                {
+                    raycast = Physics2D.BoxCast(_raycastOrigin + (Vector2.up * _boxcastSize.x / 2), _boxcastSize, 0f, Vector2.up, DetectionDistanceInTiles * 32 / 100, TargetLayer);
+                }
+                if (raycast)
+                {
+                    detected = true;
+                    _direction = Vector2.up;
                     _distanceToTarget = Vector2.Distance(_raycastOrigin, raycast.point);
                     detectedTransform = raycast.collider.gameObject.transform;
                 }
