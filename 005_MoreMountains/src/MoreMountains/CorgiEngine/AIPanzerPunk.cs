@@ -326,9 +326,9 @@ namespace MoreMountains.CorgiEngine
                     pos.y += (SpitProjectileSpawnOffset[i].y);
                     projectile.transform.position = pos;
 
-                    Quaternion rotation = projectile.transform.rotation;
-                    rotation.z = SpitProjectileRotation[i];
-                    projectile.transform.rotation = rotation;
+                    Vector3 euler = projectile.transform.eulerAngles;
+                    euler.z = SpitProjectileRotation[i];
+                    projectile.transform.rotation = Quaternion.Euler(euler);
 
                     projectile.gameObject.SetActive(true);
                     projectile.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
