@@ -138,7 +138,7 @@ namespace MoreMountains.CorgiEngine
                 
                 if (!IsObjectAlreadyCreated)
                 {
-                    return true;
+                    return _currentEnemyAlive < MaxEnemyAlive;
                 }
                 
                 // A pre-created enemy that is still active is not reactivated.
