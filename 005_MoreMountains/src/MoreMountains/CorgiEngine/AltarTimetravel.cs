@@ -246,7 +246,10 @@ namespace MoreMountains.CorgiEngine
         {
             if (Lights != null)
             {
-                StartCoroutine(Helpers.FadeMultipleSprites(this.Activated, FadeInTime, 0, false));
+                if (Activated != null)
+                {
+                    StartCoroutine(Helpers.FadeMultipleSprites(this.Activated, FadeInTime, 0, false));
+                }
                 Lights.GetComponent<LightColorAnimation>().FadeOut(FadeOutTime, null);
             
                 Invoke(nameof(SetActivatedOff), FadeOutTime);
@@ -255,7 +258,10 @@ namespace MoreMountains.CorgiEngine
         
         protected void SetActivatedOff()
         {
-            this.Activated.SetActive(false);
+            if (Activated != null)
+            {
+                this.Activated.SetActive(false);
+            }
             Singleton<BGLevelManager>.Instance.ResetTimeZoneTransition();
         }
 
