@@ -124,7 +124,7 @@ namespace MoreMountains.CorgiEngine
                 if (isFollow)
                 {
                     size = ViewRangeFollow;
-                    offset = ViewRangeOffsetWalk;
+                    offset = ViewRangeOffsetFollow;
                 }
 
                 //in a tile there are 0.32 units so the size will be in this
@@ -238,7 +238,7 @@ namespace MoreMountains.CorgiEngine
                     }
 
                     // will start follow if it IA flying can follow and is walking or waiting
-                    else if (CanFollow && (EnemyState.CurrentState == EnemyStates.Walk || EnemyState.CurrentState == EnemyStates.Wait))
+                    else if (CanFollow && (EnemyState.CurrentState == EnemyStates.Walk || EnemyState.CurrentState == EnemyStates.Wait || EnemyState.CurrentState == EnemyStates.Attack && _timerAttack < 0f))
                     {
                         StartFollow();
                         return;
@@ -347,8 +347,12 @@ namespace MoreMountains.CorgiEngine
             {
                 _pathMovement.ForbidMovement();
             }
+            if (CanAttack)
+            {
+                AttackDamageCollider.SetActive(false);
+            }
             EnemyState.ChangeState(EnemyStates.Follow);
-            SetColliderSizes();
+            SetColliderSizes(true);
             SetAnimationsTriggersOff();
             _animator.SetTrigger("Follow");
             PlaySound(FollowSfxName);
