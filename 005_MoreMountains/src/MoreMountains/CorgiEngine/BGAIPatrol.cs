@@ -183,7 +183,7 @@ namespace MoreMountains.CorgiEngine
                     // Heads back toward the Range position. For example, an enemy at x 1.0 with
                     // the range at x 2.0 gives -1, so a leftward direction is reversed and the
                     // enemy goes right.
-                    if ((transform.position.x - Range.transform.position.x) <= 0)
+                    if (Range != null && (transform.position.x - Range.transform.position.x) <= 0)
                     {
                         if (_direction.x < 0)
                         {
@@ -194,7 +194,7 @@ namespace MoreMountains.CorgiEngine
                             SetDirectionToRight();
                         }
                     }
-                    else if ((transform.position.x - Range.transform.position.x) > 0)
+                    else if (Range != null && (transform.position.x - Range.transform.position.x) > 0)
                     {
                         if (_direction.x > 0)
                         {
