@@ -153,7 +153,10 @@ namespace MoreMountains.CorgiEngine
             // Counted down in Update; once below zero, UnParalyze is called.
             _timerParalyzed = paralyzeTime;
 
-            FreezeMovement();
+            if (!IsTimeFreezed)
+            {
+                FreezeMovement();
+            }
 
             _paralyzeEffectParticle = Helpers.PlayParticle(_health.ParalyzeEffect, this.gameObject, true, false, new Vector3(0, 0, 1));
 
@@ -174,7 +177,10 @@ namespace MoreMountains.CorgiEngine
 
         public void UnParalyzeImmediately()
         {
-            UnFreezeMovement();
+            if (!IsTimeFreezed)
+            {
+                UnFreezeMovement();
+            }
             SetAnimatorParalyzeId(0);
 
             IsParalyzed = false;
@@ -198,7 +204,10 @@ namespace MoreMountains.CorgiEngine
             }
 
             IsTimeFreezed = true;
-            FreezeMovement();
+            if (!IsParalyzed)
+            {
+                FreezeMovement();
+            }
         }
 
         public void UnDoTimeFreeze()
@@ -209,7 +218,10 @@ namespace MoreMountains.CorgiEngine
             }
 
             IsTimeFreezed = false;
-            UnFreezeMovement();
+            if (!IsParalyzed)
+            {
+                UnFreezeMovement();
+            }
         }
 
         /// <summary>
