@@ -314,6 +314,19 @@ namespace MoreMountains.CorgiEngine
 					{
 						_character.ChangeState(CharacterStates.MovementStates.Idle);
 					}
+
+					// A crouch or descent that was refused leaves the state at Dashing
+					if (_movement.CurrentState == CharacterStates.MovementStates.Dashing)
+					{
+						if (_characterHorizontalMovement && CheckInput(CharacterStates.MovementStates.Walking))
+						{
+							_character.ChangeState(CharacterStates.MovementStates.Walking);
+						}
+						else if (!_controller.IsInWater)
+						{
+							_character.ChangeState(CharacterStates.MovementStates.Idle);
+						}
+					}
 				}
                 else
                 {
