@@ -258,7 +258,7 @@ namespace MoreMountains.CorgiEngine
 
                 // An entry is used only if it has an effect; otherwise the default stays.
                 if (_terrainType > -1
-                    && TerrainEffects.Length > 0
+                    && _terrainType < TerrainEffects.Length
                     && TerrainEffects[_terrainType] != null
                     && TerrainEffects[_terrainType].WalkingEffect)
                 {
@@ -284,7 +284,7 @@ namespace MoreMountains.CorgiEngine
             GameObject effect = DefaultEffects.TouchTheGroundEffect;
 
             if (_terrainType > -1
-                && TerrainEffects.Length > 0
+                && _terrainType < TerrainEffects.Length
                 && TerrainEffects[_terrainType] != null
                 && TerrainEffects[_terrainType].TouchTheGroundEffect != null)
             {
