@@ -238,7 +238,7 @@ namespace MoreMountains.CorgiEngine
 					// The tunnel state is refreshed first so a landing under a low ceiling forces
 					// a crouch.
 					_controller.UpdateIsInTunnel ();
-					if (_controller.State.InATunnel) {
+					if (_characterCrouch != null && _controller.State.InATunnel) {
 						_characterCrouch.Crouch (true);
 					} else if (_characterLadder != null && CheckInput (CharacterStates.MovementStates.LadderClimbing) && _characterLadder.IsAboveLadderPlatform ()) {
 						_characterLadder.StartClimbingDownPublic ();
