@@ -62,8 +62,8 @@ namespace MoreMountains.CorgiEngine
 			_characterCrouch = this.gameObject.GetComponent<BGCharacterCrouch> ();
 			_characterLadder = this.gameObject.GetComponent<BGCharacterLadder>();
             _characterPush = this.gameObject.GetComponent<CharacterPush>();
-            // RollShield must be assigned and carry a BoxCollider2D.
-            _collider = RollShield.GetComponent<BoxCollider2D>();
+            // RollShield, when assigned, must carry a BoxCollider2D.
+            _collider = RollShield ? RollShield.GetComponent<BoxCollider2D>() : null;
 			if (RollShield)
 			{
 				RollShield.SetActive (false);
@@ -215,8 +215,7 @@ namespace MoreMountains.CorgiEngine
 				{
 					// On an active SurfaceModifier the force is added rather than set and scaled
 					// by five times the surface friction.
-					_computedForce.x = _computedForce.x * (5*_controller.StandingOnCollider.GetComponent<SurfaceModifier>().Friction);
-					_controller.AddHorizontalForce(_computedForce.x);
+					_controller.AddHorizontalForce(_computedForce.x * (5*_controller.StandingOnCollider.GetComponent<SurfaceModifier>().Friction));
 				}
 				else
 				{
