@@ -660,6 +660,7 @@ namespace MoreMountains.CorgiEngine
 
                 CurrentRopeClimbingSpeed = Vector2.zero;
                 _controller.GravityActive(true);
+                _isOnRope = false;
             }
         }
 	}
