@@ -276,7 +276,7 @@ namespace MoreMountains.CorgiEngine
             Game2DWaterKitObject.TimeScale = 1f;
             foreach (Animator animator in _animators)
             {
-                if(!animator.enabled)
+                if(animator != null && !animator.enabled)
                 {
                     animator.speed = 1f;
                     animator.enabled = true;
@@ -285,7 +285,7 @@ namespace MoreMountains.CorgiEngine
 
             foreach (ParticleSystem particle in _particles)
             {
-                if (particle.isPaused)
+                if (particle != null && particle.isPaused)
                 {
                     particle.Play(true);
                 }
