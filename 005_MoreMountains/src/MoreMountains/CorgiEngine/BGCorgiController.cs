@@ -1551,6 +1551,8 @@ namespace MoreMountains.CorgiEngine
 					{
 						return false;
 					}
+
+					return true;
 				}
 			}
 
