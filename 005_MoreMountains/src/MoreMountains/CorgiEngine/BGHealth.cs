@@ -414,6 +414,10 @@ namespace MoreMountains.CorgiEngine
             }
             
             StopCoroutine("Squashing");
+            if (_squashRunning && _animator != null)
+            {
+                _animator.enabled = true;
+            }
             _squashRunning = false;
         }
 
@@ -493,6 +497,10 @@ namespace MoreMountains.CorgiEngine
             // Clearing the flag lets the next Squash start after re-enabling.
             this.MMEventStopListening<CorgiEngineGameEvent>();
             StopCoroutine("Squashing");
+            if (_squashRunning && _animator != null)
+            {
+                _animator.enabled = true;
+            }
             _squashRunning = false;
         }
         
