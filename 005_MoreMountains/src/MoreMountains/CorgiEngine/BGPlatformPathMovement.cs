@@ -275,14 +275,14 @@ namespace MoreMountains.CorgiEngine
 				{
 					if (State != null)
 					{
-						State.ChangeState(States.Off);
+						InitStateOff();
 					}
 				}
 				else
 				{
 					if (State != null)
 					{
-						State.ChangeState(States.On);
+						InitStateOn();
 					}
 				}
 
