@@ -86,10 +86,10 @@ namespace MoreMountains.CorgiEngine
 		}
         protected virtual void DetermineSpawnPosition()
         {
-            // Flipping negates the whole rotated offset, including y. An offset of (1, 0.5, 0)
-            // with no rotation lands at (-1, -0.5, 0) from the spawner.
+            // Flipping negates only the x of the offset, before rotation. An offset of (1, 0.5, 0)
+            // with no rotation lands at (-1, 0.5, 0) from the spawner.
             if (Flipped)           
-                _spawnPosition = transform.position - transform.rotation * ProjectileSpawnOffset;            
+                _spawnPosition = transform.position + transform.rotation * new Vector3(-ProjectileSpawnOffset.x, ProjectileSpawnOffset.y, ProjectileSpawnOffset.z);            
             else           
                 _spawnPosition = transform.position + transform.rotation * ProjectileSpawnOffset;            
         }
