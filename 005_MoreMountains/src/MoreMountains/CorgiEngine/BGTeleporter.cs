@@ -484,9 +484,10 @@ namespace MoreMountains.CorgiEngine
 				for (int i = 0; i < count; i++)
 				{
 					UnityEngine.Object EventTarget = EventOnTeleportEnd.GetPersistentTarget(i);
-					if (EventTarget != null && ((EventTarget as MonoBehaviour).gameObject).activeInHierarchy)
+					if (EventTarget != null && IsEventTargetActive(EventTarget))
 					{
 						EventOnTeleportEnd.Invoke();
+						break;
 					}
 				}
 			}
@@ -497,9 +498,10 @@ namespace MoreMountains.CorgiEngine
 				for (int i = 0; i < count; i++)
 				{
 					UnityEngine.Object EventTarget = Destination.EventOnGetTeleportedHere.GetPersistentTarget(i);
-					if (EventTarget != null && ((EventTarget as MonoBehaviour).gameObject).activeInHierarchy)
+					if (EventTarget != null && IsEventTargetActive(EventTarget))
 					{
 						Destination.EventOnGetTeleportedHere.Invoke();
+						break;
 					}
 				}
 			}
@@ -521,6 +523,17 @@ namespace MoreMountains.CorgiEngine
 			}
 		}
 		
+		private static bool IsEventTargetActive(UnityEngine.Object target)
+		{
+			GameObject go = target as GameObject;
+			Component component = target as Component;
+			if (go == null && component != null)
+			{
+				go = component.gameObject;
+			}
+			return go == null || go.activeInHierarchy;
+		}
+
 		/// <summary>
 		/// plays a visual effect on teleport, if any was set in the inspector
 		/// </summary>
