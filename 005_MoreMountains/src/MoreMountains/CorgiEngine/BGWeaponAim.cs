@@ -35,14 +35,14 @@ namespace MoreMountains.CorgiEngine
                     CurrentAngle += _additionalAngle;
 
                     // Facing left, the angle is clamped to the range from -MaximumAngle to
-                    // MinimumAngle instead of MinimumAngle to MaximumAngle.
+                    // -MinimumAngle instead of MinimumAngle to MaximumAngle.
                     if (_weapon.Owner.IsFacingRight)
                     {
                         CurrentAngle = Mathf.Clamp(CurrentAngle, MinimumAngle, MaximumAngle);
                     }
                     else
                     {
-                        CurrentAngle = Mathf.Clamp(CurrentAngle, -MaximumAngle, MinimumAngle);
+                        CurrentAngle = Mathf.Clamp(CurrentAngle, -MaximumAngle, -MinimumAngle);
                     }
 
                     _lookRotation = Quaternion.Euler(CurrentAngle * Vector3.forward);
