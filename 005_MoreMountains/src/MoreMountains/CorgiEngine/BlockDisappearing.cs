@@ -114,7 +114,7 @@ namespace MoreMountains.CorgiEngine
             {
                 _animator.speed = 1f;
                 _animator.Play("Disappearing",
-                    0, _animationLength * _animationTime);
+                    0, _animationTime / _animationLength);
 
                 if (StopDisappearWhenLeave)
                 {
