@@ -107,6 +107,7 @@ namespace MoreMountains.CorgiEngine
             Helpers.ResetParameters(Crystal.GetComponent<Animator>());
             Crystal.GetComponent<Animator>().SetTrigger("Idle");
             Crystal.GetComponent<MovementAmplitude>().enabled = false;
+            StopLoopSound();
 
             // Health is revived on each reset, including the reset done from OnEnable.
             if (_health)
