@@ -67,7 +67,7 @@ namespace MoreMountains.CorgiEngine
                 }
 
                 GameObject spawnedBonusObject =
-                    CFX_SpawnSystem.GetNextObject(bonus.BonusPrefab, true);
+                    CFX_SpawnSystem.GetNextObject(bonus.BonusPrefab, false);
 
                 if (spawnedBonusObject)
                 {
@@ -85,6 +85,7 @@ namespace MoreMountains.CorgiEngine
 
                     if (spawnItem)
                     {
+                        spawnedBonusObject.SetActive(true);
                         BGItemPicker bgItemPicker = spawnedBonusObject.GetComponent<BGItemPicker>();
                         bgItemPicker.Reset();
                         spawnedBonusObject.transform.position =
