@@ -372,8 +372,12 @@ namespace MoreMountains.CorgiEngine
 				_isHandLeftSequenceFinished = false;
 				_isHandRightSequenceFinished = false;
 
+				LeftSpikesBottomActive();
+				RightSpikesBottomActive();
+
 				LeftHandSequencePlayer.DisableCurrentMovement();
 				RightHandSequencePlayer.DisableCurrentMovement();
+				AfterDamageReset();
 
 				LeftHandSequencePlayer.Reset();
 				RightHandSequencePlayer.Reset();
