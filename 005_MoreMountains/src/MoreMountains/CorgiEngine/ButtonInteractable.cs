@@ -280,8 +280,11 @@ namespace MoreMountains.CorgiEngine
             {
                 return;
             }
-            // Exit checks only the layer, so any collider on the mask that leaves turns the button
-            // off.
+            // We return nothing if the gameObject's tag isn't in the mask
+            if (TargetLayerTag != "" && (collider.tag != TargetLayerTag))
+            {
+                return;
+            }
             _colliderOnTrigger = collider;
             TurnOff();
         }
