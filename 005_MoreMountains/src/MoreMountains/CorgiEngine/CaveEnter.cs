@@ -44,9 +44,9 @@ namespace MoreMountains.CorgiEngine
 
         private void OnTriggerStay2D(Collider2D collider)
         {
-            // There is no tag check here, so any collider staying in the trigger updates the
+            // Only the player staying in the trigger updates the
             // depth.
-            if (_dayNight.IsInCave)
+            if (_dayNight.IsInCave && collider.CompareTag("Player"))
             {
                 if (DirectionRightToLeft)
                 {
