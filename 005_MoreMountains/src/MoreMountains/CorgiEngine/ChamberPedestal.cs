@@ -159,7 +159,7 @@ namespace MoreMountains.CorgiEngine
             {
                 Activated.SetActive(true);
                 
-                Helpers.FadeMultipleSprites(Activated, 0.01f, 1, true);
+                StartCoroutine(Helpers.FadeMultipleSprites(Activated, 0.01f, 1, true));
             }
             
             if (Lights != null)
