@@ -70,6 +70,8 @@ namespace MoreMountains.CorgiEngine
 				((_stateComponent.State == StateComponent.States.Activated) ))
 			{
 				PlantUngrow();
+				// The ungrow runs once; PlantGrow or PlantLadderBranchesGrow restart the timer.
+				_timer = float.PositiveInfinity;
 			}
 		}
 
