@@ -124,6 +124,7 @@ namespace MoreMountains.CorgiEngine
                     _holderBackPosition.y = 0f;
                     _holderCircularPosition.y = 0f;
                     _holderFrontScale.y = 1f;
+                    HolderBack.GetComponent<SpriteRenderer>().enabled = true;
                     // The parent must have a SnapParameters component. Its offset is kept in line
                     // with the flip.
                     gameObject.transform.parent.GetComponent<SnapParameters>().Offset.y = 0f;
