@@ -201,6 +201,7 @@ namespace MoreMountains.CorgiEngine
         /// </summary>
         public void SetActivated()
         {
+            Activated.SetActive(true);
             if (Activated.activeInHierarchy)
             {
                 StartCoroutine(Helpers.FadeMultipleSprites(Activated, .01f, 1, true));
