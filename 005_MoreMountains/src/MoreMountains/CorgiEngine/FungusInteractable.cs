@@ -244,7 +244,7 @@ namespace MoreMountains.CorgiEngine
 						float distToPlayer = transform.position.x - playerPosition.x;
 						// Facing comes from the sprite's flipX unless a Character is present,
 						// which then takes precedence.
-						bool isFacingToRight = !_spriteRenderer.flipX;
+						bool isFacingToRight = _spriteRenderer == null || !_spriteRenderer.flipX;
 						if (_character)
 						{
 							isFacingToRight = _character.IsFacingRight;
