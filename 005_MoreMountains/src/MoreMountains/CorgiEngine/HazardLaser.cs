@@ -236,9 +236,12 @@ namespace MoreMountains.CorgiEngine
             // CheckCollision, which runs only while Active.
             base.ActiveAction();
 
-            LaserSabreObject.GetComponent<HazardLaserSabre>().TurnOn();
-            // Converts back to tiles. Length 0.64 gives LaserLength 2.
-            LaserSabreObject.GetComponent<HazardLaserSabre>().LaserLength = Length / _tileWidth;
+            if (LaserSabreObject)
+            {
+                LaserSabreObject.GetComponent<HazardLaserSabre>().TurnOn();
+                // Converts back to tiles. Length 0.64 gives LaserLength 2.
+                LaserSabreObject.GetComponent<HazardLaserSabre>().LaserLength = Length / _tileWidth;
+            }
 
             var length = 0.010f;
 
@@ -264,7 +267,10 @@ namespace MoreMountains.CorgiEngine
         {
             base.AfterActivationAction();
             DamageObject.SetActive(false);
-            LaserSabreObject.GetComponent<HazardLaserSabre>().TurnOff();
+            if (LaserSabreObject)
+            {
+                LaserSabreObject.GetComponent<HazardLaserSabre>().TurnOff();
+            }
         }
 
         /// <summary>
