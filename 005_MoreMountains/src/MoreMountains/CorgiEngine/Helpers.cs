@@ -55,6 +55,8 @@ namespace MoreMountains.CorgiEngine
                 t += Time.deltaTime / duration;
                 yield return null;
             }
+
+            SetAlphaToChildrens(childrens, alpha);
         }
 
         public static void SetAlphaToChildrens(SpriteRenderer[] children, float alpha)
@@ -63,7 +65,7 @@ namespace MoreMountains.CorgiEngine
             Color color = new Color(1, 1, 1, alpha);
             foreach (SpriteRenderer child in children)
             {
-                if (child == null) return;
+                if (child == null) continue;
                 color.r = child.color.r;
                 color.g = child.color.g;
                 color.b = child.color.b;
