@@ -62,6 +62,7 @@ namespace MoreMountains.CorgiEngine
 		}
 
 		private float _prevX;
+		private float _noiseValue;
 
 		private void Update()
 		{
@@ -220,7 +221,8 @@ namespace MoreMountains.CorgiEngine
 				// A new random value in -1..1 is drawn only when y wraps around to the start of a
 				// cycle.
 				if (y < _prevX)
-					x = 1f - UnityEngine.Random.value * 2;
+					_noiseValue = 1f - UnityEngine.Random.value * 2;
+				x = _noiseValue;
 			}
 			else 
 			{
