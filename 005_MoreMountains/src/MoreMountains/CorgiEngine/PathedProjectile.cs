@@ -7,7 +7,6 @@ namespace MoreMountains.CorgiEngine
     public class PathedProjectile : MonoBehaviour 
     {
         [Information("A GameObject with this component will move towards its target and get destroyed when it reaches it. Here you can define what object to instantiate on impact. Use the Initialize method to set its destination and speed.", InformationAttribute.InformationType.Info, false)]
-        [HideInInspector]
         public GameObject DestroyEffect;
 		public float InitialInvulnerabilityDuration;
 
