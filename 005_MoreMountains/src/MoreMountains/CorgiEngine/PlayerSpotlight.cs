@@ -57,9 +57,11 @@ namespace MoreMountains.CorgiEngine
             if (Singleton<BGLevelManager>.Instance.IsFuture)
             {
                 SpotlightFuture.SetActive(true);
+                SpotlightPast.SetActive(false);
                 return;
             }
             SpotlightPast.SetActive(true);
+            SpotlightFuture.SetActive(false);
         }
         
         /// <summary>
