@@ -34,7 +34,7 @@ namespace MoreMountains.CorgiEngine
                 // The level time keeps running during a freeze, so the wave jumps ahead on resume.
                 float phase = Time.timeSinceLevelLoad / Period;
                 float curWave = Amplitude * Mathf.Sin(phase);
-                _transform.Rotate(0, 0, _startPos.z + Rotation*curWave);
+                _transform.Rotate(0, 0, Rotation*curWave);
             }
             else
             {
