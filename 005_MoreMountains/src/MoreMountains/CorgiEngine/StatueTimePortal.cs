@@ -118,7 +118,12 @@ namespace MoreMountains.CorgiEngine
 
 		public void StatueGrandOpening()
 		{
-			StartCoroutine("StatueGrandOpeningDelay", 0.45f);
+			StartCoroutine(StatueGrandOpeningAfter(0.45f));
+		}
+		private IEnumerator StatueGrandOpeningAfter(float delay)
+		{
+			yield return new WaitForSeconds(delay);
+			StatueGrandOpeningDelay();
 		}
 		public void StatueGrandOpeningDelay()
 		{
