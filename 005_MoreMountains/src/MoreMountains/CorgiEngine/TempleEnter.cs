@@ -50,7 +50,7 @@ namespace MoreMountains.CorgiEngine
 		}
 		private void OnTriggerStay2D(Collider2D collider)
 		{
-			if (_dayNight.IsInTemple)
+			if (_dayNight.IsInTemple && collider.CompareTag("Player"))
 			{
 				if (DirectionRightToLeft)
 				{
