@@ -59,6 +59,7 @@ namespace MoreMountains.CorgiEngine
             _spriteAnimator = gameObject.GetComponent<Animator>();
             _brain = gameObject.GetComponent<AIBrain>();
             _isStarted = true;
+            this.MMEventStartListening<CorgiEngineEvent>();
             _stateComponent = GetComponent<StateComponent>();
         }
 
@@ -216,11 +217,11 @@ namespace MoreMountains.CorgiEngine
                     
                     shadowGo.GetComponent<Collider2D>().enabled = true;
                     
-                    // Order matters: behaviour here is chosen while the state is still Activated,
-                    // before it is inactivated below.
-                    SetVisualParameters(VisualParametersStates.Normal);
-
+                    // Order matters: the state is inactivated first, so behaviour here is chosen
+                    // for the inactivated creature.
                     _stateComponent.SetStateInactivated();
+
+                    SetVisualParameters(VisualParametersStates.Normal);
                     
                     // Each banish counts toward three achievements.
                     AchievementsManager.Instance.UpdateAchievementProgress(YesterMorrowAchievements.SHADOW_REPELLANT);
@@ -232,8 +233,8 @@ namespace MoreMountains.CorgiEngine
 
         protected void OnEnable()
         {
-            // Subscription depends on _isStarted, which only Start sets; OnDisable uses the same
-            // check so the two stay paired.
+            // Start subscribes on the first enable; later enables subscribe here once _isStarted
+            // is set. OnDisable uses the same check so the two stay paired.
             if (_isStarted)
                 this.MMEventStartListening<CorgiEngineEvent>();
             
