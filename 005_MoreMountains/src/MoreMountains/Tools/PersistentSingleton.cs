@@ -36,7 +36,7 @@ namespace MoreMountains.Tools
 				return;
 			}
  
-				if (_instance == null)
+				if (_instance == null || _instance == this)
 				{
 					_instance = this as T;
 					DontDestroyOnLoad (transform.gameObject);
