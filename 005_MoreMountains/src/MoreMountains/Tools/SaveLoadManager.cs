@@ -104,6 +104,24 @@ namespace MoreMountains.Tools
         public static void DeleteSave(string fileName)
         {
             ConsolePlayerPrefs.DeleteKey(fileName);
+            var key = "save" + GameManager.Instance.ProfileId;
+            if (ConsolePlayerPrefs.HasKey(key))
+            {
+                Dictionary<string, object> allSaves;
+                var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                using (MemoryStream stream = new MemoryStream(ConsolePlayerPrefs.GetBytes(key)))
+                {
+                    allSaves = formatter.Deserialize(stream) as Dictionary<string, object>;
+                }
+                if (allSaves != null && allSaves.Remove(fileName))
+                {
+                    using (MemoryStream stream = new MemoryStream())
+                    {
+                        formatter.Serialize(stream, allSaves);
+                        ConsolePlayerPrefs.SetBytes(key, stream.ToArray());
+                    }
+                }
+            }
             ConsolePlayerPrefs.Save();
             MonoBehaviourSingletonPersistent<StorageManager>.Instance.SavePlayerPrefs();
         }
