@@ -46,6 +46,7 @@ public class RavenBossForceSidesAttackTrigger : MonoBehaviour
             if (_cooldownExpired)
             {
                 _timeOnGround = 0f;
+                _cooldownExpired = false;
             }
 
             if (_onGroundTimerCoroutine != null)
