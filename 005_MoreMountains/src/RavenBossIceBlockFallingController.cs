@@ -55,7 +55,7 @@ public class RavenBossIceBlockFallingController : MonoBehaviour {
         
         if (iceBlock) { 
             // Set up the projectile
-            iceBlock.transform.position = new Vector3(spawnPosition.x, topPosition.y + _spawnYOffset, spawnPosition.z);
+            iceBlock.transform.position = new Vector3(spawnPosition.x, topPosition.y + cameraHeight + _spawnYOffset, spawnPosition.z);
             iceBlock.gameObject.SetActive(true);
             iceBlock.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
 
