@@ -52,7 +52,7 @@ public static class SelectableExtensions {
                 {
                         return originalSelectable;
                 }
-                else if (selectable.navigation.selectOnDown.Equals(originalSelectable))
+                else if (selectable.navigation.selectOnDown != null && selectable.navigation.selectOnDown.Equals(originalSelectable))
                 {
                         return null;
                 }
@@ -83,7 +83,7 @@ public static class SelectableExtensions {
                 {
                         return originalSelectable;
                 }
-                else if (selectable.navigation.selectOnUp.Equals(originalSelectable))
+                else if (selectable.navigation.selectOnUp != null && selectable.navigation.selectOnUp.Equals(originalSelectable))
                 {
                         return null;
                 }
@@ -114,7 +114,7 @@ public static class SelectableExtensions {
                 {
                         return originalSelectable;
                 }
-                else if (selectable.navigation.selectOnLeft.Equals(originalSelectable))
+                else if (selectable.navigation.selectOnLeft != null && selectable.navigation.selectOnLeft.Equals(originalSelectable))
                 {
                         return null;
                 }
@@ -145,7 +145,7 @@ public static class SelectableExtensions {
                 {
                         return originalSelectable;
                 }
-                else if (selectable.navigation.selectOnRight.Equals(originalSelectable))
+                else if (selectable.navigation.selectOnRight != null && selectable.navigation.selectOnRight.Equals(originalSelectable))
                 {
                         return null;
                 }
