@@ -82,6 +82,12 @@ public class StaticLaserController : MonoBehaviour
             StopCoroutine(beamActivationCoroutine);
             beamActivationCoroutine = null;
         }
+        if (beamFadeOutCoroutine != null)
+        {
+            StopCoroutine(beamFadeOutCoroutine);
+            beamFadeOutCoroutine = null;
+            _beamEnabled = false;
+        }
         beamActivationCoroutine = StartCoroutine(StartTelegraph_Coroutine(telegraphWaitTime));
     }
     
@@ -91,6 +97,12 @@ public class StaticLaserController : MonoBehaviour
         {
             StopCoroutine(beamActivationCoroutine);
             beamActivationCoroutine = null;
+        }
+        
+        if (beamFadeInCoroutine != null)
+        {
+            StopCoroutine(beamFadeInCoroutine);
+            beamFadeInCoroutine = null;
         }
         
         // With a fade time of 0 the loop is skipped, and the beam hides within this call, because
