@@ -133,7 +133,7 @@ public class StatusMenuController : InGameMenuTabContent
 
         for (int index = 0; index < 3; index++) 
         {
-            if (index <= heartPiecesInInventory)
+            if (index < heartPiecesInInventory)
                 _heartPiecesIcons[index].SetActive(true);
             else
                 _heartPiecesIcons[index].SetActive(false);
