@@ -69,6 +69,11 @@ public class StormBeam : MonoBehaviour
             StopCoroutine(beamActivationCoroutine);
             beamActivationCoroutine = null;
         }
+        if (beamFadeOutCoroutine != null)
+        {
+            StopCoroutine(beamFadeOutCoroutine);
+            beamFadeOutCoroutine = null;
+        }
         beamActivationCoroutine = StartCoroutine(StartTelegraph_Coroutine(telegraphWaitTime));
     }
 
@@ -80,6 +85,12 @@ public class StormBeam : MonoBehaviour
             beamActivationCoroutine = null;
         }
         
+        if (beamFadeInCoroutine != null)
+        {
+            StopCoroutine(beamFadeInCoroutine);
+            beamFadeInCoroutine = null;
+        }
+
         // Fade-out progress is reset here. Fade-in progress is reset inside the telegraph
         // coroutine.
         _currentFadeOutTime = 0;
