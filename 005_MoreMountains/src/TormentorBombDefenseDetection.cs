@@ -11,9 +11,15 @@ public class TormentorBombDefenseDetection : MonoBehaviour
     [SerializeField] private float _explosionTime = .25f;
 
     private Coroutine _explodeBombCoroutine;
+    private bool _isHandlingBomb;
+
+    private void OnDisable()
+    {
+        _isHandlingBomb = false;
+    }
 
     /// <summary>
-    /// Only the coroutine started from Enter is stored and stopped on the next entry.
+    /// The running coroutine is stored and stopped on the next entry.
     /// </summary>
     public void OnTriggerEnter2D(Collider2D collider)
     {
@@ -33,9 +39,9 @@ public class TormentorBombDefenseDetection : MonoBehaviour
     {
         ProjectileBomb bomb = collision.gameObject.GetComponent<ProjectileBomb>();
 
-        if (bomb)
+        if (bomb && !_isHandlingBomb)
         {
-            StartCoroutine(ExplodeBomb_Coroutine(bomb));
+            _explodeBombCoroutine = StartCoroutine(ExplodeBomb_Coroutine(bomb));
         }
     }
 
@@ -43,6 +49,7 @@ public class TormentorBombDefenseDetection : MonoBehaviour
     {
         // If the target carries a bomb, the incoming bomb explodes at once. Otherwise it is
         // deflected and explodes after _explosionTime, 0.25 s by default, if it is still active.
+        _isHandlingBomb = true;
         if (_brain.Target.GetComponent<BGCharacterBomb>().HasBomb)
         {
             bomb.Explode();
@@ -57,6 +64,7 @@ public class TormentorBombDefenseDetection : MonoBehaviour
                 bomb.Explode();
             }
         }
+        _isHandlingBomb = false;
     }
 
     void DeflectBomb(ProjectileBomb bomb)
