@@ -47,9 +47,9 @@ public class UIScreenManager : MonoBehaviour
 	/// <param name="buttons">Buttons.</param> 
 	public void OpenPanel(Animator anim, GameObject buttons = null)
 	{
-		// Old buttons are hidden even when the same panel is opened again, and that case returns
-		// without showing the new buttons.
-		if (m_OpenButtons != null) 
+		// Old buttons are hidden only when a different panel is opened; opening the same panel
+		// again returns and leaves its buttons as they are.
+		if (m_OpenButtons != null && m_Open != anim) 
 		{
 			m_OpenButtons.SetActive (false);
 		}
