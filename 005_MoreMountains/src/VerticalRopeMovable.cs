@@ -221,6 +221,7 @@ public class VerticalRopeMovable : MoreMountains.CorgiEngine.Rope
         if (_distanceJoint.distance < MinimumDistanceFromRopeAnchor)
             _distanceJoint.distance = MinimumDistanceFromRopeAnchor;
 
+        _distanceOfDistanceJointFromStart = _distanceJoint.distance;
         UpdateYuisPosition(_distanceJoint.distance);
 
         SetRopeLenght();
