@@ -165,7 +165,7 @@ public class ZipLineRope : Rope {
                 normalisedVector = (segment2.PosNow - segment1.PosNow).normalized;
             }
 
-            Vector2 changeVector = normalisedVector * dist;
+            Vector2 changeVector = normalisedVector * Mathf.Abs (dist - RopeSegLenght);
             // Segment 0 is pinned to StartOfRope, so only its neighbour moves.
             if (i != 0) {
                 segment1.PosNow -= changeVector * 0.5f;
