@@ -248,8 +248,8 @@ public class ConsoleStartup : MonoBehaviourSingletonPersistent<ConsoleStartup>
             {
                 ConsolePlayerPrefs.EnableAutoSave();
 
-                if (OnShowUserLoginLoading != null)
-                    OnShowUserLoginLoading();
+                if (OnHideUserLoginLoading != null)
+                    OnHideUserLoginLoading();
 
                 if (OnStartupComplete != null)
                     OnStartupComplete();
