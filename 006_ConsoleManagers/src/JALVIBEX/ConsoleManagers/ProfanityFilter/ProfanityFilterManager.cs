@@ -119,11 +119,12 @@ namespace JALVIBEX.ConsoleManagers.ProfanityFilter
 
         private void Update()
         {
-            // Handlers run once, on the next Update, and are then all removed.
+            // Handlers run once, on the next Update; any registered while they run wait for the following Update.
             if (CallNextUpdate != null)
             {
-                CallNextUpdate();
+                Action callNow = CallNextUpdate;
                 CallNextUpdate = null;
+                callNow();
             }
         }
         #endregion
