@@ -125,13 +125,20 @@ namespace JALVIBEX.ConsoleManagers.Storage {
 								// The available size fills {1} and the required size fills {0}, so
 								// the available amount is printed first, e.g. 2 MB free for a 3 MB
 								// save.
-								throw new Exception(string.Format("Not enough space on disk! {1}/{0} required", ((long)a_Data.Length).ToSize(StringExtensions.SizeUnits.MB), _size.ToSize(StringExtensions.SizeUnits.MB)));
+								Debug.LogError(string.Format("Not enough space on disk! {1}/{0} required", ((long)a_Data.Length).ToSize(StringExtensions.SizeUnits.MB), _size.ToSize(StringExtensions.SizeUnits.MB)));
+								if (a_Callback != null) {
+									a_Callback(false);
+								}
+								return;
 							}
 							Debug.LogError("[Storage Manager] Remaining Storage success, moving to save...");
 							// Always saves for the primary user.
 							PrimaryStorageModule.SaveStorageForUser(ConsoleUserManager.Instance.PrimaryUser, a_Data, a_Callback, a_SaveID);
 						} else {
 							Debug.LogError("Failed to get remaining storage space");
+							if (a_Callback != null) {
+								a_Callback(false);
+							}
 						}
 					});
 				} else {
