@@ -222,7 +222,7 @@ namespace JALVIBEX.SaveSystem
 			//Unity Objects must always skip
 			if( a_typeInfo == typeof( Color ) || a_typeInfo == typeof( Color32 ) )
 			{
-				return GET_ParseIntoColor( a_objectToParse );
+				return a_typeInfo == typeof( Color32 ) ? (object)(Color32)GET_ParseIntoColor( a_objectToParse ) : GET_ParseIntoColor( a_objectToParse );
 			}
 
 			if( a_typeInfo == typeof( Vector2 ) )
@@ -252,7 +252,7 @@ namespace JALVIBEX.SaveSystem
 
 			if( a_typeInfo == typeof( Color ) || a_typeInfo == typeof( Color32 ) )
 			{
-				return SET_ParseUnityColor( (Color)a_objectToParse );
+				return SET_ParseUnityColor( a_objectToParse is Color32 ? (Color)(Color32)a_objectToParse : (Color)a_objectToParse );
 			}
 
 			if( a_typeInfo == typeof( Vector2 ) )
@@ -882,6 +882,11 @@ namespace JALVIBEX.SaveSystem
 				return results;
 			}
 
+			if( a_objectToParse == null )
+			{
+				return null;
+			}
+
 			Type typeInfo = a_objectToParse.GetType();
 			if( typeInfo.IsGenericType && typeInfo.GetGenericTypeDefinition() == typeof(Dictionary<,>) && typeInfo != typeof(Dictionary<string, object>) )
 			{
@@ -1022,6 +1027,10 @@ namespace JALVIBEX.SaveSystem
 
 			foreach( PropertyInfo prop in infoProp ) //For each of the filtered properties
 			{
+				if( !prop.CanWrite )
+				{
+					continue;
+				}
 				if( dict.ContainsKey( prop.Name ) )
 				{
 					
