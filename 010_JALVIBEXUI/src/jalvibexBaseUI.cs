@@ -42,7 +42,7 @@ namespace JALVIBEX.UI {
       if (m_UIState == rentaTroState.OPEN) {
         // Unlock once more than m_InputDelayRate seconds have passed. With 0.2: accepted at 1.0,
         // dropped at 1.1, accepted at 1.25.
-        if (m_LastInputReceivedTime > 0
+        if (m_LastInputReceivedTime >= 0
          && Time.time - m_LastInputReceivedTime > m_InputDelayRate) {
            m_LastInputReceivedTime = -1;
         }
