@@ -289,6 +289,7 @@ namespace JALVIBEX.Cheats
                     m_TabContents[m_ActiveTab].Transform.gameObject.SetActive(false);
                 m_ActiveTab = a_TabName;
                 m_TabContents[m_ActiveTab].Transform.gameObject.SetActive(true);
+                SetupUIControls();
             });
             content.name = a_TabName;
             content.gameObject.SetActive(false);
