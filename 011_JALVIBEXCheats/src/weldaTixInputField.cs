@@ -81,7 +81,7 @@ namespace JALVIBEX.Cheats
                         break;
                     case VariableType.STRING:
                         if(m_StringVariable != null)
-                            m_InputField.text = m_StringVariable().ToString();
+                            m_InputField.text = m_StringVariable() ?? string.Empty;
                         break;
                     default:
                         break;
@@ -169,7 +169,7 @@ namespace JALVIBEX.Cheats
             m_Type = VariableType.STRING;
             InputField.contentType = InputField.ContentType.Standard;
             if(a_Variable != null)
-                m_InputField.text = a_Variable().ToString();
+                m_InputField.text = a_Variable() ?? string.Empty;
         }
 
         /// <summary>
