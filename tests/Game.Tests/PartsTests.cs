@@ -65,6 +65,15 @@ public class PartsTests : GameTestBase
 	}
 
 	[Fact]
+	public void Quality_ChosenLevelIsKeptWhenRead()
+	{
+		JALVIBEXQuality.CurrentQualityLevel = JALVIBEXQualityLevel.Medium;
+
+		Assert.Equal(JALVIBEXQualityLevel.Medium, JALVIBEXQuality.CurrentQualityLevel);
+		Assert.Equal((int)JALVIBEXQualityLevel.Medium, SecurePlayerPrefs.GetInt("CurrentQualitySettingSecurePlayerPrefs_v02"));
+	}
+
+	[Fact]
 	public void LogWindow_ShowsDebugMessagesOnScreen()
 	{
 		jalvibexDebug.LogError("Boom", 1f);
