@@ -150,6 +150,16 @@ public class PartsTests : GameTestBase
 	}
 
 	[Fact]
+	public void SaveSystem_Color32RoundTrips()
+	{
+		UnityHost.Start(typeof(jalvibexPrefs).Assembly);
+
+		jalvibexPrefs.Set("Tint", new Color32(255, 0, 51, 255));
+
+		Assert.Equal(new Color32(255, 0, 51, 255), jalvibexPrefs.GetValue<Color32>("Tint"));
+	}
+
+	[Fact]
 	public void CheatButton_AddedThroughWeldaTix_ReachesTheCanvas()
 	{
 		// The cheats canvas as its prefab holds it: panel, tab header and content parents, and
