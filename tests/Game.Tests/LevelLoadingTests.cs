@@ -311,4 +311,23 @@ public class LevelLoadingTests : LevelTestBase
 		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 		Assert.False(SceneManager.GetSceneByName("StartScreen").isLoaded);
 	}
+
+	[Fact]
+	public void PersistentManagerReadBeforeItsAwake_OutlivesASceneLoad()
+	{
+		// In a scene load an earlier object's Awake may read the manager before the manager's own Awake.
+		DebugManager debug = null;
+		UnityHost.Build(() =>
+		{
+			debug = Create<DebugManager>();
+			Assert.Same(debug, DebugManager.Instance);
+		});
+
+		SceneManager.LoadScene("MainMenu");
+		UnityHost.Step();
+
+		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+		Assert.True(debug != null);
+		Assert.Same(debug, DebugManager.Instance);
+	}
 }
