@@ -108,7 +108,8 @@ public class AIActionDesertDragonSuckWind : AIAction
         // coroutine during the telegraph keeps them off.
         yield return new WaitForSeconds(_timeLengthTelegraphAttackTime);
 
-        _tweenTelegraphSequence.Append(_dragonHead.transform.DORotate(new Vector3(0, 0, 0), _timeLengthTelegraphAttackTime / 2, RotateMode.Fast)
+        _tweenTelegraphSequence = DOTween.Sequence().SetUpdate(UpdateType.Fixed)
+            .Append(_dragonHead.transform.DORotate(new Vector3(0, 0, 0), _timeLengthTelegraphAttackTime / 2, RotateMode.Fast)
             .SetUpdate(UpdateType.Fixed)
             .SetEase(Ease.OutBack));
 
