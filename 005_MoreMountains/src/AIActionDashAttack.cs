@@ -202,6 +202,8 @@ public class AIActionDashAttack : AIAction
     protected virtual void OnRestart()
     {
         _change = 0;
+        _dashTweenSequence?.Kill();
+        _dashDamageCollider.gameObject.SetActive(false);
         _isAttacking = false;
         _fromRight = true;
     }
