@@ -462,6 +462,30 @@ public class BossTests : BossTestBase
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
+	/// <summary>Before an attack the Tormentor turns toward the player, on whichever side the player stands.</summary>
+	[Fact]
+	public void Tormentor_FacePlayer_TurnsTowardThePlayerOnEitherSide()
+	{
+		AITormentorBoss boss = CreateTormentorArena(out _, out _);
+		BGCharacter character = boss.GetComponent<BGCharacter>();
+		boss.Brain.Target = m_Player.transform;
+		float x = m_Player.transform.position.x;
+
+		// the player to the left of a boss facing right: it turns left, and a second call keeps it so
+		boss.transform.position = new Vector3(x + 10f, 5f, 0f);
+		Assert.True(character.IsFacingRight);
+		boss.FacePlayer();
+		Assert.False(character.IsFacingRight);
+		boss.FacePlayer();
+		Assert.False(character.IsFacingRight);
+
+		// the player now to its right
+		boss.transform.position = new Vector3(x - 10f, 5f, 0f);
+		boss.FacePlayer();
+		Assert.True(character.IsFacingRight);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
 	[Fact]
 	public void IceRaven_TriggerPlaysTheIntro_EachStompAdvancesTheStageAndItsCameraBounds_TheLastEndsTheFight()
 	{
