@@ -572,4 +572,54 @@ public class BossTests : BossTestBase
 		Assert.Equal("Vulnerable", boss.Brain.CurrentState.StateName);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	/// <summary>The nodes are cleansed while the Grandmaster drops in a mega stomp: the drop stops, and he stays vulnerable.</summary>
+	[Fact]
+	public void Grandmaster_CleansedDuringAMegaStomp_TheDropStopsAndHeStaysVulnerable()
+	{
+		AIGrandmasterBoss boss = null;
+		ConduitNode[] nodes = new ConduitNode[2];
+		CreateArena(() =>
+		{
+			boss = FlyingBoss<AIGrandmasterBoss>("Grandmaster", null, "SelectAttack", "MegaStompAttack", "Vulnerable");
+			GameObject go = boss.gameObject;
+			for (int i = 0; i < nodes.Length; i++)
+			{
+				GameObject node = new GameObject("ConduitNode" + i);
+				NodeChannelingFXController flow = Child("Channeling", node).AddComponent<NodeChannelingFXController>();
+				nodes[i] = Wire(node.AddComponent<ConduitNode>(), ("_movementAmplitude", node.AddComponent<MovementAmplitude>()), ("_grandMasterWrapper", boss),
+					("_channelingEffect", Wire(flow, ("_path", flow.gameObject.AddComponent<DG.Tweening.DOTweenPath>()))));
+			}
+			Wire(boss, ("_nodesController", Wire(new GameObject("Nodes").AddComponent<NodesController>(), ("_nodes", nodes), ("_grandMasterWrapper", boss))),
+				("_shakeCamera", go.AddComponent<ShakeCamera>()), ("_ultimateAttackController", Wire(go.AddComponent<GrandmasterUltimateAttackController>())),
+				("_platformsController", Wire(go.AddComponent<GrandMasterArenaPlatformsController>())), ("dissolveEffect", Wire(go.AddComponent<DissolveEffect>())));
+			Get<SpriteRenderer>(Get<DissolveEffect>(boss, "dissolveEffect"), "_spriteRenderer").sharedMaterial = new Material((Shader)null);
+			// the stomp starts 10 above the floor and drops to it in 1 s
+			AIActionMegaStompAttack stomp = Wire(go.AddComponent<AIActionMegaStompAttack>(), ("_grandmasterWrapper", boss), ("_animator", go.AddComponent<Animator>()));
+			Get<Transform>(stomp, "_megaStompStartPosition").position = new Vector3(0f, 10f, 0f);
+			boss.Brain.States[1].Actions.Add(stomp);
+			GrandmasterArenaController arena = Wire(new GameObject("GrandmasterArena").AddComponent<GrandmasterArenaController>(), ("_AIGrandmasterWrapper", boss));
+			GrandmasterArenaTrigger trigger = Trigger<GrandmasterArenaTrigger>("ArenaTrigger");
+			Wire(trigger, ("_collider", trigger.GetComponent<Collider2D>()), ("_grandmasterArenaController", arena));
+			SetField(arena, "_grandmasterArenaTrigger", trigger);
+		});
+		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled, 300));
+		boss.Brain.Target = m_Player.transform;
+
+		// the attack selector picks the mega stomp; mid-drop the nodes are corrupted and cleansed
+		boss.Brain.TransitionToState("MegaStompAttack");
+		Assert.True(UnityHost.RunUntil(() => boss.transform.position.y == 10f, 300));
+		Assert.True(UnityHost.RunUntil(() => boss.transform.position.y < 9f, 300));
+		boss.CorruptNodes();
+		nodes[0].DamageCorruptedNode();
+		nodes[1].DamageCorruptedNode();
+		UnityHost.Step();
+		Assert.Equal("Vulnerable", boss.Brain.CurrentState.StateName);
+		float y = boss.transform.position.y;
+
+		UnityHost.RunFrames(200);
+		Assert.Equal(y, boss.transform.position.y);
+		Assert.Equal("Vulnerable", boss.Brain.CurrentState.StateName);
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }
