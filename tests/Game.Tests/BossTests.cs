@@ -622,4 +622,39 @@ public class BossTests : BossTestBase
 		Assert.Equal("Vulnerable", boss.Brain.CurrentState.StateName);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	/// <summary>The Grandmaster plays his stage's attack list in order, goes to summon, then plays the list again from its first attack.</summary>
+	[Fact]
+	public void Grandmaster_AfterTheSummoningTransition_TheAttackListStartsAgainFromItsFirstAttack()
+	{
+		AIGrandmasterBoss boss = null;
+		CreateArena(() =>
+		{
+			boss = FlyingBoss<AIGrandmasterBoss>("Grandmaster", null, "SelectAttack", "DashAttack", "MegaStompAttack", "TransitionToSummoning");
+			GameObject go = boss.gameObject;
+			Wire(boss, ("_shakeCamera", go.AddComponent<ShakeCamera>()), ("_ultimateAttackController", Wire(go.AddComponent<GrandmasterUltimateAttackController>())),
+				("_platformsController", Wire(go.AddComponent<GrandMasterArenaPlatformsController>())));
+			// a stage with two attacks: dash, then mega stomp
+			GrandmasterStageAttacksSequence stage = new GrandmasterStageAttacksSequence { AttacksSequence = new[] { GrandmasterAttacks.Dash, GrandmasterAttacks.MegaStomp } };
+			AIActionGrandmasterSelectAttack select = Wire(go.AddComponent<AIActionGrandmasterSelectAttack>(), ("_AIGrandmasterWrapper", boss),
+				("_dashAttack", Wire(go.AddComponent<AIActionDashAttack>(), ("_grandmasterWrapper", boss))),
+				("_megaStompAttack", Wire(go.AddComponent<AIActionMegaStompAttack>(), ("_grandmasterWrapper", boss))),
+				("AttacksSequenceInStage", new List<GrandmasterStageAttacksSequence> { stage }));
+			boss.Brain.States[0].Actions.Add(select);
+			GrandmasterArenaController arena = Wire(new GameObject("GrandmasterArena").AddComponent<GrandmasterArenaController>(), ("_AIGrandmasterWrapper", boss));
+			GrandmasterArenaTrigger trigger = Trigger<GrandmasterArenaTrigger>("ArenaTrigger");
+			Wire(trigger, ("_collider", trigger.GetComponent<Collider2D>()), ("_grandmasterArenaController", arena));
+			SetField(arena, "_grandmasterArenaTrigger", trigger);
+		});
+		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled && boss.Brain.CurrentState.StateName == "DashAttack", 300));
+
+		// each attack ends by handing the brain back to SelectAttack
+		foreach (string next in new[] { "MegaStompAttack", "TransitionToSummoning", "DashAttack", "MegaStompAttack" })
+		{
+			boss.Brain.TransitionToState("SelectAttack");
+			UnityHost.Step();
+			Assert.Equal(next, boss.Brain.CurrentState.StateName);
+		}
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }
