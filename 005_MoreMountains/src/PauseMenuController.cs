@@ -33,6 +33,11 @@ public class PauseMenuController : MonoBehaviour
         _buttonMainMenu.OnClick.OnTrigger.Event.AddListener(OnMainMenuClick);
     }
 
+    private void OnDestroy()
+    {
+        Message.RemoveListener<GameEventMessage>(OnMessage);
+    }
+
     private void OnResumeClick()
     {
         PersistentSingleton<GameManager>.Instance.InvokeResumeGame();
