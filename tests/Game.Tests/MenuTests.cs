@@ -91,4 +91,28 @@ public class MenuTests : GameTestBase
 		Assert.True(continueButton.Interactable);
 		Assert.Equal(continueButton.gameObject, EventSystem.current.currentSelectedGameObject);
 	}
+
+	[Fact]
+	public void TitleMenus_OpeningTheOpenPanelAgainKeepsItsButtons()
+	{
+		MenuWorld.Boot();
+		MoreMountains.CorgiEngine.MenuManager menu = null;
+		UnityHost.Build(() =>
+		{
+			Create<EventSystem>();
+			menu = Create<MoreMountains.CorgiEngine.MenuManager>();
+			menu.gameObject.AddComponent<UIScreenManager>();
+			menu.MainMenu = Create<Animator>("MainMenu").gameObject;
+			menu.MainMenuButtons = new GameObject("MainMenuButtons");
+			menu.OptionsMenu = Create<Animator>("OptionsMenu").gameObject;
+			menu.OptionsMenuButtons = new GameObject("OptionsMenuButtons");
+		});
+		UnityHost.Step();
+
+		menu.ShowOptionsMenuFromMainMenu();
+		// the options button pressed a second time
+		menu.ShowOptionsMenuFromMainMenu();
+		Assert.True(menu.OptionsMenuButtons.activeSelf);
+		Assert.True(menu.OptionsMenu.activeSelf);
+	}
 }
