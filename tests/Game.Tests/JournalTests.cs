@@ -89,6 +89,7 @@ public class JournalTests : GameTestBase
 		InGameMenuController menu = null;
 		MapMenuTabContent mapTab = null;
 		InGameMenuTabContent status = null;
+		ExpandableListItem forest = null;
 		UnityHost.Build(() =>
 		{
 			CreateRoot();
@@ -111,7 +112,7 @@ public class JournalTests : GameTestBase
 			SetField(map, "_mapContentController", Wired(Create<MapContentController>()));
 			SetField(map, "_mapIslandsCategoriesList", new List<MapMenuController.MapIslandCategory>
 			{
-				new MapMenuController.MapIslandCategory { IslandCategory = MapIslandsEnum.Forest, Item = Wired(Create<ExpandableListItem>()) }
+				new MapMenuController.MapIslandCategory { IslandCategory = MapIslandsEnum.Forest, Item = forest = Wired(Create<ExpandableListItem>()) }
 			});
 			bridge = Fragment("ForestIslandMap1");
 			SetField(map, "_mapEntriesList", new List<MapEntry> { bridge, Fragment("ForestIslandMap2") });
@@ -146,6 +147,9 @@ public class JournalTests : GameTestBase
 		UIView.UnityEventSystem.SetSelectedGameObject(bridge.gameObject);
 		Assert.False(newIcon.activeSelf || tabIcon.activeSelf);
 		Assert.False(UnlockablesManager.CheckNewlyUnlocked("ForestIslandMap1"));
+		// the next level load keeps the island's badge off
+		MMEventManager.TriggerEvent(new CorgiEngineEvent(CorgiEngineEventTypes.LevelReady));
+		Assert.False(forest.NewUnlockedCategoryIcon.activeSelf);
 		menu.ChangeTabRight();
 		Assert.True(Part(status, "_contentPanel").activeSelf);
 		Assert.Empty(achieved);
