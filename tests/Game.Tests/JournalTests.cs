@@ -158,4 +158,31 @@ public class JournalTests : GameTestBase
 		Assert.Equal(new[] { "RUNIC_CARTOGRAPHY" }, achieved);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	[Fact]
+	public void Tab_FirstEntryAndTheLastEntryBelowItHidden_OpensWithNothingSelected()
+	{
+		InGameMenuTabContent tab = null;
+		UnityEngine.UI.Button first = null, last = null;
+		UnityHost.Build(() =>
+		{
+			first = Create<UnityEngine.UI.Button>("First");
+			last = Create<UnityEngine.UI.Button>("Last");
+			UnityEngine.UI.Navigation navigation = first.navigation;
+			navigation.selectOnDown = last;
+			first.navigation = navigation;
+			tab = Create<InGameMenuTabContent>();
+			SetField(tab, "_firstSelectedElement", first);
+			Wired(tab);
+		});
+		UnityHost.Step();
+		// both entries of the tab locked away
+		first.gameObject.SetActive(false);
+		last.gameObject.SetActive(false);
+
+		tab.OpenContent();
+		UnityHost.RunFrames(3);
+		Assert.True(Part(tab, "_contentPanel").activeSelf);
+		Assert.Null(UIView.UnityEventSystem.currentSelectedGameObject);
+	}
 }
