@@ -179,6 +179,12 @@ public class GrandmasterLaserController : MonoBehaviour
             beamActivationCoroutine = null;
         }
         
+        if (beamFadeOutCoroutine != null)
+        {
+            StopCoroutine(beamFadeOutCoroutine);
+            beamFadeOutCoroutine = null;
+        }
+        
         beamActivationCoroutine = StartCoroutine(StartTelegraph_Coroutine(telegraphWaitTime));
     }
 
