@@ -655,6 +655,25 @@ public class BossTests : BossTestBase
 			UnityHost.Step();
 			Assert.Equal(next, boss.Brain.CurrentState.StateName);
 		}
+	}
+
+	/// <summary>The player dies while the Grandmaster's arena switches its layout (characters frozen, input in cutscene
+	/// mode): the arena's restart gives the player its controls back.</summary>
+	[Fact]
+	public void Grandmaster_RestartDuringALayoutSwitch_GivesThePlayerBackItsControls()
+	{
+		CreateLevel();
+		GrandmasterLocationGlitchController glitch = null;
+		UnityHost.Build(() => glitch = Wire(new GameObject("LocationGlitch").AddComponent<GrandmasterLocationGlitchController>(),
+			("_timeTravelFX", Wire(new GameObject("TimeTravelFX").AddComponent<CorruptedTimeTravelFXController>()))));
+		UnityHost.Step();
+
+		glitch.GlitchToLocation(GrandmasterLocationGlitchController.LocationGlitchIsland.Forest);
+		Assert.True(UnityHost.RunUntil(() => BGInputManager.Instance.IsCutsceneMode, 60));
+		glitch.Restart();
+		UnityHost.RunFrames(120);
+		Assert.False(BGInputManager.Instance.IsCutsceneMode);
+		Assert.Equal(CharacterStates.CharacterConditions.Normal, m_Player.ConditionState.CurrentState);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 }
