@@ -676,4 +676,37 @@ public class BossTests : BossTestBase
 		Assert.Equal(CharacterStates.CharacterConditions.Normal, m_Player.ConditionState.CurrentState);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	/// <summary>The Grandmaster's static laser: turned off while it still widens, it stays hidden and harmless; turned on
+	/// again while it narrows, it comes back visible when it starts to hurt.</summary>
+	[Fact]
+	public void StaticLaser_TurnedOffWhileWidening_StaysHarmless_TurnedOnWhileNarrowing_HurtsOnlyWhenSeen()
+	{
+		StaticLaserController laser = null;
+		UnityHost.Build(() =>
+		{
+			laser = Wire(new GameObject("StaticLaser").AddComponent<StaticLaserController>());
+			Get<LineRenderer>(laser, "_line").sharedMaterial = new Material((Shader)null);
+		});
+		GameObject beam = Get<GameObject>(laser, "_beam");
+		GameObject damage = Get<GameObject>(laser, "_damageCollider");
+
+		// the fade-in takes 0.25 s: off after 0.1 s
+		laser.TurnOn();
+		UnityHost.RunFrames(6);
+		laser.TurnOff();
+		UnityHost.RunFrames(60);
+		Assert.False(beam.activeSelf);
+		Assert.False(damage.activeSelf);
+
+		// fully on, then fading out (0.25 s) when a 0.5 s telegraph starts
+		laser.TurnOn();
+		Assert.True(UnityHost.RunUntil(() => damage.activeSelf, 60));
+		laser.TurnOff(false);
+		UnityHost.RunFrames(2);
+		laser.TurnOn(0.5f);
+		Assert.True(UnityHost.RunUntil(() => damage.activeSelf, 90));
+		Assert.True(beam.activeSelf);
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }
