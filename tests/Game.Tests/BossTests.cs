@@ -709,4 +709,35 @@ public class BossTests : BossTestBase
 		Assert.True(beam.activeSelf);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	/// <summary>The Grandmaster is beaten, then the player dies: the arena stays as it was left, its trigger is not armed
+	/// to start the fight again.</summary>
+	[Fact]
+	public void Grandmaster_AfterHeIsBeaten_ThePlayersDeathDoesNotArmTheFightAgain()
+	{
+		AIGrandmasterBoss boss = null;
+		GrandmasterArenaController arena = null;
+		GrandmasterArenaTrigger trigger = null;
+		CreateArena(() =>
+		{
+			boss = FlyingBoss<AIGrandmasterBoss>("Grandmaster", null, "SelectAttack");
+			GameObject go = boss.gameObject;
+			Wire(boss, ("_nodesController", Wire(new GameObject("Nodes").AddComponent<NodesController>(), ("_grandMasterWrapper", boss))),
+				("_locationGlitchController", Wire(new GameObject("LocationGlitch").AddComponent<GrandmasterLocationGlitchController>(),
+					("_timeTravelFX", Wire(new GameObject("TimeTravelFX").AddComponent<CorruptedTimeTravelFXController>())))),
+				("_shakeCamera", go.AddComponent<ShakeCamera>()), ("_ultimateAttackController", Wire(go.AddComponent<GrandmasterUltimateAttackController>())),
+				("_platformsController", Wire(go.AddComponent<GrandMasterArenaPlatformsController>())), ("_shieldFX", Wire(go.AddComponent<GrandMasterShieldFX>())));
+			arena = Wire(new GameObject("GrandmasterArena").AddComponent<GrandmasterArenaController>(), ("_AIGrandmasterWrapper", boss));
+			trigger = Trigger<GrandmasterArenaTrigger>("ArenaTrigger");
+			Wire(trigger, ("_collider", trigger.GetComponent<Collider2D>()), ("_grandmasterArenaController", arena));
+			SetField(arena, "_grandmasterArenaTrigger", trigger);
+		});
+		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled, 300));
+
+		arena.EndBossFight();
+		LevelManager.Instance.KillPlayer(m_Player);
+		UnityHost.RunFrames(150);
+		Assert.False(trigger.GetComponent<Collider2D>().enabled);
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }
