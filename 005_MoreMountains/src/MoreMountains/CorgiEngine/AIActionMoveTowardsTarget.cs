@@ -284,7 +284,7 @@ namespace MoreMountains.CorgiEngine
 		/// </summary>
 		public override void OnExitState()
 		{
-			base.OnEnterState ();
+			base.OnExitState ();
 			
 			if ((_characterHorizontalMovement!=null) && (ResetSpeedOnExitState))
 			{
