@@ -135,7 +135,7 @@ namespace MoreMountains.CorgiEngine
                 if (isFollow)
                 {
                     size = ViewRangeFollow;
-                    offset = ViewRangeOffsetWalk;
+                    offset = ViewRangeOffsetFollow;
                 }
 
                 //in a tile there are 0.32 units so the size will be in this
