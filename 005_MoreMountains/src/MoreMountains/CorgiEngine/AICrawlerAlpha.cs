@@ -95,6 +95,7 @@ namespace MoreMountains.CorgiEngine
                 _fly.SetVerticalMove(0);
                 _fly.SetHorizontalMove(0);
             }
+            SplinePath.SetActive(false);
         }
 
         /// <summary>
