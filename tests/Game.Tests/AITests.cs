@@ -135,4 +135,33 @@ public class AITests : PlayerLevelTestBase
 		Assert.InRange(enemy.transform.position.x - m_Player.transform.position.x, 2f, 3f);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	[Fact]
+	public void FlipTowardsTarget_TurnsTheEnemyToFaceItsTarget()
+	{
+		BGCharacter enemy = null;
+		UnityHost.Build(() =>
+		{
+			m_Target = new GameObject("Player");
+			m_Target.transform.position = new Vector3(-5f, 0f, 0f);
+			GameObject go = new GameObject("Enemy");
+			enemy = go.AddComponent<BGCharacter>();
+			AIActionSetTarget setTarget = go.AddComponent<AIActionSetTarget>();
+			setTarget.Target = m_Target;
+			AIActionFlipTowardsTarget flip = go.AddComponent<AIActionFlipTowardsTarget>();
+			m_Brain = go.AddComponent<AIBrain>();
+			AIState idle = new AIState("Idle");
+			idle.Actions.Add(setTarget);
+			idle.Actions.Add(flip);
+			m_Brain.States.Add(idle);
+		});
+		UnityHost.RunFrames(5);
+		Assert.False(enemy.IsFacingRight);
+
+		m_Target.transform.position = new Vector3(5f, 0f, 0f);
+		UnityHost.RunFrames(5);
+		Assert.True(enemy.IsFacingRight);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
 }
