@@ -164,4 +164,32 @@ public class AITests : PlayerLevelTestBase
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
+	[Fact]
+	public void SpawningActivator_ReenteredWhileItsEnemyLives_SpawnsNoSecondCopy()
+	{
+		ActivateOnDistanceMovingEnemy activator = null;
+		UnityHost.Build(() =>
+		{
+			GameObject zone = new GameObject("Activator");
+			GameObject crab = new GameObject("Crab");
+			crab.transform.SetParent(zone.transform);
+			activator = zone.AddComponent<ActivateOnDistanceMovingEnemy>();
+			activator.ObjectToSpawn = crab;
+		});
+		UnityHost.RunFrames(2);
+
+		activator.ActivateObject();
+		activator.DeactivateObject();
+		UnityHost.RunFrames(2);
+		activator.ActivateObject();
+		UnityHost.RunFrames(2);
+
+		int copies = 0;
+		foreach (Transform t in Resources.FindObjectsOfTypeAll<Transform>())
+		{
+			if (t.name == "Crab(Clone)") copies++;
+		}
+		Assert.Equal(1, copies);
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }
