@@ -286,7 +286,7 @@ namespace MoreMountains.CorgiEngine
 					_controller.UpdateIsInTunnel();
 
 					// Crouch if player is dashing in a small tunnel
-					if (_controller.State.InATunnel)
+					if (_characterCrouch && _controller.State.InATunnel)
 					{
 						_characterCrouch.Crouch(true);
 					}
