@@ -252,6 +252,15 @@ namespace MoreMountains.CorgiEngine
 					} else if (!_controller.IsInWater) {
                         _character.ChangeState(CharacterStates.MovementStates.Idle);
                     }
+
+					// A crouch or descent that was refused leaves the state at Megastomping
+					if (_movement.CurrentState == CharacterStates.MovementStates.Megastomping) {
+						if (_characterHorizontalMovement != null && (CheckInput (CharacterStates.MovementStates.Walking))) {
+							_character.ChangeState (CharacterStates.MovementStates.Walking);
+						} else if (!_controller.IsInWater) {
+							_character.ChangeState (CharacterStates.MovementStates.Idle);
+						}
+					}
 				} else {
 					// Stopped while still airborne, so the character falls.
 					_character.ChangeState (CharacterStates.MovementStates.Falling);
