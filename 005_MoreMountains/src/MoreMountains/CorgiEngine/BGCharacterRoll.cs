@@ -301,6 +301,15 @@ namespace MoreMountains.CorgiEngine
                     else if (!_controller.IsInWater) {
                         _character.ChangeState(CharacterStates.MovementStates.Idle);
                     }
+
+					// A crouch or descent that was refused leaves the state at Rolling
+					if (_movement.CurrentState == CharacterStates.MovementStates.Rolling) {
+						if (_characterHorizontalMovement != null && (CheckInput (CharacterStates.MovementStates.Walking))) {
+							_character.ChangeState (CharacterStates.MovementStates.Walking);
+						} else if (!_controller.IsInWater) {
+							_character.ChangeState (CharacterStates.MovementStates.Idle);
+						}
+					}
 				}
                 else
                 {
