@@ -244,4 +244,41 @@ public class CharacterTests : PlayerLevelTestBase
 		Assert.False(enemy.gameObject.activeSelf);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	[Fact]
+	public void ParalysedFlyerCaughtInATimeFreeze_StaysFrozenThroughIt_ThenFliesAgain()
+	{
+		CreateLevel();
+		BGCharacter bat = null;
+		CharacterFly fly = null;
+		Animator animator = null;
+		UnityHost.Build(() =>
+		{
+			// the time freeze runs down the HUD bar
+			SetField(HUDController.Instance, "_timeFreezeCoolDown", new GameObject("TimeFreezeBar").AddComponent<Image>());
+			GameObject enemy = new GameObject("Bat");
+			BGHealth health = enemy.AddComponent<BGHealth>();
+			health.InitialHealth = health.MaximumHealth = 2;
+			health.IsParalyzable = true;
+			animator = enemy.AddComponent<Animator>();
+			fly = enemy.AddComponent<CharacterFly>();
+			fly.FlySpeed = 4f;
+			bat = enemy.AddComponent<BGCharacter>();
+		});
+		UnityHost.Step();
+
+		bat.Paralyze(0.2f);
+		Assert.Equal(0f, fly.FlySpeed);
+		BGLevelManager.Instance.IsTimeFreezeActivated = true;
+		UnityHost.RunFrames(30);
+		// the paralysis ran out during the freeze: the bat stays frozen with time
+		Assert.False(bat.IsParalyzed);
+		Assert.False(animator.enabled);
+
+		BGLevelManager.Instance.IsTimeFreezeActivated = false;
+		UnityHost.RunFrames(5);
+		Assert.True(animator.enabled);
+		Assert.Equal(4f, fly.FlySpeed);
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }
