@@ -281,4 +281,36 @@ public class CharacterTests : PlayerLevelTestBase
 		Assert.Equal(4f, fly.FlySpeed);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	[Fact]
+	public void EnemySwitchedOffMidSquash_AnimatesAgainWhenBack()
+	{
+		BGHealth enemy = null;
+		Animator animator = null;
+		UnityHost.Build(() =>
+		{
+			GameObject frog = new GameObject("Frog");
+			frog.AddComponent<SpriteRenderer>();
+			RuntimeAnimatorController controller = new RuntimeAnimatorController();
+			controller.StandInAnimationClips.Add(new AnimationClip { name = "Idle", length = 0.5f, frameRate = 12f });
+			animator = frog.AddComponent<Animator>();
+			animator.runtimeAnimatorController = controller;
+			enemy = frog.AddComponent<BGHealth>();
+			enemy.InitialHealth = enemy.MaximumHealth = 2;
+			enemy.SquashEnabled = true;
+			enemy.SquashingMaterial = new Material((Shader)null);
+		});
+		UnityHost.Step();
+		animator.Play("Idle");
+
+		enemy.Squash();
+		UnityHost.Step();
+		Assert.False(animator.enabled);
+		// switched off and on again while the squash runs (as out of range and back)
+		enemy.gameObject.SetActive(false);
+		enemy.gameObject.SetActive(true);
+		UnityHost.RunFrames(120);
+		Assert.True(animator.enabled);
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }
