@@ -47,7 +47,7 @@ namespace MoreMountains.CorgiEngine
         }
 		protected virtual void OnTriggerStay2D(Collider2D collision)
 		{
-			if (_dayNight.IsInWeather)
+			if (_dayNight.IsInWeather && collision.CompareTag("Player"))
 			{
 				if(DirectionRightToLeft)
 				{
