@@ -112,4 +112,32 @@ public class DialogueTests : LevelTestBase
 		Assert.Equal(1, ConsolePlayerPrefs.GetInt("Achievement_" + YesterMorrowAchievements.PET_PAL.m_ID));
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	[Fact]
+	public void TalkingToAnNPCWithoutASpriteRenderer_TurnsThePlayerToIt()
+	{
+		// an animated NPC (an Animator, no SpriteRenderer) that turns to the player when the dialogue starts
+		System.Action<Scene> populate = UnityHost.PopulateScene;
+		UnityHost.PopulateScene = scene =>
+		{
+			populate(scene);
+			if (scene.name != Area1) return;
+			m_Dog.IsNPC = true;
+			m_Dog.gameObject.AddComponent<Animator>();
+		};
+		PlayLevel(() => m_Game.NewGame());
+		int petted = m_Game.AnimalsPetCounter;
+
+		// the player stands right of the NPC, facing away from it
+		Player.transform.position = new Vector3(10.5f, Player.transform.position.y, 0f);
+		UnityHost.RunFrames(3);
+		Assert.True(Player.IsFacingRight);
+		PressInteract();
+		UnityHost.RunFrames(60);
+
+		Assert.False(Player.IsFacingRight);
+		Assert.False(m_Dog.IsDialogDisplayed);
+		Assert.Equal(petted + 1, m_Game.AnimalsPetCounter);
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }
