@@ -113,4 +113,18 @@ public class PickupTests : PlayerLevelTestBase
 		Assert.Equal(2, Object.FindObjectsOfType<CrystalPicker>().Length);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	[Fact]
+	public void AChestOpenedAtFullCapacity_DropsNoCrystal()
+	{
+		Chest chest = CreatePickupLevel();
+		m_Inventory.AddItem(m_CrystalItem, 10);
+		chest.Open();
+
+		// the collector is full: no crystal comes out of the chest, none appears elsewhere
+		UnityHost.RunFrames(60);
+		Assert.Equal(10, m_Inventory.GetQuantity("Crystal"));
+		Assert.Empty(Object.FindObjectsOfType<CrystalPicker>());
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }
