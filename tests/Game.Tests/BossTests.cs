@@ -254,20 +254,20 @@ public class BossTests : BossTestBase
 		return platform.gameObject;
 	}
 
-	[Fact]
-	public void WaterfallGuardian_StartsAfterTheCutscene_EachDamageAdvancesTheHands_DefeatUnlocksTheAchievement()
+	/// <summary>The Waterfall Guardian's arena as the scene holds it: the sleeping boss with 2 health, its two hand
+	/// players and their one preset, the eye beam, the hiding platforms and the cutscene that wakes it.</summary>
+	BossWaterfall WaterfallGuardianArena(out BossWaterfallsCutSceneHelper cutscene)
 	{
-		BossWaterfallsCutSceneHelper cutscene = null;
+		BossWaterfallsCutSceneHelper helper = null;
 		BossWaterfall boss = null;
-		AIActionBossWaterfallHandPlaySequence left = null, right = null;
 		CreateArena(() =>
 		{
 			Checkpoint("CP_WaterfallsBossFight");
 			GameObject go = new GameObject("SleepingBoss");
 			go.SetActive(false);
 			BGHealth health = Health(go, 2);
-			left = go.AddComponent<AIActionBossWaterfallHandPlaySequence>();
-			right = go.AddComponent<AIActionBossWaterfallHandPlaySequence>();
+			AIActionBossWaterfallHandPlaySequence left = go.AddComponent<AIActionBossWaterfallHandPlaySequence>();
+			AIActionBossWaterfallHandPlaySequence right = go.AddComponent<AIActionBossWaterfallHandPlaySequence>();
 			right.IsHandLeft = false;
 			AIBrain brain = Brain(go, "Sequence", "OnDamage", "WaitAfterDamage2", "Wait");
 			brain.States[0].Actions.AddRange(new AIAction[] { left, right });
@@ -293,8 +293,18 @@ public class BossTests : BossTestBase
 			health.EventOnDamage.StandInAddPersistentListener(boss, boss.OnDamage);
 			health.EventOnKilled = new[] { new UnityEvent() };
 			health.EventOnKilled[0].StandInAddPersistentListener(boss, boss.BossDefeatedCutScene);
-			cutscene = Wire(new GameObject("CorruptorCutscene").AddComponent<BossWaterfallsCutSceneHelper>(), ("SleepingBoss", go), ("SleepingBossAI", boss));
+			helper = Wire(new GameObject("CorruptorCutscene").AddComponent<BossWaterfallsCutSceneHelper>(), ("SleepingBoss", go), ("SleepingBossAI", boss));
+			SetField(boss, "BossCutScene", helper);
 		});
+		cutscene = helper;
+		return boss;
+	}
+
+	[Fact]
+	public void WaterfallGuardian_StartsAfterTheCutscene_EachDamageAdvancesTheHands_DefeatUnlocksTheAchievement()
+	{
+		BossWaterfall boss = WaterfallGuardianArena(out BossWaterfallsCutSceneHelper cutscene);
+		AIActionBossWaterfallHandPlaySequence[] hands = boss.GetComponents<AIActionBossWaterfallHandPlaySequence>();
 
 		// the intro's last signal swaps in the gameplay boss; its fight starts 3 s later
 		cutscene.ActivateGameplayBoss();
@@ -309,12 +319,31 @@ public class BossTests : BossTestBase
 		Assert.Equal("OnDamage", brain.CurrentState.StateName);
 		Assert.True(boss.EyeBeam.GetComponent<LaserEyeBeam>().IsActive);
 		boss.AfterDamage();
-		Assert.Equal(new[] { 1, 1 }, new[] { left._sequenceIndex, right._sequenceIndex });
+		Assert.Equal(new[] { 1, 1 }, new[] { hands[0]._sequenceIndex, hands[1]._sequenceIndex });
 		Assert.Empty(m_Achieved);
 
 		health.Damage(1, m_Player.gameObject);
 		Assert.Equal(new[] { "NOT_EVEN_STONE_WILL_PROTECT_YOU" }, m_Achieved);
 		Assert.Equal(new[] { CutScenesID.CorruptorOutro }, m_Played);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void WaterfallGuardian_PlayerDiesWhileTheSpikesAreUp_TheRetryStartsWithThemDown()
+	{
+		BossWaterfall boss = WaterfallGuardianArena(out BossWaterfallsCutSceneHelper cutscene);
+		cutscene.ActivateGameplayBoss();
+		Assert.True(UnityHost.RunUntil(() => boss.GetComponent<AIBrain>().BrainActive, 300));
+
+		// a hit raises both spikes; the player dies before the hands come back
+		boss.GetComponent<BGHealth>().Damage(1, m_Player.gameObject);
+		UnityHost.RunFrames(30);
+		Assert.Equal(0.32f, boss.SpikesLeft.transform.localPosition.y, 3);
+		LevelManager.Instance.KillPlayer(m_Player);
+		UnityHost.RunFrames(30);
+
+		Assert.Equal(0f, boss.SpikesLeft.transform.localPosition.y, 3);
+		Assert.Equal(0f, boss.SpikesRight.transform.localPosition.y, 3);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
