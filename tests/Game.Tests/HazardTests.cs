@@ -88,6 +88,20 @@ public class HazardTests : PlayerLevelTestBase
 	}
 
 	[Fact]
+	public void LaserWithoutASabre_StillTurnsItsBeamOnAndOff()
+	{
+		CreateLaserLevel();
+		m_Laser.LaserSabreObject = null;
+		UnityHost.Step();
+
+		Assert.True(UnityHost.RunUntil(() => m_Laser.HazardState.CurrentState == HazardBasic.HazardStates.Active, 90));
+		Assert.True(m_Beam.activeSelf);
+		Assert.True(UnityHost.RunUntil(() => m_Laser.HazardState.CurrentState == HazardBasic.HazardStates.AfterActivation, 90));
+		Assert.False(m_Beam.activeSelf);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
 	public void TimeFreeze_HoldsTheLaserInItsPhase()
 	{
 		CreateLaserLevel();
