@@ -78,4 +78,26 @@ public class TimeTravelTests : LevelTestBase
 		Assert.Equal(1f, Player.transform.localScale.x);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	[Fact]
+	public void StatueGrandOpening_StartsTheOpeningAfterItsDelay()
+	{
+		StatueTimePortal portal = null;
+		UnityHost.Build(() =>
+		{
+			Create<BGLevelManager>();
+			portal = Create<StatueTimePortal>("StatueTimePortal");
+			portal.Statue = Child(portal.gameObject, "Statue");
+			portal.Statue.AddComponent<BGPlatformPathMovement>();
+			portal.AppearPFX = Child(portal.gameObject, "AppearPFX");
+			portal.AppearPFX.SetActive(false);
+		});
+		UnityHost.Step();
+
+		portal.StatueGrandOpening();
+		UnityHost.RunFrames(3);
+		Assert.False(portal.AppearPFX.activeSelf);
+		Assert.True(UnityHost.RunUntil(() => portal.AppearPFX.activeSelf, 60));
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }
