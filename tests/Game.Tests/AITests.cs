@@ -135,4 +135,61 @@ public class AITests : PlayerLevelTestBase
 		Assert.InRange(enemy.transform.position.x - m_Player.transform.position.x, 2f, 3f);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	[Fact]
+	public void FlipTowardsTarget_TurnsTheEnemyToFaceItsTarget()
+	{
+		BGCharacter enemy = null;
+		UnityHost.Build(() =>
+		{
+			m_Target = new GameObject("Player");
+			m_Target.transform.position = new Vector3(-5f, 0f, 0f);
+			GameObject go = new GameObject("Enemy");
+			enemy = go.AddComponent<BGCharacter>();
+			AIActionSetTarget setTarget = go.AddComponent<AIActionSetTarget>();
+			setTarget.Target = m_Target;
+			AIActionFlipTowardsTarget flip = go.AddComponent<AIActionFlipTowardsTarget>();
+			m_Brain = go.AddComponent<AIBrain>();
+			AIState idle = new AIState("Idle");
+			idle.Actions.Add(setTarget);
+			idle.Actions.Add(flip);
+			m_Brain.States.Add(idle);
+		});
+		UnityHost.RunFrames(5);
+		Assert.False(enemy.IsFacingRight);
+
+		m_Target.transform.position = new Vector3(5f, 0f, 0f);
+		UnityHost.RunFrames(5);
+		Assert.True(enemy.IsFacingRight);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void SpawningActivator_ReenteredWhileItsEnemyLives_SpawnsNoSecondCopy()
+	{
+		ActivateOnDistanceMovingEnemy activator = null;
+		UnityHost.Build(() =>
+		{
+			GameObject zone = new GameObject("Activator");
+			GameObject crab = new GameObject("Crab");
+			crab.transform.SetParent(zone.transform);
+			activator = zone.AddComponent<ActivateOnDistanceMovingEnemy>();
+			activator.ObjectToSpawn = crab;
+		});
+		UnityHost.RunFrames(2);
+
+		activator.ActivateObject();
+		activator.DeactivateObject();
+		UnityHost.RunFrames(2);
+		activator.ActivateObject();
+		UnityHost.RunFrames(2);
+
+		int copies = 0;
+		foreach (Transform t in Resources.FindObjectsOfTypeAll<Transform>())
+		{
+			if (t.name == "Crab(Clone)") copies++;
+		}
+		Assert.Equal(1, copies);
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }

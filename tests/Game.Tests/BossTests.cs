@@ -254,20 +254,20 @@ public class BossTests : BossTestBase
 		return platform.gameObject;
 	}
 
-	[Fact]
-	public void WaterfallGuardian_StartsAfterTheCutscene_EachDamageAdvancesTheHands_DefeatUnlocksTheAchievement()
+	/// <summary>The Waterfall Guardian's arena as the scene holds it: the sleeping boss with 2 health, its two hand
+	/// players and their one preset, the eye beam, the hiding platforms and the cutscene that wakes it.</summary>
+	BossWaterfall WaterfallGuardianArena(out BossWaterfallsCutSceneHelper cutscene)
 	{
-		BossWaterfallsCutSceneHelper cutscene = null;
+		BossWaterfallsCutSceneHelper helper = null;
 		BossWaterfall boss = null;
-		AIActionBossWaterfallHandPlaySequence left = null, right = null;
 		CreateArena(() =>
 		{
 			Checkpoint("CP_WaterfallsBossFight");
 			GameObject go = new GameObject("SleepingBoss");
 			go.SetActive(false);
 			BGHealth health = Health(go, 2);
-			left = go.AddComponent<AIActionBossWaterfallHandPlaySequence>();
-			right = go.AddComponent<AIActionBossWaterfallHandPlaySequence>();
+			AIActionBossWaterfallHandPlaySequence left = go.AddComponent<AIActionBossWaterfallHandPlaySequence>();
+			AIActionBossWaterfallHandPlaySequence right = go.AddComponent<AIActionBossWaterfallHandPlaySequence>();
 			right.IsHandLeft = false;
 			AIBrain brain = Brain(go, "Sequence", "OnDamage", "WaitAfterDamage2", "Wait");
 			brain.States[0].Actions.AddRange(new AIAction[] { left, right });
@@ -293,8 +293,18 @@ public class BossTests : BossTestBase
 			health.EventOnDamage.StandInAddPersistentListener(boss, boss.OnDamage);
 			health.EventOnKilled = new[] { new UnityEvent() };
 			health.EventOnKilled[0].StandInAddPersistentListener(boss, boss.BossDefeatedCutScene);
-			cutscene = Wire(new GameObject("CorruptorCutscene").AddComponent<BossWaterfallsCutSceneHelper>(), ("SleepingBoss", go), ("SleepingBossAI", boss));
+			helper = Wire(new GameObject("CorruptorCutscene").AddComponent<BossWaterfallsCutSceneHelper>(), ("SleepingBoss", go), ("SleepingBossAI", boss));
+			SetField(boss, "BossCutScene", helper);
 		});
+		cutscene = helper;
+		return boss;
+	}
+
+	[Fact]
+	public void WaterfallGuardian_StartsAfterTheCutscene_EachDamageAdvancesTheHands_DefeatUnlocksTheAchievement()
+	{
+		BossWaterfall boss = WaterfallGuardianArena(out BossWaterfallsCutSceneHelper cutscene);
+		AIActionBossWaterfallHandPlaySequence[] hands = boss.GetComponents<AIActionBossWaterfallHandPlaySequence>();
 
 		// the intro's last signal swaps in the gameplay boss; its fight starts 3 s later
 		cutscene.ActivateGameplayBoss();
@@ -309,12 +319,31 @@ public class BossTests : BossTestBase
 		Assert.Equal("OnDamage", brain.CurrentState.StateName);
 		Assert.True(boss.EyeBeam.GetComponent<LaserEyeBeam>().IsActive);
 		boss.AfterDamage();
-		Assert.Equal(new[] { 1, 1 }, new[] { left._sequenceIndex, right._sequenceIndex });
+		Assert.Equal(new[] { 1, 1 }, new[] { hands[0]._sequenceIndex, hands[1]._sequenceIndex });
 		Assert.Empty(m_Achieved);
 
 		health.Damage(1, m_Player.gameObject);
 		Assert.Equal(new[] { "NOT_EVEN_STONE_WILL_PROTECT_YOU" }, m_Achieved);
 		Assert.Equal(new[] { CutScenesID.CorruptorOutro }, m_Played);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void WaterfallGuardian_PlayerDiesWhileTheSpikesAreUp_TheRetryStartsWithThemDown()
+	{
+		BossWaterfall boss = WaterfallGuardianArena(out BossWaterfallsCutSceneHelper cutscene);
+		cutscene.ActivateGameplayBoss();
+		Assert.True(UnityHost.RunUntil(() => boss.GetComponent<AIBrain>().BrainActive, 300));
+
+		// a hit raises both spikes; the player dies before the hands come back
+		boss.GetComponent<BGHealth>().Damage(1, m_Player.gameObject);
+		UnityHost.RunFrames(30);
+		Assert.Equal(0.32f, boss.SpikesLeft.transform.localPosition.y, 3);
+		LevelManager.Instance.KillPlayer(m_Player);
+		UnityHost.RunFrames(30);
+
+		Assert.Equal(0f, boss.SpikesLeft.transform.localPosition.y, 3);
+		Assert.Equal(0f, boss.SpikesRight.transform.localPosition.y, 3);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
@@ -462,6 +491,30 @@ public class BossTests : BossTestBase
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
+	/// <summary>Before an attack the Tormentor turns toward the player, on whichever side the player stands.</summary>
+	[Fact]
+	public void Tormentor_FacePlayer_TurnsTowardThePlayerOnEitherSide()
+	{
+		AITormentorBoss boss = CreateTormentorArena(out _, out _);
+		BGCharacter character = boss.GetComponent<BGCharacter>();
+		boss.Brain.Target = m_Player.transform;
+		float x = m_Player.transform.position.x;
+
+		// the player to the left of a boss facing right: it turns left, and a second call keeps it so
+		boss.transform.position = new Vector3(x + 10f, 5f, 0f);
+		Assert.True(character.IsFacingRight);
+		boss.FacePlayer();
+		Assert.False(character.IsFacingRight);
+		boss.FacePlayer();
+		Assert.False(character.IsFacingRight);
+
+		// the player now to its right
+		boss.transform.position = new Vector3(x - 10f, 5f, 0f);
+		boss.FacePlayer();
+		Assert.True(character.IsFacingRight);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
 	[Fact]
 	public void IceRaven_TriggerPlaysTheIntro_EachStompAdvancesTheStageAndItsCameraBounds_TheLastEndsTheFight()
 	{
@@ -546,6 +599,174 @@ public class BossTests : BossTestBase
 		UnityHost.Step();
 		Assert.True(boss.IsVulnerable);
 		Assert.Equal("Vulnerable", boss.Brain.CurrentState.StateName);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	/// <summary>The nodes are cleansed while the Grandmaster drops in a mega stomp: the drop stops, and he stays vulnerable.</summary>
+	[Fact]
+	public void Grandmaster_CleansedDuringAMegaStomp_TheDropStopsAndHeStaysVulnerable()
+	{
+		AIGrandmasterBoss boss = null;
+		ConduitNode[] nodes = new ConduitNode[2];
+		CreateArena(() =>
+		{
+			boss = FlyingBoss<AIGrandmasterBoss>("Grandmaster", null, "SelectAttack", "MegaStompAttack", "Vulnerable");
+			GameObject go = boss.gameObject;
+			for (int i = 0; i < nodes.Length; i++)
+			{
+				GameObject node = new GameObject("ConduitNode" + i);
+				NodeChannelingFXController flow = Child("Channeling", node).AddComponent<NodeChannelingFXController>();
+				nodes[i] = Wire(node.AddComponent<ConduitNode>(), ("_movementAmplitude", node.AddComponent<MovementAmplitude>()), ("_grandMasterWrapper", boss),
+					("_channelingEffect", Wire(flow, ("_path", flow.gameObject.AddComponent<DG.Tweening.DOTweenPath>()))));
+			}
+			Wire(boss, ("_nodesController", Wire(new GameObject("Nodes").AddComponent<NodesController>(), ("_nodes", nodes), ("_grandMasterWrapper", boss))),
+				("_shakeCamera", go.AddComponent<ShakeCamera>()), ("_ultimateAttackController", Wire(go.AddComponent<GrandmasterUltimateAttackController>())),
+				("_platformsController", Wire(go.AddComponent<GrandMasterArenaPlatformsController>())), ("dissolveEffect", Wire(go.AddComponent<DissolveEffect>())));
+			Get<SpriteRenderer>(Get<DissolveEffect>(boss, "dissolveEffect"), "_spriteRenderer").sharedMaterial = new Material((Shader)null);
+			// the stomp starts 10 above the floor and drops to it in 1 s
+			AIActionMegaStompAttack stomp = Wire(go.AddComponent<AIActionMegaStompAttack>(), ("_grandmasterWrapper", boss), ("_animator", go.AddComponent<Animator>()));
+			Get<Transform>(stomp, "_megaStompStartPosition").position = new Vector3(0f, 10f, 0f);
+			boss.Brain.States[1].Actions.Add(stomp);
+			GrandmasterArenaController arena = Wire(new GameObject("GrandmasterArena").AddComponent<GrandmasterArenaController>(), ("_AIGrandmasterWrapper", boss));
+			GrandmasterArenaTrigger trigger = Trigger<GrandmasterArenaTrigger>("ArenaTrigger");
+			Wire(trigger, ("_collider", trigger.GetComponent<Collider2D>()), ("_grandmasterArenaController", arena));
+			SetField(arena, "_grandmasterArenaTrigger", trigger);
+		});
+		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled, 300));
+		boss.Brain.Target = m_Player.transform;
+
+		// the attack selector picks the mega stomp; mid-drop the nodes are corrupted and cleansed
+		boss.Brain.TransitionToState("MegaStompAttack");
+		Assert.True(UnityHost.RunUntil(() => boss.transform.position.y == 10f, 300));
+		Assert.True(UnityHost.RunUntil(() => boss.transform.position.y < 9f, 300));
+		boss.CorruptNodes();
+		nodes[0].DamageCorruptedNode();
+		nodes[1].DamageCorruptedNode();
+		UnityHost.Step();
+		Assert.Equal("Vulnerable", boss.Brain.CurrentState.StateName);
+		float y = boss.transform.position.y;
+
+		UnityHost.RunFrames(200);
+		Assert.Equal(y, boss.transform.position.y);
+		Assert.Equal("Vulnerable", boss.Brain.CurrentState.StateName);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	/// <summary>The Grandmaster plays his stage's attack list in order, goes to summon, then plays the list again from its first attack.</summary>
+	[Fact]
+	public void Grandmaster_AfterTheSummoningTransition_TheAttackListStartsAgainFromItsFirstAttack()
+	{
+		AIGrandmasterBoss boss = null;
+		CreateArena(() =>
+		{
+			boss = FlyingBoss<AIGrandmasterBoss>("Grandmaster", null, "SelectAttack", "DashAttack", "MegaStompAttack", "TransitionToSummoning");
+			GameObject go = boss.gameObject;
+			Wire(boss, ("_shakeCamera", go.AddComponent<ShakeCamera>()), ("_ultimateAttackController", Wire(go.AddComponent<GrandmasterUltimateAttackController>())),
+				("_platformsController", Wire(go.AddComponent<GrandMasterArenaPlatformsController>())));
+			// a stage with two attacks: dash, then mega stomp
+			GrandmasterStageAttacksSequence stage = new GrandmasterStageAttacksSequence { AttacksSequence = new[] { GrandmasterAttacks.Dash, GrandmasterAttacks.MegaStomp } };
+			AIActionGrandmasterSelectAttack select = Wire(go.AddComponent<AIActionGrandmasterSelectAttack>(), ("_AIGrandmasterWrapper", boss),
+				("_dashAttack", Wire(go.AddComponent<AIActionDashAttack>(), ("_grandmasterWrapper", boss))),
+				("_megaStompAttack", Wire(go.AddComponent<AIActionMegaStompAttack>(), ("_grandmasterWrapper", boss))),
+				("AttacksSequenceInStage", new List<GrandmasterStageAttacksSequence> { stage }));
+			boss.Brain.States[0].Actions.Add(select);
+			GrandmasterArenaController arena = Wire(new GameObject("GrandmasterArena").AddComponent<GrandmasterArenaController>(), ("_AIGrandmasterWrapper", boss));
+			GrandmasterArenaTrigger trigger = Trigger<GrandmasterArenaTrigger>("ArenaTrigger");
+			Wire(trigger, ("_collider", trigger.GetComponent<Collider2D>()), ("_grandmasterArenaController", arena));
+			SetField(arena, "_grandmasterArenaTrigger", trigger);
+		});
+		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled && boss.Brain.CurrentState.StateName == "DashAttack", 300));
+
+		// each attack ends by handing the brain back to SelectAttack
+		foreach (string next in new[] { "MegaStompAttack", "TransitionToSummoning", "DashAttack", "MegaStompAttack" })
+		{
+			boss.Brain.TransitionToState("SelectAttack");
+			UnityHost.Step();
+			Assert.Equal(next, boss.Brain.CurrentState.StateName);
+		}
+	}
+
+	/// <summary>The player dies while the Grandmaster's arena switches its layout (characters frozen, input in cutscene
+	/// mode): the arena's restart gives the player its controls back.</summary>
+	[Fact]
+	public void Grandmaster_RestartDuringALayoutSwitch_GivesThePlayerBackItsControls()
+	{
+		CreateLevel();
+		GrandmasterLocationGlitchController glitch = null;
+		UnityHost.Build(() => glitch = Wire(new GameObject("LocationGlitch").AddComponent<GrandmasterLocationGlitchController>(),
+			("_timeTravelFX", Wire(new GameObject("TimeTravelFX").AddComponent<CorruptedTimeTravelFXController>()))));
+		UnityHost.Step();
+
+		glitch.GlitchToLocation(GrandmasterLocationGlitchController.LocationGlitchIsland.Forest);
+		Assert.True(UnityHost.RunUntil(() => BGInputManager.Instance.IsCutsceneMode, 60));
+		glitch.Restart();
+		UnityHost.RunFrames(120);
+		Assert.False(BGInputManager.Instance.IsCutsceneMode);
+		Assert.Equal(CharacterStates.CharacterConditions.Normal, m_Player.ConditionState.CurrentState);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	/// <summary>The Grandmaster's static laser: turned off while it still widens, it stays hidden and harmless; turned on
+	/// again while it narrows, it comes back visible when it starts to hurt.</summary>
+	[Fact]
+	public void StaticLaser_TurnedOffWhileWidening_StaysHarmless_TurnedOnWhileNarrowing_HurtsOnlyWhenSeen()
+	{
+		StaticLaserController laser = null;
+		UnityHost.Build(() =>
+		{
+			laser = Wire(new GameObject("StaticLaser").AddComponent<StaticLaserController>());
+			Get<LineRenderer>(laser, "_line").sharedMaterial = new Material((Shader)null);
+		});
+		GameObject beam = Get<GameObject>(laser, "_beam");
+		GameObject damage = Get<GameObject>(laser, "_damageCollider");
+
+		// the fade-in takes 0.25 s: off after 0.1 s
+		laser.TurnOn();
+		UnityHost.RunFrames(6);
+		laser.TurnOff();
+		UnityHost.RunFrames(60);
+		Assert.False(beam.activeSelf);
+		Assert.False(damage.activeSelf);
+
+		// fully on, then fading out (0.25 s) when a 0.5 s telegraph starts
+		laser.TurnOn();
+		Assert.True(UnityHost.RunUntil(() => damage.activeSelf, 60));
+		laser.TurnOff(false);
+		UnityHost.RunFrames(2);
+		laser.TurnOn(0.5f);
+		Assert.True(UnityHost.RunUntil(() => damage.activeSelf, 90));
+		Assert.True(beam.activeSelf);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	/// <summary>The Grandmaster is beaten, then the player dies: the arena stays as it was left, its trigger is not armed
+	/// to start the fight again.</summary>
+	[Fact]
+	public void Grandmaster_AfterHeIsBeaten_ThePlayersDeathDoesNotArmTheFightAgain()
+	{
+		AIGrandmasterBoss boss = null;
+		GrandmasterArenaController arena = null;
+		GrandmasterArenaTrigger trigger = null;
+		CreateArena(() =>
+		{
+			boss = FlyingBoss<AIGrandmasterBoss>("Grandmaster", null, "SelectAttack");
+			GameObject go = boss.gameObject;
+			Wire(boss, ("_nodesController", Wire(new GameObject("Nodes").AddComponent<NodesController>(), ("_grandMasterWrapper", boss))),
+				("_locationGlitchController", Wire(new GameObject("LocationGlitch").AddComponent<GrandmasterLocationGlitchController>(),
+					("_timeTravelFX", Wire(new GameObject("TimeTravelFX").AddComponent<CorruptedTimeTravelFXController>())))),
+				("_shakeCamera", go.AddComponent<ShakeCamera>()), ("_ultimateAttackController", Wire(go.AddComponent<GrandmasterUltimateAttackController>())),
+				("_platformsController", Wire(go.AddComponent<GrandMasterArenaPlatformsController>())), ("_shieldFX", Wire(go.AddComponent<GrandMasterShieldFX>())));
+			arena = Wire(new GameObject("GrandmasterArena").AddComponent<GrandmasterArenaController>(), ("_AIGrandmasterWrapper", boss));
+			trigger = Trigger<GrandmasterArenaTrigger>("ArenaTrigger");
+			Wire(trigger, ("_collider", trigger.GetComponent<Collider2D>()), ("_grandmasterArenaController", arena));
+			SetField(arena, "_grandmasterArenaTrigger", trigger);
+		});
+		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled, 300));
+
+		arena.EndBossFight();
+		LevelManager.Instance.KillPlayer(m_Player);
+		UnityHost.RunFrames(150);
+		Assert.False(trigger.GetComponent<Collider2D>().enabled);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 }

@@ -244,4 +244,73 @@ public class CharacterTests : PlayerLevelTestBase
 		Assert.False(enemy.gameObject.activeSelf);
 		Assert.Empty(UnityHost.Exceptions);
 	}
+
+	[Fact]
+	public void ParalysedFlyerCaughtInATimeFreeze_StaysFrozenThroughIt_ThenFliesAgain()
+	{
+		CreateLevel();
+		BGCharacter bat = null;
+		CharacterFly fly = null;
+		Animator animator = null;
+		UnityHost.Build(() =>
+		{
+			// the time freeze runs down the HUD bar
+			SetField(HUDController.Instance, "_timeFreezeCoolDown", new GameObject("TimeFreezeBar").AddComponent<Image>());
+			GameObject enemy = new GameObject("Bat");
+			BGHealth health = enemy.AddComponent<BGHealth>();
+			health.InitialHealth = health.MaximumHealth = 2;
+			health.IsParalyzable = true;
+			animator = enemy.AddComponent<Animator>();
+			fly = enemy.AddComponent<CharacterFly>();
+			fly.FlySpeed = 4f;
+			bat = enemy.AddComponent<BGCharacter>();
+		});
+		UnityHost.Step();
+
+		bat.Paralyze(0.2f);
+		Assert.Equal(0f, fly.FlySpeed);
+		BGLevelManager.Instance.IsTimeFreezeActivated = true;
+		UnityHost.RunFrames(30);
+		// the paralysis ran out during the freeze: the bat stays frozen with time
+		Assert.False(bat.IsParalyzed);
+		Assert.False(animator.enabled);
+
+		BGLevelManager.Instance.IsTimeFreezeActivated = false;
+		UnityHost.RunFrames(5);
+		Assert.True(animator.enabled);
+		Assert.Equal(4f, fly.FlySpeed);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void EnemySwitchedOffMidSquash_AnimatesAgainWhenBack()
+	{
+		BGHealth enemy = null;
+		Animator animator = null;
+		UnityHost.Build(() =>
+		{
+			GameObject frog = new GameObject("Frog");
+			frog.AddComponent<SpriteRenderer>();
+			RuntimeAnimatorController controller = new RuntimeAnimatorController();
+			controller.StandInAnimationClips.Add(new AnimationClip { name = "Idle", length = 0.5f, frameRate = 12f });
+			animator = frog.AddComponent<Animator>();
+			animator.runtimeAnimatorController = controller;
+			enemy = frog.AddComponent<BGHealth>();
+			enemy.InitialHealth = enemy.MaximumHealth = 2;
+			enemy.SquashEnabled = true;
+			enemy.SquashingMaterial = new Material((Shader)null);
+		});
+		UnityHost.Step();
+		animator.Play("Idle");
+
+		enemy.Squash();
+		UnityHost.Step();
+		Assert.False(animator.enabled);
+		// switched off and on again while the squash runs (as out of range and back)
+		enemy.gameObject.SetActive(false);
+		enemy.gameObject.SetActive(true);
+		UnityHost.RunFrames(120);
+		Assert.True(animator.enabled);
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }

@@ -65,6 +65,15 @@ public class PartsTests : GameTestBase
 	}
 
 	[Fact]
+	public void Quality_ChosenLevelIsKeptWhenRead()
+	{
+		JALVIBEXQuality.CurrentQualityLevel = JALVIBEXQualityLevel.Medium;
+
+		Assert.Equal(JALVIBEXQualityLevel.Medium, JALVIBEXQuality.CurrentQualityLevel);
+		Assert.Equal((int)JALVIBEXQualityLevel.Medium, SecurePlayerPrefs.GetInt("CurrentQualitySettingSecurePlayerPrefs_v02"));
+	}
+
+	[Fact]
 	public void LogWindow_ShowsDebugMessagesOnScreen()
 	{
 		jalvibexDebug.LogError("Boom", 1f);
@@ -138,6 +147,16 @@ public class PartsTests : GameTestBase
 		Assert.True(loaded);
 		Assert.Equal(3, jalvibexPrefs.GetValue<int>("Lives"));
 		Assert.Equal(new Vector3(1f, 2f, 3f), jalvibexPrefs.GetValue<Vector3>("Spawn"));
+	}
+
+	[Fact]
+	public void SaveSystem_Color32RoundTrips()
+	{
+		UnityHost.Start(typeof(jalvibexPrefs).Assembly);
+
+		jalvibexPrefs.Set("Tint", new Color32(255, 0, 51, 255));
+
+		Assert.Equal(new Color32(255, 0, 51, 255), jalvibexPrefs.GetValue<Color32>("Tint"));
 	}
 
 	[Fact]

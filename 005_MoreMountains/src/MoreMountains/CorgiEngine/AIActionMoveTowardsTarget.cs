@@ -121,6 +121,7 @@ namespace MoreMountains.CorgiEngine
                 else
                 {
                     _canMoveAvoidFalling = false;
+                    _characterHorizontalMovement.SetHorizontalMove(0f);
                     ChangeDirection();
 
                 }
@@ -283,7 +284,7 @@ namespace MoreMountains.CorgiEngine
 		/// </summary>
 		public override void OnExitState()
 		{
-			base.OnEnterState ();
+			base.OnExitState ();
 			
 			if ((_characterHorizontalMovement!=null) && (ResetSpeedOnExitState))
 			{

@@ -286,7 +286,7 @@ namespace MoreMountains.CorgiEngine
 					_controller.UpdateIsInTunnel();
 
 					// Crouch if player is dashing in a small tunnel
-					if (_controller.State.InATunnel)
+					if (_characterCrouch && _controller.State.InATunnel)
 					{
 						_characterCrouch.Crouch(true);
 					}
@@ -313,6 +313,19 @@ namespace MoreMountains.CorgiEngine
 					else if (!_controller.IsInWater)
 					{
 						_character.ChangeState(CharacterStates.MovementStates.Idle);
+					}
+
+					// A crouch or descent that was refused leaves the state at Dashing
+					if (_movement.CurrentState == CharacterStates.MovementStates.Dashing)
+					{
+						if (_characterHorizontalMovement && CheckInput(CharacterStates.MovementStates.Walking))
+						{
+							_character.ChangeState(CharacterStates.MovementStates.Walking);
+						}
+						else if (!_controller.IsInWater)
+						{
+							_character.ChangeState(CharacterStates.MovementStates.Idle);
+						}
 					}
 				}
                 else

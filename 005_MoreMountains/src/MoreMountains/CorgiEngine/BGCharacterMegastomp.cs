@@ -238,7 +238,7 @@ namespace MoreMountains.CorgiEngine
 					// The tunnel state is refreshed first so a landing under a low ceiling forces
 					// a crouch.
 					_controller.UpdateIsInTunnel ();
-					if (_controller.State.InATunnel) {
+					if (_characterCrouch != null && _controller.State.InATunnel) {
 						_characterCrouch.Crouch (true);
 					} else if (_characterLadder != null && CheckInput (CharacterStates.MovementStates.LadderClimbing) && _characterLadder.IsAboveLadderPlatform ()) {
 						_characterLadder.StartClimbingDownPublic ();
@@ -252,6 +252,15 @@ namespace MoreMountains.CorgiEngine
 					} else if (!_controller.IsInWater) {
                         _character.ChangeState(CharacterStates.MovementStates.Idle);
                     }
+
+					// A crouch or descent that was refused leaves the state at Megastomping
+					if (_movement.CurrentState == CharacterStates.MovementStates.Megastomping) {
+						if (_characterHorizontalMovement != null && (CheckInput (CharacterStates.MovementStates.Walking))) {
+							_character.ChangeState (CharacterStates.MovementStates.Walking);
+						} else if (!_controller.IsInWater) {
+							_character.ChangeState (CharacterStates.MovementStates.Idle);
+						}
+					}
 				} else {
 					// Stopped while still airborne, so the character falls.
 					_character.ChangeState (CharacterStates.MovementStates.Falling);
