@@ -560,6 +560,34 @@ public class BossTests : BossTestBase
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
+	/// <summary>What the Grandmaster's arena holds beside him: his camera shake, ultimate attack and platforms
+	/// controllers (and the given parts), the arena controller and the trigger that starts the fight.</summary>
+	GrandmasterArenaController GrandmasterArena(AIGrandmasterBoss boss, params (string, object)[] parts)
+	{
+		GameObject go = boss.gameObject;
+		Wire(boss, parts.Concat(new (string, object)[] { ("_shakeCamera", go.AddComponent<ShakeCamera>()),
+			("_ultimateAttackController", Wire(go.AddComponent<GrandmasterUltimateAttackController>())),
+			("_platformsController", Wire(go.AddComponent<GrandMasterArenaPlatformsController>())) }).ToArray());
+		GrandmasterArenaController arena = Wire(new GameObject("GrandmasterArena").AddComponent<GrandmasterArenaController>(), ("_AIGrandmasterWrapper", boss));
+		GrandmasterArenaTrigger trigger = Trigger<GrandmasterArenaTrigger>("ArenaTrigger");
+		Wire(trigger, ("_collider", trigger.GetComponent<Collider2D>()), ("_grandmasterArenaController", arena));
+		SetField(arena, "_grandmasterArenaTrigger", trigger);
+		return arena;
+	}
+
+	/// <summary>The Grandmaster's conduit nodes, each with its channeling effect, and the controller that holds them.</summary>
+	NodesController ConduitNodes(AIGrandmasterBoss boss, ConduitNode[] nodes)
+	{
+		for (int i = 0; i < nodes.Length; i++)
+		{
+			GameObject node = new GameObject("ConduitNode" + i);
+			NodeChannelingFXController flow = Child("Channeling", node).AddComponent<NodeChannelingFXController>();
+			nodes[i] = Wire(node.AddComponent<ConduitNode>(), ("_movementAmplitude", node.AddComponent<MovementAmplitude>()), ("_grandMasterWrapper", boss),
+				("_channelingEffect", Wire(flow, ("_path", flow.gameObject.AddComponent<DG.Tweening.DOTweenPath>()))));
+		}
+		return Wire(new GameObject("Nodes").AddComponent<NodesController>(), ("_nodes", nodes), ("_grandMasterWrapper", boss));
+	}
+
 	[Fact]
 	public void Grandmaster_TriggerSpawnsHim_HeTurnsVulnerableOnlyOnceEveryCorruptedNodeIsCleansed()
 	{
@@ -568,21 +596,7 @@ public class BossTests : BossTestBase
 		CreateArena(() =>
 		{
 			boss = FlyingBoss<AIGrandmasterBoss>("Grandmaster", null, "SelectAttack", "Vulnerable");
-			GameObject go = boss.gameObject;
-			for (int i = 0; i < nodes.Length; i++)
-			{
-				GameObject node = new GameObject("ConduitNode" + i);
-				NodeChannelingFXController flow = Child("Channeling", node).AddComponent<NodeChannelingFXController>();
-				nodes[i] = Wire(node.AddComponent<ConduitNode>(), ("_movementAmplitude", node.AddComponent<MovementAmplitude>()), ("_grandMasterWrapper", boss),
-					("_channelingEffect", Wire(flow, ("_path", flow.gameObject.AddComponent<DG.Tweening.DOTweenPath>()))));
-			}
-			Wire(boss, ("_nodesController", Wire(new GameObject("Nodes").AddComponent<NodesController>(), ("_nodes", nodes), ("_grandMasterWrapper", boss))),
-				("_shakeCamera", go.AddComponent<ShakeCamera>()), ("_ultimateAttackController", Wire(go.AddComponent<GrandmasterUltimateAttackController>())),
-				("_platformsController", Wire(go.AddComponent<GrandMasterArenaPlatformsController>())));
-			GrandmasterArenaController arena = Wire(new GameObject("GrandmasterArena").AddComponent<GrandmasterArenaController>(), ("_AIGrandmasterWrapper", boss));
-			GrandmasterArenaTrigger trigger = Trigger<GrandmasterArenaTrigger>("ArenaTrigger");
-			Wire(trigger, ("_collider", trigger.GetComponent<Collider2D>()), ("_grandmasterArenaController", arena));
-			SetField(arena, "_grandmasterArenaTrigger", trigger);
+			GrandmasterArena(boss, ("_nodesController", ConduitNodes(boss, nodes)));
 		});
 		float entered = Time.time;
 		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled, 300));
@@ -612,25 +626,12 @@ public class BossTests : BossTestBase
 		{
 			boss = FlyingBoss<AIGrandmasterBoss>("Grandmaster", null, "SelectAttack", "MegaStompAttack", "Vulnerable");
 			GameObject go = boss.gameObject;
-			for (int i = 0; i < nodes.Length; i++)
-			{
-				GameObject node = new GameObject("ConduitNode" + i);
-				NodeChannelingFXController flow = Child("Channeling", node).AddComponent<NodeChannelingFXController>();
-				nodes[i] = Wire(node.AddComponent<ConduitNode>(), ("_movementAmplitude", node.AddComponent<MovementAmplitude>()), ("_grandMasterWrapper", boss),
-					("_channelingEffect", Wire(flow, ("_path", flow.gameObject.AddComponent<DG.Tweening.DOTweenPath>()))));
-			}
-			Wire(boss, ("_nodesController", Wire(new GameObject("Nodes").AddComponent<NodesController>(), ("_nodes", nodes), ("_grandMasterWrapper", boss))),
-				("_shakeCamera", go.AddComponent<ShakeCamera>()), ("_ultimateAttackController", Wire(go.AddComponent<GrandmasterUltimateAttackController>())),
-				("_platformsController", Wire(go.AddComponent<GrandMasterArenaPlatformsController>())), ("dissolveEffect", Wire(go.AddComponent<DissolveEffect>())));
+			GrandmasterArena(boss, ("_nodesController", ConduitNodes(boss, nodes)), ("dissolveEffect", Wire(go.AddComponent<DissolveEffect>())));
 			Get<SpriteRenderer>(Get<DissolveEffect>(boss, "dissolveEffect"), "_spriteRenderer").sharedMaterial = new Material((Shader)null);
 			// the stomp starts 10 above the floor and drops to it in 1 s
 			AIActionMegaStompAttack stomp = Wire(go.AddComponent<AIActionMegaStompAttack>(), ("_grandmasterWrapper", boss), ("_animator", go.AddComponent<Animator>()));
 			Get<Transform>(stomp, "_megaStompStartPosition").position = new Vector3(0f, 10f, 0f);
 			boss.Brain.States[1].Actions.Add(stomp);
-			GrandmasterArenaController arena = Wire(new GameObject("GrandmasterArena").AddComponent<GrandmasterArenaController>(), ("_AIGrandmasterWrapper", boss));
-			GrandmasterArenaTrigger trigger = Trigger<GrandmasterArenaTrigger>("ArenaTrigger");
-			Wire(trigger, ("_collider", trigger.GetComponent<Collider2D>()), ("_grandmasterArenaController", arena));
-			SetField(arena, "_grandmasterArenaTrigger", trigger);
 		});
 		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled, 300));
 		boss.Brain.Target = m_Player.transform;
@@ -661,8 +662,6 @@ public class BossTests : BossTestBase
 		{
 			boss = FlyingBoss<AIGrandmasterBoss>("Grandmaster", null, "SelectAttack", "DashAttack", "MegaStompAttack", "TransitionToSummoning");
 			GameObject go = boss.gameObject;
-			Wire(boss, ("_shakeCamera", go.AddComponent<ShakeCamera>()), ("_ultimateAttackController", Wire(go.AddComponent<GrandmasterUltimateAttackController>())),
-				("_platformsController", Wire(go.AddComponent<GrandMasterArenaPlatformsController>())));
 			// a stage with two attacks: dash, then mega stomp
 			GrandmasterStageAttacksSequence stage = new GrandmasterStageAttacksSequence { AttacksSequence = new[] { GrandmasterAttacks.Dash, GrandmasterAttacks.MegaStomp } };
 			AIActionGrandmasterSelectAttack select = Wire(go.AddComponent<AIActionGrandmasterSelectAttack>(), ("_AIGrandmasterWrapper", boss),
@@ -670,10 +669,7 @@ public class BossTests : BossTestBase
 				("_megaStompAttack", Wire(go.AddComponent<AIActionMegaStompAttack>(), ("_grandmasterWrapper", boss))),
 				("AttacksSequenceInStage", new List<GrandmasterStageAttacksSequence> { stage }));
 			boss.Brain.States[0].Actions.Add(select);
-			GrandmasterArenaController arena = Wire(new GameObject("GrandmasterArena").AddComponent<GrandmasterArenaController>(), ("_AIGrandmasterWrapper", boss));
-			GrandmasterArenaTrigger trigger = Trigger<GrandmasterArenaTrigger>("ArenaTrigger");
-			Wire(trigger, ("_collider", trigger.GetComponent<Collider2D>()), ("_grandmasterArenaController", arena));
-			SetField(arena, "_grandmasterArenaTrigger", trigger);
+			GrandmasterArena(boss);
 		});
 		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled && boss.Brain.CurrentState.StateName == "DashAttack", 300));
 
@@ -750,16 +746,11 @@ public class BossTests : BossTestBase
 		CreateArena(() =>
 		{
 			boss = FlyingBoss<AIGrandmasterBoss>("Grandmaster", null, "SelectAttack");
-			GameObject go = boss.gameObject;
-			Wire(boss, ("_nodesController", Wire(new GameObject("Nodes").AddComponent<NodesController>(), ("_grandMasterWrapper", boss))),
+			arena = GrandmasterArena(boss, ("_nodesController", Wire(new GameObject("Nodes").AddComponent<NodesController>(), ("_grandMasterWrapper", boss))),
 				("_locationGlitchController", Wire(new GameObject("LocationGlitch").AddComponent<GrandmasterLocationGlitchController>(),
 					("_timeTravelFX", Wire(new GameObject("TimeTravelFX").AddComponent<CorruptedTimeTravelFXController>())))),
-				("_shakeCamera", go.AddComponent<ShakeCamera>()), ("_ultimateAttackController", Wire(go.AddComponent<GrandmasterUltimateAttackController>())),
-				("_platformsController", Wire(go.AddComponent<GrandMasterArenaPlatformsController>())), ("_shieldFX", Wire(go.AddComponent<GrandMasterShieldFX>())));
-			arena = Wire(new GameObject("GrandmasterArena").AddComponent<GrandmasterArenaController>(), ("_AIGrandmasterWrapper", boss));
-			trigger = Trigger<GrandmasterArenaTrigger>("ArenaTrigger");
-			Wire(trigger, ("_collider", trigger.GetComponent<Collider2D>()), ("_grandmasterArenaController", arena));
-			SetField(arena, "_grandmasterArenaTrigger", trigger);
+				("_shieldFX", Wire(boss.gameObject.AddComponent<GrandMasterShieldFX>())));
+			trigger = Get<GrandmasterArenaTrigger>(arena, "_grandmasterArenaTrigger");
 		});
 		Assert.True(UnityHost.RunUntil(() => boss.IsEnabled, 300));
 
