@@ -29,8 +29,8 @@ namespace JALVIBEX.Console {
         public jalvibexSubtitlesWindow(Rect a_subtitlesPosition, GUISkin a_guiSkin = null)
         {
             SubtitlesSkin = a_guiSkin;
-            SetupCustomRect(a_subtitlesPosition);
             InitWindow();
+            SetupCustomRect(a_subtitlesPosition);
         }
 
         public void SetGUISkin(GUISkin a_newSkin)

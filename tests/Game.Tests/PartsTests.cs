@@ -86,10 +86,12 @@ public class PartsTests : GameTestBase
 	}
 
 	[Fact]
-	public void Subtitle_ExpiresAndCallsBackOnce()
+	public void Subtitle_SitsInItsDefaultRect_ExpiresAndCallsBackOnce()
 	{
 		int callbacks = 0;
 		jalvibexSubtitles.ShowSubtitle("Where is everyone?", 0.5f, () => callbacks++);
+		var window = (jalvibexSubtitlesWindow)typeof(jalvibexSubtitles).GetField("m_subtitleWindow", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Assert.Equal(new Rect(Screen.width / 4f, Screen.height / 3f * 2f, Screen.width / 2f, Screen.height / 4f), window.CurrentRect);
 
 		UnityHost.RunFrames(5);
 		Assert.Equal(0, callbacks);
