@@ -99,6 +99,7 @@ public class HUDMessagesController : MonoBehaviour, MMEventListener<CorgiEngineE
         switch (type)
         {
             case HUDMessagesTypes.SystemMesage:
+                HideMessage(HUDMessagesTypes.SystemMesage, true);
                 // Clearing OnStart first keeps a single listener per popup. Repeated calls would
                 // otherwise stack listeners and start several timers and writers per show.
                 _systemMessagePopup.ShowBehavior.OnStart.Event.RemoveAllListeners();
@@ -175,6 +176,7 @@ public class HUDMessagesController : MonoBehaviour, MMEventListener<CorgiEngineE
                 break;
 
             case HUDMessagesTypes.ObjectiveMessage:
+                HideMessage(HUDMessagesTypes.ObjectiveMessage, true);
                 _objectiveMessagePopup.ShowBehavior.OnStart.Event.RemoveAllListeners();
                 _objectiveMessagePopup.ShowBehavior.OnStart.Event.AddListener(() =>
                 {
@@ -186,6 +188,7 @@ public class HUDMessagesController : MonoBehaviour, MMEventListener<CorgiEngineE
                 break;
 
             case HUDMessagesTypes.AbilityNotification:
+                HideMessage(HUDMessagesTypes.AbilityNotification, true);
                 _abilitiesNotificationPopup.ShowBehavior.OnStart.Event.RemoveAllListeners();
                 _abilitiesNotificationPopup.ShowBehavior.OnStart.Event.AddListener(() =>
                 {

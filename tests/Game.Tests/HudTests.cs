@@ -74,6 +74,28 @@ public class HudTests : GameTestBase
 	}
 
 	[Fact]
+	public void SystemMessage_ANewerOneRestartsTheDelay()
+	{
+		MenuWorld.Boot();
+		UIPopup system = null;
+		UnityHost.Build(() =>
+		{
+			CreateHud();
+			SetField(m_Messages, "_systemMessagePopup", system = Create<UIPopup>());
+			SetField(m_Messages, "_systemMessageWritter", Create<TextMeshProUGUI>("SystemText").gameObject.AddComponent<Fungus.Writer>());
+		});
+		UnityHost.Step();
+
+		m_Messages.ShowMessage(HUDMessagesTypes.SystemMesage, "Saved");
+		UnityHost.RunUntil(() => Time.time >= 3f, 1000);
+		m_Messages.ShowMessage(HUDMessagesTypes.SystemMesage, "Saved again");
+		UnityHost.RunUntil(() => Time.time >= 5f, 1000);
+		Assert.True(system.IsVisible);
+		Assert.True(UnityHost.RunUntil(() => system.IsHidden, 1000));
+		Assert.InRange(Time.time, 7f, 7.1f);
+	}
+
+	[Fact]
 	public void Messages_HiddenHudDropsAllButBossNames_LevelEndClearsThem()
 	{
 		MenuWorld.Boot();
