@@ -225,8 +225,8 @@ public class PlatformTests : GameTestBase
 		bool? permitted = null;
 		permissions.CheckForPermission(PermissionsManager.PermissionType.VOICE_CHAT, "talk to friends", r => permitted = r);
 		string echoed = null;
-		bool? wasFiltered = null;
-		profanity.DetectProfanityAsync("hello there", (w, f, s, c) => { wasFiltered = w; echoed = s; });
+		bool? wasFiltered = null, fullyFiltered = null;
+		profanity.DetectProfanityAsync("hello there", (w, f, s, c) => { wasFiltered = w; fullyFiltered = f; echoed = s; });
 		MultiplayerSessionErrorStatus? status = null;
 		IMultiplayerSession session = null;
 		sessions.CreateNewMultiplayerSession(null, MultiplayerSessionVisibility.Private, "s1", 2, new List<KeyValuePair<string, string>>(), (st, se) => { status = st; session = se; });
@@ -239,6 +239,7 @@ public class PlatformTests : GameTestBase
 
 		Assert.True(permitted);
 		Assert.False(wasFiltered);
+		Assert.False(fullyFiltered);
 		Assert.Equal("hello there", echoed);
 		Assert.Equal(MultiplayerSessionErrorStatus.SUCCESS, status);
 		Assert.Equal("EditorSession", session.SessionID);

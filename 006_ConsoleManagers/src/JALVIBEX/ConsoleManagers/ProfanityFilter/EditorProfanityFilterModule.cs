@@ -27,7 +27,7 @@ namespace JALVIBEX.ConsoleManagers.ProfanityFilter {
 			// returns.
 			yield return null;
 			// The original message is passed back unchanged.
-			a_ProfanityRequestItem.FireCallback(false, true, a_ProfanityRequestItem.m_Message, false);
+			a_ProfanityRequestItem.FireCallback(false, false, a_ProfanityRequestItem.m_Message, false);
 		}
 	}
 }
