@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using JALVIBEX;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace JALVIBEX.SaveSystem
@@ -123,6 +124,7 @@ namespace JALVIBEX.SaveSystem
 				a_result = null;
 				return false;
 			}
+			a_objectToParse = GET_FromJson( a_objectToParse, a_typeInfo );
 			a_result = GET_ParseIntoUnityObject( a_objectToParse, a_typeInfo );
 			if( a_result != null )
 			{
@@ -138,11 +140,10 @@ namespace JALVIBEX.SaveSystem
 					return true;
 				}
 			}
-			// Enums are stored as int; the stored object must be a boxed int or the unboxing
-			// throws InvalidCastException.
+			// Enums are stored as int; a JSON load gives them back as long.
 			if( a_typeInfo.BaseType == typeof( Enum ) )
 			{
-				a_result = (int)a_objectToParse;
+				a_result = Convert.ToInt32( a_objectToParse );
 				if( a_result != null )
 				{
 					return true;
@@ -167,6 +168,20 @@ namespace JALVIBEX.SaveSystem
 			}
 
 			return false;
+		}
+
+		/// <summary>
+		/// A JSON load leaves stored dictionaries as JObject; they become the dictionaries that
+		/// the binary load gives back.
+		/// </summary>
+		internal static object GET_FromJson( object a_objectToParse, Type a_typeInfo )
+		{
+			if( a_objectToParse is JObject jsonObject )
+			{
+				bool isUnityType = a_typeInfo == typeof( Color ) || a_typeInfo == typeof( Color32 ) || a_typeInfo == typeof( Vector2 ) || a_typeInfo == typeof( Vector3 ) || a_typeInfo == typeof( Vector4 );
+				return jsonObject.ToObject( isUnityType ? typeof( Dictionary<string, float> ) : typeof( Dictionary<string, object> ) );
+			}
+			return a_objectToParse;
 		}
 
 		/// <summary>
@@ -990,7 +1005,7 @@ namespace JALVIBEX.SaveSystem
 				return (T)Activator.CreateInstance( typeInfo ); //create us a new one!
 			}
 			
-			
+			a_retrievedObj = jalvibexSaveParseMethods.GET_FromJson( a_retrievedObj, typeInfo );
 			if(jalvibexSaveParseMethods.GET_ParseIntoKnownTypes(a_retrievedObj, typeInfo, out object result))
 			{
 				return (T)result;

@@ -162,6 +162,21 @@ public class PartsTests : GameTestBase
 	}
 
 	[Fact]
+	public void SaveSystem_JsonSaveReadsBackVectorsAndEnums()
+	{
+		UnityHost.Start(typeof(jalvibexPrefs).Assembly);
+		jalvibexPrefs.Set("Spawn", new Vector3(1f, 2f, 3f));
+		jalvibexPrefs.Set("Style", FontStyle.Bold);
+		jalvibexSaveFile save = jalvibexSaveParser.GetSave("jalvibexSaveFile");
+		jalvibexSaveParser.SaveJSONtoDisk(save);
+		jalvibexPrefs.DeleteAll();
+
+		Assert.True(jalvibexSaveParser.LoadFileJSONfromDisk(ref save));
+		Assert.Equal(new Vector3(1f, 2f, 3f), jalvibexPrefs.GetValue<Vector3>("Spawn"));
+		Assert.Equal(FontStyle.Bold, jalvibexPrefs.GetValue<FontStyle>("Style"));
+	}
+
+	[Fact]
 	public void CheatButton_AddedThroughWeldaTix_ReachesTheCanvas()
 	{
 		// The cheats canvas as its prefab holds it: panel, tab header and content parents, and
