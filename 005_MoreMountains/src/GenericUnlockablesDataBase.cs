@@ -7,7 +7,7 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "GenericUnlockablesDB", menuName = "ScriptableObjects/Generic Unlockables Database", order = 1)]
 public class GenericUnlockablesDataBase : ScriptableObject
 {
-	[SerializeField] protected List<GenericUnlockablesDataBase> _genericUnlockableContentList;
+	[SerializeField] protected List<GenericUnlockableContent> _genericUnlockableContentList;
 
-	public List<GenericUnlockablesDataBase> GenericUnlockableContentList => _genericUnlockableContentList;
+	public List<GenericUnlockableContent> GenericUnlockableContentList => _genericUnlockableContentList;
 }
