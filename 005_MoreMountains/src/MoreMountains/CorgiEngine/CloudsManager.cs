@@ -98,9 +98,11 @@ namespace MoreMountains.CorgiEngine
 	        // -6.02.
 	        if ((position.x + cloud.HalfWidth) < (leftBorder - _safetyOffset))
 	        {
+		        // The width is measured before the renderer is disabled, since a disabled renderer
+		        // has empty bounds.
+		        InitCloudWithRandomValues(cloud);
 		        cloud.CloudObject.GetComponent<SpriteRenderer>().enabled = false;
 		        cloud.IsHidden = true;
-		        InitCloudWithRandomValues(cloud);
 	        }
         }
         
