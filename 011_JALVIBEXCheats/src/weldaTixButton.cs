@@ -50,7 +50,7 @@ namespace JALVIBEX.Cheats
         #region Public
 
             /// <summary>
-            /// B clicks and SELECT/DESELECT move focus; every other action is ignored.
+            /// CONFIRM clicks and SELECT/DESELECT move focus; every other action is ignored.
             /// </summary>
             public override void SendInputAction(UIInputAction a_Action)
         {
