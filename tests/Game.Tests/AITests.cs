@@ -1,3 +1,4 @@
+using System.Linq;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
 using UnityEngine;
@@ -190,6 +191,36 @@ public class AITests : PlayerLevelTestBase
 			if (t.name == "Crab(Clone)") copies++;
 		}
 		Assert.Equal(1, copies);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void RollingWorm_Attacking_KeepsItsRollLoopPlaying()
+	{
+		CreateLevel();
+		BGLevelManager.Instance.IsLevelStarted = true;
+		AIWorm3 worm = null;
+		UnityHost.Build(() =>
+		{
+			GameObject go = new GameObject("Worm");
+			go.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 0.8f);
+			go.AddComponent<BGCorgiController>();
+			go.AddComponent<BGCharacterHorizontalMovement>();
+			go.AddComponent<BGCharacter>();
+			go.AddComponent<Animator>();
+			go.AddComponent<AIBrain>();
+			worm = go.AddComponent<AIWorm3>();
+			worm.AttackCollider = new GameObject("Attack");
+			worm.SpikesCollider = new GameObject("Spikes");
+			worm.AttackRollSfxName = "worm_roll";
+			worm.AttackRollStopSfxName = "worm_roll_stop";
+		});
+		UnityHost.Step();
+
+		worm.SetAttack();
+		string last = AkSoundEngine.Posted.OrderBy(p => p.Key).Select(p => p.Value)
+			.Last(e => e.GameObject == worm.gameObject && e.EventName.StartsWith("worm_roll")).EventName;
+		Assert.Equal("worm_roll", last);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 }

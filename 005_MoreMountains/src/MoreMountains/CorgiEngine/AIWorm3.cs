@@ -131,8 +131,8 @@ namespace MoreMountains.CorgiEngine
 			Helpers.ResetParameters(_animator);
 			_animator.SetTrigger("Attack");
 			_character.ChangeState(_tempColliderSize);
-			ActivateRollAttackCollider();
 			StopSound();
+			ActivateRollAttackCollider();
 			PersistentSingleton<SoundManager>.Instance.PlaySound(AttackStartSfxName, gameObject);
 		}
 
