@@ -74,6 +74,11 @@ public class StatusMenuController : InGameMenuTabContent
         _abilitiesDisplayController  = new AbilitiesDisplayController(this, _abilityDisplayButtons);
     }
 
+    public void     OnDestroy()
+    {
+        EventRegister.MMEventStopListening<ObjectiveEvent>(_objectivesDisplayController);
+    }
+
     /// <summary>
     /// Requires Initialize to have run, because _objectivesDisplayController is only created there.
     /// </summary>

@@ -113,4 +113,31 @@ public class ObjectiveTests : LevelTestBase
 		Assert.True(manager.GetObjective("CollectShards").IsCompleted);
 		Assert.True(m_ShardsDone.activeSelf);
 	}
+
+	[Fact]
+	public void DestroyedStatusMenu_NoLongerListsNewObjectives()
+	{
+		PlayLevel(() => m_Game.NewGame());
+		GameObject entryPrefab = UnityHost.CreatePrefab("ObjectiveEntry", typeof(ObjectivesEntry));
+		entryPrefab.GetComponent<ObjectivesEntry>().ObjectiveText = Child(entryPrefab, "Text").AddComponent<LocalizedTextMeshProUGUI>();
+		entryPrefab.GetComponent<ObjectivesEntry>().ProgressText = Child(entryPrefab, "Progress").AddComponent<LocalizedTextMeshProUGUI>();
+		StatusMenuController status = null;
+		RectTransform entries = null;
+		UnityHost.Build(() =>
+		{
+			status = Create<StatusMenuController>("StatusMenu");
+			SetField(status, "_objectiveEntriesParent", entries = Child(status.gameObject, "Entries").AddComponent<RectTransform>());
+			SetField(status, "_objectiveEntryPrefab", entryPrefab.GetComponent<ObjectivesEntry>());
+		});
+		ObjetiveTrigger trigger = Create<ObjetiveTrigger>();
+		trigger.SetNewObjective("CollectShards");
+		Assert.Single(entries.GetComponentsInChildren<ObjectivesEntry>());
+
+		// the menu goes away; a later objective makes no entry under its destroyed list
+		Object.Destroy(status.gameObject);
+		UnityHost.Step();
+		trigger.SetNewObjective("FindDog");
+		Assert.Empty(entries.GetComponentsInChildren<ObjectivesEntry>(true));
+		Assert.Empty(UnityHost.Exceptions);
+	}
 }
