@@ -219,9 +219,9 @@ public class TormentorEnergyShield : MonoBehaviour
 	public void Restart()
 	{
 		Enable();
+		StopAllCoroutines();
 		TurnOnShield();
 		// A restart begins with no light areas counted.
 		_lightAreasTriggered = 0;
-		StopAllCoroutines();
 	}
 }

@@ -491,6 +491,23 @@ public class BossTests : BossTestBase
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
+	/// <summary>A restart after the shield went down brings it back: it fades in, guards again and the boss shrugs off hits.</summary>
+	[Fact]
+	public void Tormentor_ShieldRestart_AfterTheShieldWentDown_FadesItBackIn()
+	{
+		AITormentorBoss boss = CreateTormentorArena(out TormentorDamageController damage, out _);
+		TormentorEnergyShield shield = Get<TormentorEnergyShield>(boss, "_energyShield");
+		shield.Disable();
+
+		shield.Restart();
+		UnityHost.RunFrames(60);
+		Assert.True(Get<GameObject>(shield, "_defensiveShieldCollider").activeSelf);
+		Assert.True(Get<GameObject>(shield, "_bombDeflector").activeSelf);
+		damage.GetHit();
+		Assert.Equal(0, boss.CurrentStage);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
 	/// <summary>Before an attack the Tormentor turns toward the player, on whichever side the player stands.</summary>
 	[Fact]
 	public void Tormentor_FacePlayer_TurnsTowardThePlayerOnEitherSide()
