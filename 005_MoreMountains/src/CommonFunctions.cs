@@ -216,7 +216,7 @@ public class CommonFunctions : MonoBehaviour {
             GameManager.Instance.StartCoroutine (MMFade.FadeSprite (renderer, fadeDuration, new Color(1f, 1f, 1f, 0f), false));
 
             if (go.transform.childCount > 0) {
-                go.transform.GetChild (0).gameObject.GetComponent<LightColorAnimation>().FadeIn(fadeDuration);
+                go.transform.GetChild (0).gameObject.GetComponent<LightColorAnimation>().FadeOut(fadeDuration);
             }
         }
     }

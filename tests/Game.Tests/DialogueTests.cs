@@ -6,6 +6,7 @@ using JALVIBEX.ConsoleManagers.User;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
 using UnityEngine;
+using UnityEngine.Experimental.Rendering.Universal;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -138,6 +139,31 @@ public class DialogueTests : LevelTestBase
 		Assert.False(Player.IsFacingRight);
 		Assert.False(m_Dog.IsDialogDisplayed);
 		Assert.Equal(petted + 1, m_Game.AnimalsPetCounter);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	/// <summary>A story script lights a lamp and later puts it out: the lamp's own light fades along with its sprite.</summary>
+	[Fact]
+	public void AScriptTurnsALampOnThenOff_ItsLightFadesOutWithTheSprite()
+	{
+		PlayLevel(() => m_Game.NewGame());
+		CommonFunctions common = Create<CommonFunctions>("CommonFunctions");
+		SpriteRenderer lamp = Create<SpriteRenderer>("Lamp");
+		lamp.color = new Color(1f, 1f, 1f, 0f);
+		Light2D light = Create<Light2D>("LampLight");
+		light.transform.SetParent(lamp.transform);
+		light.gameObject.AddComponent<LightColorAnimation>().IsAnimatingColors = false;
+		UnityHost.Step();
+
+		common.TurnLightOn(lamp.gameObject);
+		UnityHost.RunFrames(60);
+		Assert.Equal(1f, lamp.color.a);
+		Assert.InRange(light.intensity, 0.9f, 1f);
+
+		common.TurnLightOff(lamp.gameObject);
+		UnityHost.RunFrames(60);
+		Assert.Equal(0f, lamp.color.a);
+		Assert.InRange(light.intensity, 0f, 0.1f);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 }
