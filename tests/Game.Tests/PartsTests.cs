@@ -174,6 +174,7 @@ public class PartsTests : GameTestBase
 		Assert.True(jalvibexSaveParser.LoadFileJSONfromDisk(ref save));
 		Assert.Equal(new Vector3(1f, 2f, 3f), jalvibexPrefs.GetValue<Vector3>("Spawn"));
 		Assert.Equal(FontStyle.Bold, jalvibexPrefs.GetValue<FontStyle>("Style"));
+		jalvibexPrefs.DeleteAll();
 	}
 
 	[Fact]
