@@ -144,6 +144,50 @@ public class CharacterTests : PlayerLevelTestBase
 	}
 
 	[Fact]
+	public void ShootPressedAgainWhileTheBombIsOut_SpawnsNoSecondBomb()
+	{
+		CreateLevel();
+		// the bomb prefab as the pool copies it: a body that follows the player while held, and its fuse
+		GameObject prefab = UnityHost.CreatePrefab("EnergyBomb", typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(BGCorgiController), typeof(FollowObject), typeof(EnergyBombProjectile));
+		GameObject damageArea = new GameObject("DamageArea");
+		damageArea.transform.SetParent(prefab.transform);
+		ProjectileBomb fuse = prefab.AddComponent<ProjectileBomb>();
+		fuse.DamageArea = damageArea;
+		fuse.DamageRadius = UnityHost.CreatePrefab("DamageRadius");
+		BGCharacterBomb ability = null;
+		UnityHost.Build(() =>
+		{
+			// an explosion places its screen effect through the main camera
+			Create<Camera>("MainCamera").tag = "MainCamera";
+			ability = m_Player.gameObject.AddComponent<BGCharacterBomb>();
+		});
+		ability.BombObject = prefab;
+		m_Player.CacheAbilities();
+		m_Player.SetInputManager();
+		void PressShoot()
+		{
+			m_Input.ShootButton.State.ChangeState(MMInput.ButtonStates.ButtonDown);
+			UnityHost.Step();
+			m_Input.ShootButton.State.ChangeState(MMInput.ButtonStates.Off);
+			UnityHost.Step();
+		}
+
+		PressShoot();
+		EnergyBombProjectile first = ability._triggeredBomb;
+		Assert.NotNull(first);
+		// a second press before the first bomb's fuse has run out keeps that bomb in hand and spawns no other
+		PressShoot();
+		Assert.Same(first, ability._triggeredBomb);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<ProjectileBomb>());
+
+		// once it has exploded, the next press takes a new bomb
+		Assert.True(UnityHost.RunUntil(() => !ability.HasBomb, 120));
+		PressShoot();
+		Assert.True(ability.HasBomb);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
 	public void MoveAxis_WalksThePlayer_AndTurnsIt()
 	{
 		CreateLevel();

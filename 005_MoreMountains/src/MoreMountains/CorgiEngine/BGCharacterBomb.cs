@@ -46,9 +46,6 @@ namespace MoreMountains.CorgiEngine
 		{
 			if (_inputManager.ShootButton.State.CurrentState == MMInput.ButtonStates.ButtonDown)
 			{
-				// The spawned flag is cleared on every press, so StartBomb's check on it never
-				// blocks a new press.
-				_isProjectileBombSpawned = false;
 				StartBomb();
 			}
 			else if (_inputManager.ShootButton.State.CurrentState == MMInput.ButtonStates.ButtonUp && _isProjectileBombSpawned && _triggeredBomb != null)
@@ -72,7 +69,8 @@ namespace MoreMountains.CorgiEngine
 
 	        SpawnBomb(ProjectileSpawnOffset);
 
-			// Set on every permitted press, whether or not SpawnBomb found a free pooled bomb.
+			// Set on every press that passes the check above, whether or not SpawnBomb found a free
+			// pooled bomb.
 			PersistentSingleton<GameManager>.Instance.BombUsed = true;
 			PersistentSingleton<GameManager>.Instance.CheckAllAbilitiesUsedAchivement();
 	    }
