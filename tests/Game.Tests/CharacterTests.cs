@@ -188,6 +188,43 @@ public class CharacterTests : PlayerLevelTestBase
 	}
 
 	[Fact]
+	public void DashCheckZone_AnswersByTheDashAlone()
+	{
+		CreateLevel();
+		// the player's body that trigger zones see
+		m_Player.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+		int has = 0, hasNot = 0;
+		// only the energy light is unlocked: the zone where the player stands answers no for the dash
+		GameManager.Instance.DashEnabled = false;
+		GameManager.Instance.EnergyLightEnabled = true;
+		UnityHost.Build(() =>
+		{
+			GameObject zone = new GameObject("CheckDash");
+			zone.transform.position = m_Player.transform.position;
+			zone.AddComponent<BoxCollider2D>().isTrigger = true;
+			CheckAbilityTrigger check = zone.AddComponent<CheckAbilityTrigger>();
+			check.AbilityToCheck = AltarNewAbility.AbilitiesToUnlock.Dash;
+			check.EventHasAbility = new UnityEvent();
+			check.EventHasAbility.AddListener(() => has++);
+			check.EventDontHaveAbility = new UnityEvent();
+			check.EventDontHaveAbility.AddListener(() => hasNot++);
+		});
+		UnityHost.RunFrames(2);
+		Assert.Equal((0, 1), (has, hasNot));
+
+		// only the dash is unlocked: stepping out and back in answers yes
+		GameManager.Instance.DashEnabled = true;
+		GameManager.Instance.EnergyLightEnabled = false;
+		Vector3 inside = m_Player.transform.position;
+		m_Player.transform.position = inside + new Vector3(5f, 0f, 0f);
+		UnityHost.RunFrames(2);
+		m_Player.transform.position = inside;
+		UnityHost.RunFrames(2);
+		Assert.Equal((1, 1), (has, hasNot));
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
 	public void MoveAxis_WalksThePlayer_AndTurnsIt()
 	{
 		CreateLevel();

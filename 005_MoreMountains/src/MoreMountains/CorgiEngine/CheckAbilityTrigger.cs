@@ -23,21 +23,21 @@ namespace MoreMountains.CorgiEngine
 
 			if (AbilityToCheck == AltarNewAbility.AbilitiesToUnlock.Dash)
 			{
-				if (PersistentSingleton<GameManager>.Instance.EnergyLightEnabled)
+				if (PersistentSingleton<GameManager>.Instance.DashEnabled)
 				{
 					_hasAbility = true;
 				}
 			}
 			else if (AbilityToCheck == AltarNewAbility.AbilitiesToUnlock.DoubleJump)
 			{
-				if (PersistentSingleton<GameManager>.Instance.EnergyLightEnabled)
+				if (PersistentSingleton<GameManager>.Instance.DoubleJumpEnabled)
 				{
 					_hasAbility = true;
 				}
 			}
 			else if (AbilityToCheck == AltarNewAbility.AbilitiesToUnlock.EnergyBomb)
 			{
-				if (PersistentSingleton<GameManager>.Instance.EnergyLightEnabled)
+				if (PersistentSingleton<GameManager>.Instance.BombEnabled)
 				{
 					_hasAbility = true;
 				}
@@ -51,21 +51,21 @@ namespace MoreMountains.CorgiEngine
 			}
 			else if (AbilityToCheck == AltarNewAbility.AbilitiesToUnlock.Megastomp)
 			{
-				if (PersistentSingleton<GameManager>.Instance.EnergyLightEnabled)
+				if (PersistentSingleton<GameManager>.Instance.MegastompEnabled)
 				{
 					_hasAbility = true;
 				}
 			}
 			else if (AbilityToCheck == AltarNewAbility.AbilitiesToUnlock.TimeFreeze)
 			{
-				if (PersistentSingleton<GameManager>.Instance.EnergyLightEnabled)
+				if (PersistentSingleton<GameManager>.Instance.TimeFreezeEnabled)
 				{
 					_hasAbility = true;
 				}
 			}
 			else if (AbilityToCheck == AltarNewAbility.AbilitiesToUnlock.CrystalCollector)
 			{
-				if (PersistentSingleton<GameManager>.Instance.EnergyLightEnabled)
+				if (PersistentSingleton<GameManager>.Instance.AncientInterfaceCrystalCollectorLevel >= 1)
 				{
 					_hasAbility = true;
 				}
