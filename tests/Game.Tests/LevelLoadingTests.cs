@@ -312,6 +312,32 @@ public class LevelLoadingTests : LevelTestBase
 		Assert.False(SceneManager.GetSceneByName("StartScreen").isLoaded);
 	}
 
+	/// Distance activation: an object hidden by turning it off comes back with its scripts running.
+	[Fact]
+	public void DistanceActivatorInactivatingOnHide_ReenablesItsObjectsScriptsOnReentry()
+	{
+		GameObject near = null;
+		DG.rotate windmill = null;
+		UnityHost.Build(() =>
+		{
+			ActivateOnDistance activator = Create<ActivateOnDistance>("Activator");
+			activator.InactivateOnHide = true;
+			activator.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+			windmill = Child(activator.gameObject, "Windmill").AddComponent<DG.rotate>();
+			near = new GameObject("DistanceActivator") { tag = "PlayerDistanceActivator" };
+			near.AddComponent<BoxCollider2D>();
+			near.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+			near.transform.position = new Vector3(50f, 0f, 0f);
+		});
+		foreach (float x in new[] { 0f, 50f, 0f })
+		{
+			near.transform.position = new Vector3(x, 0f, 0f);
+			UnityHost.RunFrames(3);
+		}
+		Assert.True(windmill.gameObject.activeSelf && windmill.enabled);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
 	[Fact]
 	public void PersistentManagerReadBeforeItsAwake_OutlivesASceneLoad()
 	{

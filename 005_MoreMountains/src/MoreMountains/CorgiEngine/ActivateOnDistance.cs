@@ -143,7 +143,6 @@ namespace MoreMountains.CorgiEngine
             if (!IsActivated)
             {
                 IsActivated = true;
-                ToggleObject(true, isForced);
 
                 if (!IgnoreSpawnedObject && _spawnObject != null)
                 {
@@ -153,6 +152,7 @@ namespace MoreMountains.CorgiEngine
 						Helpers.PlayParticle(ActivateEffect, _spawnObject);
 					} 
                 }
+                ToggleObject(true, isForced);
 
                 if (_visualStateParameters == null && _spawnObject != null)
                 {
