@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -117,6 +119,28 @@ public class HazardTests : PlayerLevelTestBase
 		// the freeze lasts 3 s; then the cycle goes on from where it stopped
 		Assert.True(UnityHost.RunUntil(() => !BGLevelManager.Instance.IsTimeFreezeActivated, 120));
 		Assert.True(UnityHost.RunUntil(() => m_Beam.activeSelf, 90));
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void SynchronizerWithAGlobalTime_StopsFiringAfterIt()
+	{
+		CreateLevel();
+		int calls = 0;
+		UnityHost.Build(() =>
+		{
+			Synchronizer sync = new GameObject("Synchronizer").AddComponent<Synchronizer>();
+			sync.RepeatTime = 0.2f;
+			sync.InactivateAfterGlobalTime = 0.5f;
+			sync.EventOnDisable = new UnityEvent();
+			SyncObjects beat = new SyncObjects { EventCall = new UnityEvent() };
+			beat.EventCall.AddListener(() => calls++);
+			sync.SyncGroup = new List<SyncObjects> { beat };
+		});
+		UnityHost.RunFrames(60);
+		Assert.Equal(3, calls);
+		UnityHost.RunFrames(60);
+		Assert.Equal(3, calls);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 }

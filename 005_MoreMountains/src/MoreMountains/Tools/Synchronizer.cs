@@ -46,8 +46,8 @@ namespace MoreMountains.Tools
                     GlobalTimer += Time.deltaTime;
                     if (GlobalTimer > InactivateAfterGlobalTime)
                     {
-                        IsActivated = false;
                         Restart();
+                        IsActivated = false;
                         return;
                     }
                 }
