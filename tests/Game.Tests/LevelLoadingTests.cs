@@ -312,6 +312,17 @@ public class LevelLoadingTests : LevelTestBase
 		Assert.False(SceneManager.GetSceneByName("StartScreen").isLoaded);
 	}
 
+	[Fact]
+	public void SceneLoaderInLoadingScreenMode_EndsOnTheRequestedScene()
+	{
+		MMLoadScene loader = Create<MMLoadScene>();
+		loader.SceneName = "MainMenu";
+		loader.LoadingSceneMode = MMLoadScene.LoadingSceneModes.MMLoadingSceneManager;
+		loader.LoadScene();
+		Assert.True(UnityHost.RunUntil(() => SceneManager.GetSceneByName("MainMenu").isLoaded && !SceneManager.GetSceneByName("LoadingScreen").isLoaded, 120));
+		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+	}
+
 	/// Distance activation: an object hidden by turning it off comes back with its scripts running.
 	[Fact]
 	public void DistanceActivatorInactivatingOnHide_ReenablesItsObjectsScriptsOnReentry()

@@ -22,6 +22,10 @@ namespace MoreMountains.Tools
             {
                 SceneManager.LoadScene(SceneName);
             }
+            else
+            {
+                MoreMountains.CorgiEngine.LoadingSceneManager.LoadScene(SceneName);
+            }
         }
 	}	
 }
